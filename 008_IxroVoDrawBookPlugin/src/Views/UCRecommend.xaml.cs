@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace IxroVo.DrawBookPlugin.Views
+{
+    /// <summary>
+    /// UCRecommend.xaml 的交互逻辑
+    /// </summary>
+    public partial class UCRecommend : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML. There is no code-behind logic here.
+        /// </summary>
+        public UCRecommend()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using IxroVo.SharePluginLibrary.ViewModels;
+using System.Windows.Controls.Primitives;
+using IxroVo.CustomControlLibrary;
+namespace IxroVo.SharePluginLibrary.Views
+{
+    /// <summary>
+    /// PopTemplateWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class PopTemplateWindow
+    {
+        public PopTemplateWindow()
+        {
+            InitializeComponent();
+            // Owning the main window keeps this pop-up above it and tied to its lifetime.
+            this.Owner = Application.Current.MainWindow;
+            this.MouseDown += new MouseButtonEventHandler(PopTemplateWindow_MouseDown);
+        }
+
+        /// <summary>
+        /// Pressing anywhere on the window drags it, as it has no title bar.
+        /// </summary>
+        private void PopTemplateWindow_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            this.DragMove();
+        }
+
+        private void IxroVoButton_Click(object sender, RoutedEventArgs e)
+        {
+            // Closing only hides the window, so the same instance and its bound view models can be
+            // shown again.
+            this.Hide();
+        }
+
+        public void BindUpload(UCFileUploadViewModel vm)
+        {
+            this.ucFileUpload.DataContext = vm;
+        }
+
+        public void BindDownload(UCFileDownloadViewModel vm)
+        {
+            this.ucFileDownload.DataContext = vm;
+        }
+
+        public void ShowUpload()
+        {
+            // The tab is selected before Show so the window opens on the requested tab.
+            this.tabUpload.IsSelected = true;
+            this.Show();
+            this.Activate();
+        }
+
+        public void ShowDownload()
+        {
+            this.tabDownload.IsSelected = true;
+            this.Show();
+            this.Activate();
+        }
+
+    }
+}

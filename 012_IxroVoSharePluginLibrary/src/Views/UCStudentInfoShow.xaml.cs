@@ -1,0 +1,44 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms;
+
+namespace IxroVo.SharePluginLibrary.Views
+{
+    /// <summary>
+    /// UCStudentInfoShow.xaml 的交互逻辑
+    /// </summary>
+    public partial class UCStudentInfoShow : System.Windows.Controls.UserControl
+    {
+        IxroVo.SharePluginLibrary.ViewModels.UCStudentInfoShowViewModel vm = new ViewModels.UCStudentInfoShowViewModel();
+        public UCStudentInfoShow()
+        {
+            InitializeComponent();
+            #region 加载数据绑定
+            this.DataContext = vm;
+            #endregion
+        }
+
+        public void ReLoadStudentInfo() {
+            #region 调用学生数据加载
+            // With no current semester nothing is loaded, and the list keeps whatever it last
+            // showed.
+            if (CoreLibrary.CoreBase.ConfigBase.CurrentSemester != null) {
+                 // Now keeps its time of day while EndDate.Date is midnight, so any moment on the
+                 // end date itself fails this test and takes the else branch.
+                 if (CoreLibrary.CoreBase.ConfigBase.CurrentSemester.StartDate.Date <= DateTime.Now
+                  && CoreLibrary.CoreBase.ConfigBase.CurrentSemester.EndDate.Date >= DateTime.Now)
+                 {
+                     vm.LoadStudentInfoList(DateTime.Now);
+                 }
+                 else
+                 {
+                     // This also runs before the term starts, so the day before the term's end
+                     // date is loaded, not today.
+                     vm.LoadStudentInfoList(CoreLibrary.CoreBase.ConfigBase.CurrentSemester.EndDate.AddDays(-1));
+                 }
+            }
+            #endregion
+        }
+    }
+}

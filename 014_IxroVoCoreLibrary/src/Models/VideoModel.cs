@@ -1,0 +1,73 @@
+using Newtonsoft.Json;
+using System;
+
+namespace IxroVo.CoreLibrary.Models
+{
+    /// <summary>
+    /// 视频信息模型
+    /// </summary>
+    public class VideoModel
+    {
+        /// <summary>
+        /// 主键
+        /// </summary>
+        [JsonProperty("Id")]
+        public string Id { get; set; }
+
+        /// <summary>
+        /// 视频名
+        /// </summary>
+        [JsonProperty("VideoName")]
+        public string VideoName { get; set; }
+    
+        /// <summary>
+        /// 缩略图
+        /// </summary>
+        [JsonProperty("Thumbnail")]
+        public string Thumbnail { get; set; }
+
+        /// <summary>
+        /// mp4地址
+        /// </summary>
+        [JsonProperty("Mp4Url")]
+        public string Mp4Url { get; set; }
+
+        /// <summary>
+        /// flv地址
+        /// </summary>
+        [JsonProperty("FlvUrl")]
+        public string FlvUrl { get; set; }
+
+        /// <summary>
+        /// 视频描述
+        /// </summary>
+        [JsonProperty("Des")]
+        public string Des { get; set; }
+
+        /// <summary>
+        /// 是否喜欢 1：喜欢 0：不喜欢
+        /// </summary>
+        [JsonProperty("IsFavorite")]
+        public int IsFavorite { get; set; }
+
+        /// <summary>
+        /// 是否可以管理；根据上传者及当前登录用户确认
+        /// 1：可以管理 0：不可以管理
+        /// </summary>
+        [JsonProperty("IsManage")]
+        public int IsManage { get; set; }
+
+        /// <summary>
+        /// 添加日期
+        /// </summary>
+        [JsonProperty("AddDate")]
+        public DateTime AddDate { get; set; }
+
+        /// <summary>
+        /// 添加人Id
+        /// </summary>
+        [JsonProperty("AdderId")]
+        public string AdderId { get; set; }
+
+    }
+}
