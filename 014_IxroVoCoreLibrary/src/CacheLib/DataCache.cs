@@ -60,9 +60,12 @@ namespace IxroVo.CoreLibrary.CacheLib
 					// same flag or get the raw text back.
 					iCacheData = DESEncryptHelper.Encrypt(iCacheData);
 				}
-				// WriteAllText overwrites any existing file of the same name, so the last save
-				// wins.
-				File.WriteAllText(string.Format(@"{0}\{1}.data", fileDirectory, iFileName), iCacheData);
+				// The file name may hold a subfolder (APIHelper's key is md5(method)\md5(query)),
+				// which is created here. WriteAllText overwrites any existing file of the same
+				// name, so the last save wins.
+				string filePath = string.Format(@"{0}\{1}.data", fileDirectory, iFileName);
+				Directory.CreateDirectory(filePath.Substring(0, filePath.LastIndexOf('\\')));
+				File.WriteAllText(filePath, iCacheData);
 			}
 			catch (Exception ex)
 			{
@@ -131,6 +134,29 @@ namespace IxroVo.CoreLibrary.CacheLib
 					// Deleting a file that does not exist is a no-op because of the existence
 					// check; other errors are logged and swallowed.
 					File.Delete(filePath);
+				}
+			}
+			catch (Exception ex)
+			{
+				LogHelper.Error(ex);
+			}
+		}
+		#endregion
+
+		#region 删除缓存目录
+		/// <summary>
+		/// 删除缓存目录（如某个接口方法的全部缓存数据）
+		/// </summary>
+		/// <param name="iCacheDataDirectory">缓存数据存放目录</param>
+		/// <param name="iDirName">目录名</param>
+		public static void DeleteCacheDir(string iCacheDataDirectory, string iDirName)
+		{
+			try
+			{
+				string dirPath = string.Format(@"{0}\{1}\{2}", iCacheDataDirectory, ConfigBase.UserAccount, iDirName);
+				if (Directory.Exists(dirPath))
+				{
+					Directory.Delete(dirPath, true);
 				}
 			}
 			catch (Exception ex)

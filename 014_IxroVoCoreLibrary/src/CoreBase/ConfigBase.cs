@@ -46,6 +46,15 @@ namespace IxroVo.CoreLibrary.CoreBase
 		/// 课本页面截图目录
 		/// </summary>
 		public static string DrawbookPageDirectory = string.Format(@"{0}\{1}\DrawbookPage\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PlatName);
+		/// <summary>
+		/// 接口数据缓存的目录
+		/// CacheDataDirectory\accounts\_
+		/// </summary>
+		public static string CacheDataDirectory = string.Format(@"{0}\{1}\CacheData\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PlatName);
+		/// <summary>
+		/// 网络文件缓存的目录
+		/// </summary>
+		public static string AppCacheDirectory = string.Format(@"{0}\{1}\AppCache\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PlatName);
 		#endregion
 
 		#region 教师通用资源拖放的文件过滤格式
@@ -236,7 +245,7 @@ namespace IxroVo.CoreLibrary.CoreBase
 		/// <summary>
 		/// 远程软件配置服务器接口
 		/// </summary>
-		public static string SoftApiAddress = "http://softapi.example";
+		public static string SoftAPIWebSite = "http://softapi.example";
 		/// <summary>
 		/// 软件配置信息
 		/// </summary>

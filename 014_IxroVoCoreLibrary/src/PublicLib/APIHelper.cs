@@ -217,7 +217,7 @@ namespace IxroVo.CoreLibrary.PublicLib
         /// <param name="parameters">通讯参数</param>
         /// <param name="deleteCaches">需要删除缓存的通讯方法</param>
         /// <returns>API返回的json字符串。如果访问失败，则返回null</returns>
-        public static object Post(string apiWebSite, string apiMethod, string jsonData, Dictionary<string, string> parameters = null, string[] deleteCaches = null)
+        public static object Post(string apiWebSite, string apiMethod, string jsonData, Dictionary<string, string> parameters = null, params string[] deleteCaches)
         {
             try
             {
