@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace IxroVo.CustomControlLibrary
+{
+    /// <summary>
+    /// The program's push button.
+    /// </summary>
+    public class IxroVoButton : Button
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace IxroVo.CustomControlLibrary
+{
+    /// <summary>
+    /// The sign an IxroVoMessageBox shows beside its text.
+    /// </summary>
+    public enum IxroVoMessageBoxImage
+    {
+        None,
+        Information,
+        Question,
+        Warning
+    }
+}
