@@ -1,6 +1,4 @@
 using GalaSoft.MvvmLight.Messaging;
-using IxroVo.CoreLibrary.Messages;
-using IxroVo.SharePluginLibrary.Datas;
 
 namespace IxroVo.SharePluginLibrary
 {
@@ -26,7 +24,11 @@ namespace IxroVo.SharePluginLibrary
         /// <summary>
         /// 网络断开
         /// </summary>
-        网络断开
+        网络断开,
+        Good = 网络优,
+        Well = 网络良,
+        Bad = 网络差,
+        Offline = 网络断开
     }
     #endregion
 

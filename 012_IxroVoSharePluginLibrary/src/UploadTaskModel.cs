@@ -2,6 +2,7 @@ using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.Models;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.SharePluginLibrary.FileHandler;
+using IxroVo.SharePluginLibrary.Models;
 using System;
 using System.IO;
 using System.Threading;

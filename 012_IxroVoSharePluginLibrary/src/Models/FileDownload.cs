@@ -220,9 +220,10 @@ namespace IxroVo.SharePluginLibrary.Models
                 request.BeginGetResponse(ar =>
                 {
                     WebResponse response = request.EndGetResponse(ar);
-                    FileTotalSize = response.ContentLength;
-                    // A ContentLength of zero is taken as a missing file. FileNotFound is raised
-                    // and nothing is written.
+                    // A resumed request answers only the bytes after downloadedSize.
+                    FileTotalSize = downloadedSize + response.ContentLength;
+                    // A ContentLength of zero on a new download is taken as a missing file.
+                    // FileNotFound is raised and nothing is written.
                     if (FileTotalSize == 0)
                     {
                         OnFileNotFound();
@@ -231,6 +232,7 @@ namespace IxroVo.SharePluginLibrary.Models
 
                     using (writer = new FileStream(this.SaveFilePath, FileMode.OpenOrCreate))
                     {
+                        writer.Seek(downloadedSize, SeekOrigin.Begin);
                         using (stream = response.GetResponseStream())
                         {
                             // Exits only when IsDownloading turns false, through StopDownload or
@@ -286,7 +288,7 @@ namespace IxroVo.SharePluginLibrary.Models
         }
 
         /// <summary>
-        /// Removes any file at SaveFilePath first, then starts a new request.
+        /// Removes any file at SaveFilePath first, then starts a new request from the start.
         /// </summary>
         public void ReStartDownload()
         {
@@ -294,6 +296,8 @@ namespace IxroVo.SharePluginLibrary.Models
             {
                 File.Delete(SaveFilePath);
             }
+            downloadedBytes = 0;
+            DownloadedSize = 0;
             StartDownloadTask();
         }
 

@@ -155,5 +155,10 @@ namespace IxroVo.SharePluginLibrary.Models
             get { return studentNo; }
             set { studentNo = value; }
         }
+
+        /// <summary>
+        /// 签到状态ID
+        /// </summary>
+        public string SignStatusId { get; set; }
     }
 }

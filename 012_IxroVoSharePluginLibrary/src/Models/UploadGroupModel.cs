@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.CustomControlLibrary.CustomControls;
 
 namespace IxroVo.SharePluginLibrary.Models
 {
@@ -162,12 +161,12 @@ namespace IxroVo.SharePluginLibrary.Models
             var item = (UploadFileModel)sender;
             // Only a 完成 result is counted and moves the group on; a file ending in another state
             // triggers neither the next upload nor group completion.
-            if (item.State == IxroVo.CoreLibrary.PublicLib.TransferCodeState.完成)
+            if (item.State == TransferCodeState.完成)
             {
                 UploadedCount = UploadedCount + 1;
                 // Every file in an end state means the group is done; e.g. 3 files with 2 完成 and 1
                 // 上传失败 finish with UploadedCount 2 when the last event is a 完成.
-                if (this.UploadFileList.All(t => t.State == CoreLibrary.PublicLib.TransferCodeState.文件不存在 || t.State == CoreLibrary.PublicLib.TransferCodeState.上传失败 || t.State == CoreLibrary.PublicLib.TransferCodeState.转码失败 || t.State == CoreLibrary.PublicLib.TransferCodeState.完成))
+                if (this.UploadFileList.All(t => t.State == TransferCodeState.文件不存在 || t.State == TransferCodeState.上传失败 || t.State == TransferCodeState.转码失败 || t.State == TransferCodeState.完成))
                 {
                     UploadGroupStatus = UploadGroupStatus.上传完成;
                     OnGroupUploadComplated();
@@ -201,7 +200,7 @@ namespace IxroVo.SharePluginLibrary.Models
         {
             // Picks the first file in list order that is 等待 or 暂停中; if none is left, nothing
             // starts and the status is unchanged.
-            UploadFileModel model = this.UploadFileList.FirstOrDefault(t => t.State == CoreLibrary.PublicLib.TransferCodeState.等待 || t.State == CoreLibrary.PublicLib.TransferCodeState.暂停中);
+            UploadFileModel model = this.UploadFileList.FirstOrDefault(t => t.State == TransferCodeState.等待 || t.State == TransferCodeState.暂停中);
             if (model != null)
             {
                 UploadGroupStatus = UploadGroupStatus.正在上传;

@@ -2,11 +2,9 @@ using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.CustomControlLibrary;
 using IxroVo.SharePluginLibrary.Models;
 using IxroVo.SharePluginLibrary.Views;
-using IxroVo.SharePluginLibrary.Views.Media;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Expression.Drawing;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +21,7 @@ using System.Threading.Tasks;
 using System.Threading;
 using IxroVo.CoreLibrary.CacheLib;
 using System.ComponentModel;
+using FileType = IxroVo.CoreLibrary.Models.E_Courseware_FileType;
 namespace IxroVo.SharePluginLibrary.ViewModels
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.Models;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.CoreLibrary.Service;
 using IxroVo.CustomControlLibrary;
 using IxroVo.SharePluginLibrary.Models;
 using IxroVo.SharePluginLibrary.Views;

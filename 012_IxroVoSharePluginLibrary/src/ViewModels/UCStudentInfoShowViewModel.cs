@@ -321,7 +321,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                 // format, not the "yyyy-MM-dd" form used when adding a check-in.
                                 // The server must accept that format.
                                 dictionary.Add("signDate", currentDate.ToString());
-                                object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.CancelSign, null, dictionary, APIMethod.GetStudentSituationList);
+                                object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.CancelSign, (string)null, dictionary, APIMethod.GetStudentSituationList);
                                 if (result != null && bool.Parse(result.ToString()))
                                 {
                                     model.IsSignIn = false;
@@ -430,7 +430,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                 Dictionary<string, string> dictionary = new Dictionary<string, string>();
                                 dictionary.Add("studentId", model.StudentId);
                                 dictionary.Add("signDate", currentDate.ToString());
-                                object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.CancelSign, null, dictionary, APIMethod.GetStudentSituationList);
+                                object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.CancelSign, (string)null, dictionary, APIMethod.GetStudentSituationList);
                                 if (result != null && bool.Parse(result.ToString()))
                                 {
                                     model.IsSignOut = false;
@@ -725,7 +725,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                             MainAppraiseItemModel appraiseItemModel = btnDelete.DataContext as MainAppraiseItemModel;
                             Dictionary<string, string> dictionary = new Dictionary<string, string>();
                             dictionary.Add("appraiseId", appraiseItemModel.AppraiseId);
-                            object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelAppraise, null, dictionary, APIMethod.GetStudentSituationList);
+                            object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelAppraise, (string)null, dictionary, APIMethod.GetStudentSituationList);
                             if (result != null && bool.Parse(result.ToString()))
                             {
                                 studentInfoModel.AppraiseList.Remove(appraiseItemModel);
@@ -768,7 +768,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         MainAppraiseItemModel appraiseItemModel = (MainAppraiseItemModel)x;
                         Dictionary<string, string> dictionary = new Dictionary<string, string>();
                         dictionary.Add("itemId", appraiseItemModel.ItemId);
-                        object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelCustomAppraiseItem, null, dictionary, APIMethod.GetAppraiseList);
+                        object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelCustomAppraiseItem, (string)null, dictionary, APIMethod.GetAppraiseList);
                         if (result != null && bool.Parse(result.ToString()))
                         {
                             // Custom items are assumed to live in the one type whose IsFixed is
@@ -963,7 +963,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                             // id. A row without a duty throws here and the error goes to the
                             // catch.
                             dictionary.Add("studentDutyId", model.Duty.DutyId);
-                            object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelDuty, null, dictionary, APIMethod.GetStudentSituationList);
+                            object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelDuty, (string)null, dictionary, APIMethod.GetStudentSituationList);
                             if (result != null && bool.Parse(result.ToString()))
                             {
                                 model.IsDuty = false;

@@ -1,4 +1,3 @@
-using IxroVo.Commons;
 using IxroVo.SharePluginLibrary.Models;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows;

@@ -1,6 +1,4 @@
 using System.Windows;
-using IxroVo.Commons;
-using IxroVo.MediaLibrary;
 using IxroVo.SharePluginLibrary.Models;
 using IxroVo.SharePluginLibrary.ViewModels;
 

@@ -1,7 +1,4 @@
-using IxroVo.Commons;
 using IxroVo.CustomControlLibrary;
-using IxroVo.MediaLibrary;
-using IxroVo.SharePluginLibrary.Messages;
 using IxroVo.SharePluginLibrary.Models;
 using IxroVo.SharePluginLibrary.ViewModels;
 using System;

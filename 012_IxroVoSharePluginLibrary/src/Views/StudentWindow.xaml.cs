@@ -1,4 +1,3 @@
-using IxroVo.Commons;
 using IxroVo.SharePluginLibrary.Models;
 using IxroVo.SharePluginLibrary.ViewModels;
 using System.Windows;

@@ -1,4 +1,3 @@
-using IxroVo.SharePluginLibrary.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

@@ -165,6 +165,15 @@ namespace IxroVo.CoreLibrary.CoreBase
        public static string UpdateTeachPlan = "/api/Courseware/UpdateTeachPlan";
        public static string AddCourseRecord = "/api/Courseware/AddCourseRecord";
        public static string GetCoursewareInfo = "/api/Courseware/GetCoursewareInfo";
+       public static string GetCourseRecord = "/api/Courseware/GetCourseRecord";
+       public static string AddCourseware = "/api/Courseware/AddCourseware";
+       public static string UpdateCourseware = "/api/Courseware/UpdateCourseware";
+       public static string GetCoursewareSubjectList = "/api/Courseware/GetCoursewareSubjectList";
+       public static string GetCoursewareGradeList = "/api/Courseware/GetCoursewareGradeList";
+       public static string GetSeriesCoursewareList = "/api/Courseware/GetSeriesCoursewareList";
+       public static string GetSchoolCoursewareList = "/api/Courseware/GetSchoolCoursewareList";
+       public static string GetPersonalCoursewareList = "/api/Courseware/GetPersonalCoursewareList";
+       public static string GetGrowingCourseware = "/api/Courseware/GetGrowingCourseware";
 
         /// <summary>
         /// 教案
@@ -190,6 +199,12 @@ namespace IxroVo.CoreLibrary.CoreBase
        /// </summary>
        public static string UpdateActivityTime = "/api/TeachPlan/UpdateActivityTime";
        public static string DelActivity = "/api/TeachPlan/DelActivity";
+       /// <summary>
+       /// A class activity is added and deleted through AddActivity and DelActivity, so it is read
+       /// from the same controller.
+       /// </summary>
+       public static string GetClassActivity = "/api/TeachPlan/GetClassActivity";
+       public static string GetClassActivityList = "/api/TeachPlan/GetClassActivityList";
        public static string AddTeachNote = "/api/TeachPlan/AddTeachNote";
        public static string UpdateTeachNote = "/api/TeachPlan/UpdateTeachNote";
        public static string DelTeachNote = "/api/TeachPlan/DelTeachNote";
@@ -228,6 +243,11 @@ namespace IxroVo.CoreLibrary.CoreBase
        public static string GetClassStatisticsByTeacher = "/api/ClassAlbum/GetClassStatisticsByTeacher";
        public static string GetRecordTypeList = "/api/ClassAlbum/GetRecordTypeList";
        public static string GetClassPhotoAndVideoList = "/api/ClassAlbum/GetClassPhotoAndVideoList";
+       public static string GetClassAlbumList = "/api/ClassAlbum/GetClassAlbumList";
+       public static string GetPhotoListByAlbum = "/api/ClassAlbum/GetPhotoListByAlbum";
+       public static string GetPhotoListByClass = "/api/ClassAlbum/GetPhotoListByClass";
+       public static string GetVideoListByAlbum = "/api/ClassAlbum/GetVideoListByAlbum";
+       public static string GetVideoListByClass = "/api/ClassAlbum/GetVideoListByClass";
 
 
 
@@ -272,6 +292,12 @@ namespace IxroVo.CoreLibrary.CoreBase
         public static string SignOutStudent = "/api/Student/SignOutStudent";
         public static string BatchSignOut = "/api/Student/BatchSignOut";
         public static string DelStudentSignOut = "/api/Student/DelStudentSignOut";
+        /// <summary>
+        /// SignStudent records a sign-in or sign-out by its time, and CancelSign removes the day's
+        /// sign of a student.
+        /// </summary>
+        public static string SignStudent = "/api/Student/SignStudent";
+        public static string CancelSign = "/api/Student/CancelSign";
         public static string AssignStudentDuty = "/api/Student/AssignStudentDuty";
         /// <summary>
         /// Duty items are assigned, read and deleted through separate actions.

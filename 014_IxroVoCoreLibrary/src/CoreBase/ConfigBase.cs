@@ -55,6 +55,24 @@ namespace IxroVo.CoreLibrary.CoreBase
 		/// 网络文件缓存的目录
 		/// </summary>
 		public static string AppCacheDirectory = string.Format(@"{0}\{1}\AppCache\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PlatName);
+		/// <summary>
+		/// 拍照、录像的保存目录
+		/// </summary>
+		public static string CaptureDirectory = string.Format(@"{0}\{1}\Capture\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PlatName);
+		/// <summary>
+		/// 涂鸦板图片的保存目录
+		/// GraffitiboardDirectory\accounts\_
+		/// </summary>
+		public static string GraffitiboardDirectory = string.Format(@"{0}\{1}\Graffitiboard\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PlatName);
+		/// <summary>
+		/// 离线课件的目录
+		/// OfflineCoursewareDirectory\系列Id\CacheData\课件Id.data
+		/// </summary>
+		public static string OfflineCoursewareDirectory = string.Format(@"{0}\{1}\OfflineCourseware\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PlatName);
+		/// <summary>
+		/// 列表每页加载的条数
+		/// </summary>
+		public static int OnePageCount = 20;
 		#endregion
 
 		#region 教师通用资源拖放的文件过滤格式
@@ -250,6 +268,17 @@ namespace IxroVo.CoreLibrary.CoreBase
 		/// 软件配置信息
 		/// </summary>
 		public static SoftInfoModel SoftConfigInfo;
+		/// <summary>
+		/// 文件服务器地址（不带结尾的/），文件网址去掉它即为文件的相对路径
+		/// </summary>
+		public static string FileServerAddress
+		{
+			get { return SoftConfigInfo.BaseUrl.TrimEnd('/'); }
+		}
+		/// <summary>
+		/// 局域网中转服务器的地址（ip:端口），未找到时为空
+		/// </summary>
+		public static string UDPServerAddress = string.Empty;
 		#endregion
 
 
@@ -346,6 +375,18 @@ namespace IxroVo.CoreLibrary.CoreBase
 		/// vlc类库的目录
 		/// </summary>
 		public static DirectoryInfo VlcLibDirectory;
+		/// <summary>
+		/// 教师Id
+		/// </summary>
+		public static string TeacherId = string.Empty;
+		/// <summary>
+		/// 当前班级
+		/// </summary>
+		public static TeacherClassModel CurrentClass;
+		/// <summary>
+		/// 当前学期
+		/// </summary>
+		public static SemesterModel CurrentSemester;
 		#endregion
 
 		#region 作者书积木的命令执行

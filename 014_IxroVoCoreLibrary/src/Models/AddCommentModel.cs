@@ -44,5 +44,20 @@ namespace IxroVo.CoreLibrary.Models
         /// 回复人用户名
         /// </summary>
         public string ReplyUserName { get; set; }
+
+        /// <summary>
+        /// 是否教师评论（1是）
+        /// </summary>
+        public int IsTeacher { get; set; }
+
+        /// <summary>
+        /// 学生ID
+        /// </summary>
+        public string StudentId { get; set; }
+
+        /// <summary>
+        /// 评论对象的动态类型
+        /// </summary>
+        public E_Dynamic_Type DynamicType { get; set; }
     }
 }

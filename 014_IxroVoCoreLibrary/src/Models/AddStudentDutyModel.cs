@@ -32,5 +32,15 @@ namespace IxroVo.CoreLibrary.Models
         /// 时间（yyyy-MM-dd HH:mm）
         /// </summary>
         public DateTime AddDate { get; set; }
+
+        /// <summary>
+        /// 学生积分项ID（单个学生时）
+        /// </summary>
+        public string StudentDutyId { get; set; }
+
+        /// <summary>
+        /// 学生ID（单个学生时）
+        /// </summary>
+        public string StudentId { get; set; }
     }
 }

@@ -8,6 +8,10 @@ namespace IxroVo.CoreLibrary.Models
        Flash=0,
        图片=1,
        视频=2,
-       音乐=3
+       音乐=3,
+       Animation=Flash,
+       Image=图片,
+       Video=视频,
+       Audio=音乐
    }
 }

@@ -82,7 +82,15 @@ namespace IxroVo.CoreLibrary.Models
         /// <summary>
         /// 教学反思
         /// </summary>
-        教学反思 = 17
+        教学反思 = 17,
+        /// <summary>
+        /// 学生签到（推送）
+        /// </summary>
+        BySignInForStudent = 签到,
+        /// <summary>
+        /// 荣誉榜
+        /// </summary>
+        HONORROLE = 18
 
     }
 }

@@ -11,6 +11,9 @@ namespace IxroVo.CoreLibrary.Models
         /// </summary>
         加油 = 1,
         良好 = 2,
-        很棒 = 3
+        很棒 = 3,
+        Low = 加油,
+        High = 良好,
+        Highest = 很棒
     }
 }

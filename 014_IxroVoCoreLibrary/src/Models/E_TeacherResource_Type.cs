@@ -12,7 +12,10 @@ namespace IxroVo.CoreLibrary.Models
        音乐=3,
        Flash=4,
        软件=5,
-       其他=6
+       其他=6,
+       音频=音乐,
+       动画=Flash,
+       其它=其他
     
     }
 }

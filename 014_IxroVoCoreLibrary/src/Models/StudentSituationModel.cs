@@ -72,6 +72,11 @@ namespace IxroVo.CoreLibrary.Models
         public List<LevelModel> LevelList { get; set; }
 
         /// <summary>
+        /// 当日获得的表扬
+        /// </summary>
+        public List<AppraiseItemModel> AppraiseList { get; set; }
+
+        /// <summary>
         /// 该学生当日获得“优”的数量
         /// </summary>
         public int HighestCount { get; set; } = 0;

@@ -253,6 +253,21 @@ namespace IxroVo.CoreLibrary.PublicLib
             }
         }
         /// <summary>
+        /// 通过局域网中转服务器保存上传记录：记录和它的文件清单发给中转服务器（ConfigBase.UDPServerAddress），
+        /// 由中转服务器处理文件（视频带FileId以便转码）后再把记录提交到apiWebSite的apiMethod
+        /// </summary>
+        /// <param name="apiWebSite">记录最终提交的数据通讯站点</param>
+        /// <param name="apiMethod">通讯方法，如"/api/Login/Login"</param>
+        /// <param name="jsonData">记录数据</param>
+        /// <param name="files">文件清单：服务器文件路径，视频为FileId，其他为空</param>
+        /// <param name="deleteCaches">需要删除缓存的通讯方法</param>
+        /// <returns>中转服务器返回的数据（是否已接收）。如果访问失败，则返回null</returns>
+        public static object PostUploadRecord(string apiWebSite, string apiMethod, string jsonData, Dictionary<string, string> files, params string[] deleteCaches)
+        {
+            string record = new { ApiWebSite = apiWebSite, ApiMethod = apiMethod, JsonData = jsonData, FileList = files }.ToJson();
+            return Post("http://" + ConfigBase.UDPServerAddress, apiMethod, record, null, deleteCaches);
+        }
+        /// <summary>
         /// 通过API进行Post方式访问
         /// </summary>
         /// <param name="apiWebSite">数据通讯站点</param>

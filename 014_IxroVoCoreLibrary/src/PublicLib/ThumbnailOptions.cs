@@ -33,6 +33,26 @@ namespace IxroVo.CoreLibrary.PublicLib
         /// 快速检索缩微图.
         /// </summary>
         InCacheOnly = 0x10,
+        /// <summary>
+        /// 裁剪为正方形，填满要求的大小
+        /// </summary>
+        ResizeToFill = 0x20,
+        /// <summary>
+        /// 在后台提取图标
+        /// </summary>
+        BackgroundParse = 0x80,
+        /// <summary>
+        /// 小于要求大小时放大
+        /// </summary>
+        ScaleUp = 0x100,
+        /// <summary>
+        /// 图片文件直接使用图片本身（不经过系统缩略图）
+        /// </summary>
+        UsePhoto = 0x200,
+        /// <summary>
+        /// 与UsePhoto一起使用：图片按要求的宽度解码
+        /// </summary>
+        ResizeThumbnail = 0x400,
 
     }
 }

@@ -1,5 +1,4 @@
 using IxroVo.CoreLibrary.CoreBase;
-using IxroVo.CoreLibrary.HandleEvent;
 using IxroVo.CoreLibrary.Models;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.CustomControlLibrary;
@@ -129,7 +128,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels.MainPageViewModel
                             // The cancel request sends only the duty record id. A student with no
                             // Duty would fail here and end in the catch below.
                             dic.Add("studentDutyId", info.Duty.DutyId);
-                            object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelDuty, null, dic, APIMethod.GetStudentSituationList);
+                            object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelDuty, (string)null, dic, APIMethod.GetStudentSituationList);
                             // bool.Parse throws on any reply other than "True" or "False"
                             // (case-insensitive). The exception falls to the catch, which shows
                             // the same failure message.

@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using IxroVo.CoreLibrary.CoreBase;
+using IxroVo.CoreLibrary.Models;
+using IxroVo.SharePluginLibrary;
+using IxroVo.SharePluginLibrary.FileHandler;
+using IxroVo.SharePluginLibrary.Models;
+using Xunit;
+
+namespace ClassPlat.Tests
+{
+    public class FileSplitTests
+    {
+        [Fact]
+        public void Pieces_AreFullExceptTheLast_AndNullPastTheEnd()
+        {
+            string path = Path.GetTempFileName();
+            byte[] data = Enumerable.Range(0, 2500).Select(i => (byte)(i % 251)).ToArray();
+            File.WriteAllBytes(path, data);
+            try
+            {
+                FileSplit split = new FileSplit(path) { PieceSize = 1024 };
+
+                Assert.Equal(3, split.PieceCount);
+                Assert.Equal(data.Skip(1024).Take(1024), split.GetPiece(1));
+                Assert.Equal(data.Skip(2048), split.GetPiece(2));
+                Assert.Null(split.GetPiece(3));
+                Assert.Equal(data.Skip(2000), split.GetPieceByOffset(2000));
+                Assert.Null(split.GetPieceByOffset(2500));
+                split.PieceSize = 500;
+                Assert.Equal(5, split.PieceCount);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+
+    public class UploadTaskModelTests
+    {
+        private static string Ok(long startOffset)
+        {
+            return "{\"ResponseStatus\":1,\"Data\":{\"StartOffset\":" + startOffset + "}}";
+        }
+
+        // The file bytes of a multipart body: between the part's headers and the closing boundary.
+        private static string Piece(string body)
+        {
+            int start = body.IndexOf("\r\n\r\n") + 4;
+            return body.Substring(start, body.LastIndexOf("\r\n--") - start);
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void Upload_SendsEachPieceFromTheOffsetTheServerReports_ResumesAfterAFailure_AndMarksTheLast()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            File.WriteAllText(path, new string('Q', 102400) + new string('W', 102400) + new string('Z', 45200));
+            using (var server = new TestServer())
+            using (new TempCache())
+            {
+                ConfigBase.SoftConfigInfo = new SoftInfoModel { FileUrl = server.Address };
+                server.Enqueue(Ok(51200));
+                server.Enqueue("{\"ResponseStatus\":0}");
+                UploadTaskModel task = new UploadTaskModel(path, "/ChildPlat/Album/a.bin", false, "f1");
+                bool completed = false;
+                task.FileUploadComplated += (sender, e) => completed = true;
+
+                task.Upload();
+                WaitFor(() => task.UploadStatus == TransferCodeState.上传失败);
+                Assert.False(completed);
+                server.Enqueue(Ok(153600));
+                server.Enqueue(Ok(250000));
+                task.Upload();
+                WaitFor(() => completed);
+
+                Assert.Equal(TransferCodeState.完成, task.UploadStatus);
+                string[] queries = server.RequestUrls.Select(u => u.Substring(u.IndexOf('?') + 1)).ToArray();
+                Assert.Equal(new[]
+                {
+                    "offset=0&isLast=False&relativeServerName=%2fChildPlat%2fAlbum%2fa.bin",
+                    "offset=51200&isLast=False&relativeServerName=%2fChildPlat%2fAlbum%2fa.bin",
+                    "offset=51200&isLast=False&relativeServerName=%2fChildPlat%2fAlbum%2fa.bin",
+                    "offset=153600&isLast=True&relativeServerName=%2fChildPlat%2fAlbum%2fa.bin"
+                }, queries);
+                Assert.Equal(new string('Q', 102400), Piece(server.RequestBodies[0]));
+                Assert.Equal(new string('Q', 51200) + new string('W', 51200), Piece(server.RequestBodies[2]));
+                Assert.Equal(new string('W', 51200) + new string('Z', 45200), Piece(server.RequestBodies[3]));
+                Assert.Contains("filename=\"a.bin\"", server.RequestBodies[3]);
+            }
+            File.Delete(path);
+        }
+    }
+}
