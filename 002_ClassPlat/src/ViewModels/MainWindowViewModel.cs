@@ -60,7 +60,7 @@ namespace ClassPlat.ViewModels
         //系统设置
         private SysConfigWindow sysConfigWindow;
         //涂鸦板窗口
-        private GraffitiboardWindow graffitiboardWindow;
+        private IxroVo.GraffitiboardPlugin.Views.GraffitiboardWindow graffitiboardWindow;
         //班级进度条
         private IxroVoProgressBar ixrovoProgressBar;
         //班级列表
@@ -838,7 +838,7 @@ namespace ClassPlat.ViewModels
                     case "Graffitiboard":
                         if(graffitiboardWindow == null)
                         {
-                            graffitiboardWindow = new GraffitiboardWindow();
+                            graffitiboardWindow = new IxroVo.GraffitiboardPlugin.Views.GraffitiboardWindow();
                             graffitiboardWindow.Owner = mainWindow;
                         }
                         graffitiboardWindow.Show();

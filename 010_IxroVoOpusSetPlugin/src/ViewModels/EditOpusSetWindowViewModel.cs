@@ -532,7 +532,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                                 StartTime = item.StartTime,
                                 TimePeriod = item.TimePeriod,
                                 TypeName = item.TypeName,
-                                ActivityList = (teachWeekInfo.ActivityList != null && teachWeekInfo.ActivityList.Count > 0) ? teachWeekInfo.ActivityList.Where(p => p.TypeId == item.Id && (p.IsWholeWeek || (!p.IsWholeWeek && p.ActivityDate.Date == dayModel.Date))).Select(p => new ActivityModel
+                                ActivityList = (teachWeekInfo.ActivityList != null && teachWeekInfo.ActivityList.Count > 0) ? teachWeekInfo.ActivityList.Where(p => p.TypeId == item.Id && (p.IsWholeWeek || (!p.IsWholeWeek && p.ActivityDate.Date == dayModel.Date))).Select(p => new IxroVo.OpusSetPlugin.Models.ActivityModel
                                 {
                                     ActivityDate = (p.IsWholeWeek ? SelectedDay.Date : p.ActivityDate),
                                     ActivityName = p.ActivityName,
@@ -563,7 +563,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
             {
                 return new RelayCommand<object>(x =>
                 {
-                    ActivityModel activityModel = (ActivityModel)x;
+                    IxroVo.OpusSetPlugin.Models.ActivityModel activityModel = (IxroVo.OpusSetPlugin.Models.ActivityModel)x;
                     // Selecting an activity clears every other entry in both time periods, so at
                     // most one activity stays selected. Deselecting it unlinks the activity by
                     // writing an empty ActivityId.
@@ -828,7 +828,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                                 StartTime = item.StartTime,
                                 TimePeriod = item.TimePeriod,
                                 TypeName = item.TypeName,
-                                ActivityList = (teachWeekInfoModel.ActivityList != null && teachWeekInfoModel.ActivityList.Count > 0) ? teachWeekInfoModel.ActivityList.Where(p => p.TypeId == item.Id && (p.IsWholeWeek || (!p.IsWholeWeek && p.ActivityDate.Date == SelectedDay.Date))).Select(p => new ActivityModel
+                                ActivityList = (teachWeekInfoModel.ActivityList != null && teachWeekInfoModel.ActivityList.Count > 0) ? teachWeekInfoModel.ActivityList.Where(p => p.TypeId == item.Id && (p.IsWholeWeek || (!p.IsWholeWeek && p.ActivityDate.Date == SelectedDay.Date))).Select(p => new IxroVo.OpusSetPlugin.Models.ActivityModel
                                 {
                                     ActivityDate = (p.IsWholeWeek ? SelectedDay.Date : p.ActivityDate),
                                     ActivityName = p.ActivityName,
