@@ -222,15 +222,13 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
             {
                 return new RelayCommand<object>(x => 
                 {
-                    // The first Loaded event only stores the control. Every later Loaded event
-                    // reloads the type list and the first page of the first type.
-                    if (ucCartoonLib != null)
-                    {
-                        LoadCartoonTypes();
-                    }
-                    else
+                    // The first Loaded event, when the tab is first shown, stores the control and
+                    // loads the type list and the first page of the first type. Later Loaded
+                    // events (switching back to the tab) keep the list as it is.
+                    if (ucCartoonLib == null)
                     {
                         ucCartoonLib = (UCCartoonLib)x;
+                        LoadCartoonTypes();
                     }
                 });
             }
@@ -756,6 +754,9 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                         if (cartoonTypes.Count > 0)
                         {
                             SelectedCartoonType = cartoonTypes[0];
+                            // Later pages follow the preselected type, as after SelectTypeCommand.
+                            searchByType = true;
+                            currentTypeId = cartoonTypes[0].Id;
                         }
                     }
 
@@ -820,6 +821,9 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                         if (cartoonTypes.Count > 0)
                         {
                             SelectedCartoonType = cartoonTypes[0];
+                            // Later pages follow the preselected type, as after SelectTypeCommand.
+                            searchByType = true;
+                            currentTypeId = cartoonTypes[0].Id;
                         }
                     }
 

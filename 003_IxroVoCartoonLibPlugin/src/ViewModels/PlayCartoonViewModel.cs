@@ -430,7 +430,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                     }
                     else
                     {
-                        IxroVoMessageBox.Show(App.Current.Resources["LoadDataFail"].ToString());
+                        IxroVoMessageBox.Show(Application.Current.Resources["LoadDataFail"].ToString());
                     }
 
                     //隐藏进度

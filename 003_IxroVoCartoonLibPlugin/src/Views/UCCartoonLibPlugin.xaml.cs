@@ -1,3 +1,4 @@
+using IxroVo.CartoonLibPlugin.ViewModels;
 using IxroVo.SharePluginLibrary;
 using System.Windows.Controls;
 
@@ -8,10 +9,17 @@ namespace IxroVo.CartoonLibPlugin.Views
     /// </summary>
     public partial class UCCartoonLibPlugin : UserControl
     {
+        /// <summary>
+        /// Shared by the two tabs, UCHotCartoon and UCCartoonLib, which inherit it as DataContext.
+        /// </summary>
+        CartoonLibViewModel vm = new CartoonLibViewModel();
+
         public UCCartoonLibPlugin()
         {
             // tabControl and ixrovoProgressBar exist only after this call loads the XAML.
             InitializeComponent();
+
+            this.DataContext = vm;
         }
     }
 }

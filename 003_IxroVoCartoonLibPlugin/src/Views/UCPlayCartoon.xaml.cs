@@ -47,10 +47,10 @@ namespace IxroVo.CartoonLibPlugin.Views
         {
             // Set first because the loaded command and LoadCartoonInfo read the series id.
             vm.CurrentCartoonSeries = iCartoonSeriesModel;
-            // A series always starts on the first list item and ignores the passed movie; First
-            // throws on an empty list. Because the view is not yet loaded, the setter does not
-            // play here.
-            vm.CurrentMovieModel = !iCartoonSeriesModel.IsSingle ? iMovieList.First() : iCartoonMovieModel;
+            // A series starts on the picked episode, or on the first list item when none was
+            // picked (Play button); First throws on an empty list. Because the view is not yet
+            // loaded, the setter does not play here.
+            vm.CurrentMovieModel = !iCartoonSeriesModel.IsSingle ? (iCartoonMovieModel ?? iMovieList.First()) : iCartoonMovieModel;
             vm.CurrentMovieList = iMovieList;
         }
 

@@ -396,7 +396,7 @@ namespace IxroVo.ClassActivityPlugin.ViewModels
             Dictionary<string, string> pars = new Dictionary<string, string>();
             pars.Add("activityId", iActivityModel.Id);
             pars.Add("teacherId", ConfigBase.TeacherId);
-            object jsonResult = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelActivity, null, pars, APIMethod.GetClassActivityList);
+            object jsonResult = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelActivity, (string)null, pars, APIMethod.GetClassActivityList);
             // On success the item is removed from its day group; an emptied group stays in the
             // list.
             if (jsonResult != null && bool.Parse(jsonResult.ToString()))

@@ -12,11 +12,14 @@ namespace IxroVo.ClassActivityPlugin.Views
     /// </summary>
     public partial class UCClassActivity : System.Windows.Controls.UserControl
     {
-        
+        ClassActivityViewModel vm = new ClassActivityViewModel();
+
         public UCClassActivity()
         {
             // Builds the XAML tree; ixrovoProgressBar stays null until this call returns.
             InitializeComponent();
+
+            this.DataContext = vm;
         }
 
 
