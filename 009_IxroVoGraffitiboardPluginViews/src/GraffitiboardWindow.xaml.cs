@@ -16,6 +16,8 @@ using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
+// 015 has a PenMode for its DesignerCanvas too; this board's pages take their own.
+using PenMode = IxroVo.GraffitiboardPlugin.Controls.PenMode;
 
 namespace IxroVo.GraffitiboardPlugin.Views
 {
@@ -364,7 +366,7 @@ namespace IxroVo.GraffitiboardPlugin.Views
             foreach (var item in this.gridContainer.Children)
             {
                 MultiTouchCanvas child = item as MultiTouchCanvas;
-                child.EditingMode = InkCanvasEditingMode.None;
+                child.EditingMode = InkCanvasEditingMode.Select;
             }
         }
 

@@ -1,5 +1,4 @@
 using IxroVo.CustomControlLibrary;
-using IxroVo.CustomControlLibrary.ShowMessage;
 using IxroVo.ResourceCenterPlugin.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

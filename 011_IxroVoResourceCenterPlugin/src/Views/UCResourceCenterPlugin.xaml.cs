@@ -4,7 +4,6 @@ using IxroVo.SharePluginLibrary.Models;
 using IxroVo.SharePluginLibrary;
 using IxroVo.CustomControlLibrary;
 using IxroVo.ResourceCenterPlugin.ViewModels;
-using IxroVo.SharePluginLibrary.MyMessageBox;
 using GalaSoft.MvvmLight.Command;
 
 namespace IxroVo.ResourceCenterPlugin.Views
@@ -14,11 +13,14 @@ namespace IxroVo.ResourceCenterPlugin.Views
     /// </summary>
     public partial class UCResourceCenterPlugin : UserControl
     {
+        private ResourceCenterViewModel vm = new ResourceCenterViewModel();
+
         public UCResourceCenterPlugin()
         {
             // The progress bar shares the tab control's grid cell and, being declared later, draws
             // on top of it.
             InitializeComponent();
+            DataContext = vm;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using IxroVo.SharePluginLibrary.Models;
-using IxroVo.SharePluginLibrary.MyMessageBox;
 
 namespace IxroVo.ResourceCenterPlugin.Views
 {

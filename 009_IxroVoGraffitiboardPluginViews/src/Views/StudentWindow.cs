@@ -1,0 +1,61 @@
+using IxroVo.SharePluginLibrary.Models;
+using IxroVo.SharePluginLibrary.ViewModels;
+using System;
+using System.Windows.Threading;
+
+namespace IxroVo.GraffitiboardPlugin.Views
+{
+    /// <summary>
+    /// The shared library's student panel opened from the board: StudentViewModel lists the
+    /// class's pupils, and the board is told each pupil the teacher picks or the roll call stops at.
+    /// </summary>
+    public class StudentWindow : IxroVo.SharePluginLibrary.Views.StudentWindow
+    {
+        private readonly StudentViewModel vm = new StudentViewModel();
+        private readonly DispatcherTimer pickTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(800) };
+
+        /// <summary>
+        /// Raised once SelectedStudent has stayed the same for a moment, so a roll call that runs
+        /// through the list gives only the pupil it stops at.
+        /// </summary>
+        public event EventHandler SelectedChanged;
+
+        public StudentWindow()
+        {
+            // The panel marks praised pupils in a class record; the board has none, so the marks
+            // go into one that nothing saves.
+            vm.CurrentAttendRecord = new ClassRecordModel();
+            DataContext = vm;
+            vm.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "SelectStudentInfo")
+                {
+                    pickTimer.Stop();
+                    pickTimer.Start();
+                }
+            };
+            pickTimer.Tick += (s, e) =>
+            {
+                pickTimer.Stop();
+                if (SelectedChanged != null)
+                {
+                    SelectedChanged(this, EventArgs.Empty);
+                }
+            };
+            // The panel blurs its owner while it is open; the board also closes it directly.
+            Closed += (s, e) =>
+            {
+                pickTimer.Stop();
+                if (Owner != null)
+                {
+                    Owner.Effect = null;
+                }
+            };
+        }
+
+        public StudentInfoModel SelectedStudent
+        {
+            get { return vm.SelectStudentInfo; }
+        }
+    }
+}
