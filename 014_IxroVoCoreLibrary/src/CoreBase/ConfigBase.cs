@@ -47,6 +47,10 @@ namespace IxroVo.CoreLibrary.CoreBase
 		/// </summary>
 		public static string DrawbookPageDirectory = string.Format(@"{0}\{1}\DrawbookPage\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PlatName);
 		/// <summary>
+		/// 缓存的根目录（可在系统设置中更改），缓存目录为：CacheRootPath\在成长幼儿园平台\
+		/// </summary>
+		public static string CacheRootPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+		/// <summary>
 		/// 接口数据缓存的目录
 		/// CacheDataDirectory\accounts\_
 		/// </summary>
@@ -376,9 +380,29 @@ namespace IxroVo.CoreLibrary.CoreBase
 		/// </summary>
 		public static DirectoryInfo VlcLibDirectory;
 		/// <summary>
-		/// 教师Id
+		/// 教师Id（即登录用户的UserId）
 		/// </summary>
-		public static string TeacherId = string.Empty;
+		public static string TeacherId
+		{
+			get { return UserId; }
+			set { UserId = value; }
+		}
+		/// <summary>
+		/// 教师姓名（即登录用户的UserName）
+		/// </summary>
+		public static string TeacherName
+		{
+			get { return UserName; }
+			set { UserName = value; }
+		}
+		/// <summary>
+		/// 教师头像（即登录用户的UserPhoto）
+		/// </summary>
+		public static string TeacherPhoto
+		{
+			get { return UserPhoto; }
+			set { UserPhoto = value; }
+		}
 		/// <summary>
 		/// 当前班级
 		/// </summary>
@@ -402,6 +426,25 @@ namespace IxroVo.CoreLibrary.CoreBase
 		/// 可取消的上下文件
 		/// </summary>
 		public static CancellationTokenSource CancellationToken = new CancellationTokenSource();
+		#endregion
+
+		#region 缓存目录
+		/// <summary>
+		/// 本次运行的时间
+		/// </summary>
+		public static DateTime CurrentDate;
+
+		/// <summary>
+		/// 按缓存根目录重新设置各缓存目录
+		/// </summary>
+		public static void ResetCacheRootPath()
+		{
+			string cacheDirectory = string.Format(@"{0}\{1}\", CacheRootPath.TrimEnd('\\'), PlatName);
+			DownloadDataDirectory = cacheDirectory + @"DownloadData\";
+			DrawbookPageDirectory = cacheDirectory + @"DrawbookPage\";
+			CacheDataDirectory = cacheDirectory + @"CacheData\";
+			AppCacheDirectory = cacheDirectory + @"AppCache\";
+		}
 		#endregion
 	}
 }
