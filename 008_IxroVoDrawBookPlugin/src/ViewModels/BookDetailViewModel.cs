@@ -122,7 +122,7 @@ namespace IxroVo.DrawBookPlugin.ViewModels
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("teacherId", ConfigBase.TeacherId);
             dic.Add("bookId", selectedDrawBookModel.DrawBookId);
-            object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddDrawbookViewRecord, null, dic, APIMethod.GetLastViewDrawbook);
+            object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddDrawbookViewRecord, null, dic, new string[] { APIMethod.GetLastViewDrawbook });
             if (result != null && bool.Parse(result.ToString()))
             {
                 selectedDrawBookModel.ReaderCount++;

@@ -24,6 +24,10 @@ namespace IxroVo.DrawBookPlugin.Views
         /// </summary>
         private IxroVo.CoreLibrary.Models.ControlledTypes controlType = SharePluginConfig.ControlType;
         /// <summary>
+        /// 画本id (its pages are kept under DrawbookPageDirectory\画本id)
+        /// </summary>
+        private string drawBookId;
+        /// <summary>
         /// Builds the UI and hooks Closed only. No book data is loaded through this constructor.
         /// </summary>
         public ReadDrawBookWindow()
@@ -40,8 +44,9 @@ namespace IxroVo.DrawBookPlugin.Views
         {
             // The controlType field initializer has already run, so it holds the previous value.
             // ReadDrawBookWindow_Closed puts that value back and clears BookControl.
-            SharePluginConfig.ControlType = IxroVo.CoreLibrary.Models.ControlledTypes.Book;
+            SharePluginConfig.ControlType = IxroVo.CoreLibrary.Models.ControlledTypes.BookControl;
             SharePluginConfig.BookControl = this.bookViewer;
+            drawBookId = iDrawBookId;
             LoadBookPhotoList(iDrawBookId);
         }
 
@@ -148,10 +153,14 @@ namespace IxroVo.DrawBookPlugin.Views
         private void LoadImages(List<BookPhotoModel> iList)
         {
             int i = 0;
+            // A server list that differs from the cached one replaces the pages shown from the cache.
+            this.bookViewer.Items.Clear();
             foreach (BookPhotoModel item in iList)
             {
                 IxroVoImage ejImage = new IxroVoImage();
-                ejImage.EJImageUrl = item.BookPhotoUrl;
+                // The page is shown from its file under DrawbookPageDirectory, fetched first when missing.
+                Task.Factory.StartNew(() => DrawBookPageCache.FromUrl(drawBookId, item.Id, item.BookPhotoUrl))
+                    .ContinueWith(t => this.Dispatcher.BeginInvoke(new Action(() => ejImage.EJImageUrl = t.Result)));
                 ejImage.DecodePixelWidth = 1080;
                 ejImage.DefaultImageHeight = 250;
                 ejImage.DefaultImageWidth = 250;

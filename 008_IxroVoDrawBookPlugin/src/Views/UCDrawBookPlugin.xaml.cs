@@ -1,4 +1,3 @@
-using IxroVo.CoreLibrary.AppException;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.CustomControlLibrary;
@@ -13,14 +12,19 @@ namespace IxroVo.DrawBookPlugin.Views
     /// </summary>
     public partial class UCDrawBookPlugin : UserControl
     {
+        /// <summary>
+        /// The view model of the plugin; the tabs' views inherit it as their DataContext.
+        /// </summary>
+        private DrawBookViewModel vm = new DrawBookViewModel();
 
         /// <summary>
-        /// Only loads the XAML. The tabs declared there create the recommendation and school
+        /// Loads the XAML, whose tabs create the recommendation, library, favourite and school
         /// library views.
         /// </summary>
         public UCDrawBookPlugin()
         {
             InitializeComponent();
+            this.DataContext = vm;
         }
     }
 }
