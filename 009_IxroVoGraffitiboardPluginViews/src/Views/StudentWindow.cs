@@ -1,16 +1,19 @@
 using IxroVo.SharePluginLibrary.Models;
 using IxroVo.SharePluginLibrary.ViewModels;
 using System;
+using System.Windows;
 using System.Windows.Threading;
 
 namespace IxroVo.GraffitiboardPlugin.Views
 {
     /// <summary>
-    /// The shared library's student panel opened from the board: StudentViewModel lists the
-    /// class's pupils, and the board is told each pupil the teacher picks or the roll call stops at.
+    /// The board's handle on the shared library's student panel: StudentViewModel lists the
+    /// class's pupils there, and the board is told each pupil the teacher picks or the roll call
+    /// stops at. (A XAML window cannot be derived from in another assembly, so the panel is held.)
     /// </summary>
-    public class StudentWindow : IxroVo.SharePluginLibrary.Views.StudentWindow
+    public class StudentWindow
     {
+        private readonly IxroVo.SharePluginLibrary.Views.StudentWindow window = new IxroVo.SharePluginLibrary.Views.StudentWindow();
         private readonly StudentViewModel vm = new StudentViewModel();
         private readonly DispatcherTimer pickTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(800) };
 
@@ -25,7 +28,7 @@ namespace IxroVo.GraffitiboardPlugin.Views
             // The panel marks praised pupils in a class record; the board has none, so the marks
             // go into one that nothing saves.
             vm.CurrentAttendRecord = new ClassRecordModel();
-            DataContext = vm;
+            window.DataContext = vm;
             vm.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == "SelectStudentInfo")
@@ -43,19 +46,41 @@ namespace IxroVo.GraffitiboardPlugin.Views
                 }
             };
             // The panel blurs its owner while it is open; the board also closes it directly.
-            Closed += (s, e) =>
+            window.Closed += (s, e) =>
             {
                 pickTimer.Stop();
-                if (Owner != null)
+                if (window.Owner != null)
                 {
-                    Owner.Effect = null;
+                    window.Owner.Effect = null;
                 }
             };
+        }
+
+        public event EventHandler Closed
+        {
+            add { window.Closed += value; }
+            remove { window.Closed -= value; }
+        }
+
+        public Window Owner
+        {
+            get { return window.Owner; }
+            set { window.Owner = value; }
         }
 
         public StudentInfoModel SelectedStudent
         {
             get { return vm.SelectStudentInfo; }
+        }
+
+        public void Show()
+        {
+            window.Show();
+        }
+
+        public void Close()
+        {
+            window.Close();
         }
     }
 }
