@@ -370,6 +370,10 @@ namespace IxroVo.DrawBookPlugin.ViewModels
                     drawBookModel.IsScore = item.IsScore == 0 ? false : true;
                     drawBookModel.IsSelf = false;
                     drawBookModel.DrawBookFaceUrl = item.CoverImg;
+
+                    // ShowDrawBookDetailCommand opens an MPP book picked here in its own window.
+                    drawBookModel.IsMpp = item.IsMpp == 0 ? false : true;
+                    drawBookModel.MppCount = item.MppCount;
                 }
             }
         }
