@@ -1,12 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.Models;
+using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.SharePluginLibrary;
 using IxroVo.SharePluginLibrary.FileHandler;
 using IxroVo.SharePluginLibrary.Models;
+using IxroVo.SharePluginLibrary.ViewModels;
 using Xunit;
 
 namespace ClassPlat.Tests
@@ -100,6 +103,59 @@ namespace ClassPlat.Tests
                 Assert.Contains("filename=\"a.bin\"", server.RequestBodies[3]);
             }
             File.Delete(path);
+        }
+    }
+
+    public class FileDownloadTests
+    {
+        [Fact]
+        public void StoppedDownload_SavesItsOffset_AndTheRecordResumesFromIt()
+        {
+            byte[] content = Enumerable.Range(0, 300000).Select(i => (byte)(i % 253)).ToArray();
+            string range = null;
+            HttpListener listener = new HttpListener();
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            listener.Prefixes.Add(address);
+            listener.Start();
+            listener.BeginGetContext(ar =>
+            {
+                HttpListenerContext context = listener.EndGetContext(ar);
+                range = context.Request.Headers["Range"];
+                int from = int.Parse(range.Substring(6).TrimEnd('-'));
+                context.Response.StatusCode = 206;
+                context.Response.ContentLength64 = content.Length - from;
+                context.Response.OutputStream.Write(content, from, content.Length - from);
+                context.Response.Close();
+            }, null);
+            using (TempCache cache = new TempCache())
+            {
+                ConfigBase.DownloadDataDirectory = cache.Root;
+                string path = cache.Root + "song.mp3";
+                Directory.CreateDirectory(cache.Root);
+                File.WriteAllBytes(path, content.Take(120000).Concat(new byte[5000]).ToArray());
+                UCFileDownloadViewModel vm = new UCFileDownloadViewModel();
+                vm.DownloadList.Add(new FileDownload { FileId = "f1", SaveFilePath = path, ServerFilePath = address + "song.mp3", DownloadedSize = 120000 });
+
+                vm.StopDownload();
+                string record = cache.Root + "teacher/f1.data";
+                FileDownload resumed = JsonHelper.ToObject<FileDownload>(File.ReadAllText(record));
+                bool completed = false;
+                resumed.DownloadComplated += (sender, e) => completed = true;
+                resumed.StartDownloadTask();
+                for (int i = 0; i < 100 && !completed; i++)
+                {
+                    Thread.Sleep(50);
+                }
+
+                Assert.True(completed);
+                Assert.Equal("bytes=120000-", range);
+                Assert.Equal(content, File.ReadAllBytes(path));
+                Assert.False(File.Exists(record));
+            }
+            listener.Close();
         }
     }
 }

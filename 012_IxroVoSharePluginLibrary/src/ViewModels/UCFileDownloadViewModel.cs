@@ -118,13 +118,18 @@ namespace IxroVo.SharePluginLibrary.ViewModels
 
         #region 公共方法
         /// <summary>
-        /// 暂停全部下载
+        /// 暂停全部下载: each unfinished download's record is saved with the offset it reached, so
+        /// ReadDownloadRecord resumes it from there.
         /// </summary>
         public void StopDownload()
         {
             foreach (var item in DownloadList)
             {
                 item.StopDownload();
+                if (!item.IsCompleted)
+                {
+                    DataCache.SaveCacheData(ConfigBase.DownloadDataDirectory, item.FileId, JsonHelper.ToJson(item));
+                }
             }
         }
 

@@ -158,7 +158,6 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         {
                             case UploadGroupStatus.正在上传:
                             case UploadGroupStatus.上传失败:
-                            case UploadGroupStatus.保存失败:
                                 foreach (var modelItem in item.UploadFileList)
                                 {
                                     switch (modelItem.State)
@@ -169,12 +168,13 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                         case TransferCodeState.暂停中:
                                         case TransferCodeState.上传失败:
                                         case TransferCodeState.转码失败:
-                                            modelItem.StartTask();
+                                            item.StartGroupUpload(modelItem);
                                             break;
                                     }
                                 }
                                 break;
                             case UploadGroupStatus.上传完成:
+                            case UploadGroupStatus.保存失败:
                                 UploadCompleted(item);
                                 break;
                         }
@@ -359,6 +359,9 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     break;
                 case UploadGroupTypes.涂鸦板:
                     SaveGraffitiboard(iUploadGroupModel);
+                    break;
+                case UploadGroupTypes.作品卡作品集:
+                    SaveWorkbook(iUploadGroupModel);
                     break;
             }
         }
@@ -943,6 +946,53 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         /// Runs when a group finishes uploading. The group is saved first, and then the next
         /// waiting group is started. Both steps happen under the same lock that Upload uses.
         /// </summary>
+        /// <summary>
+        /// 保存作品集
+        /// </summary>
+        /// <param name="iUploadGroupModel"></param>
+        private void SaveWorkbook(UploadGroupModel iUploadGroupModel)
+        {
+            try
+            {
+                AddWorkbookModel model = (AddWorkbookModel)JsonHelper.ToObject<AddWorkbookModel>(iUploadGroupModel.GroupContent);
+                // A new opus set has no BookId yet; an edited one sends its own.
+                string method = string.IsNullOrEmpty(model.BookId) ? APIMethod.AddWorkbook : APIMethod.UpdateWorkbook;
+                Dictionary<string, string> dic = new Dictionary<string, string>();
+                foreach (var item in iUploadGroupModel.UploadFileList)
+                {
+                    dic.Add(item.SavePath + item.SaveName, string.Empty);
+                }
+                object result;
+                if (dic.Count != 0 && !string.IsNullOrWhiteSpace(ConfigBase.UDPServerAddress))
+                {
+                    result = APIHelper.PostUploadRecord(ConfigBase.SoftConfigInfo.ApiUrl, method, JsonHelper.ToJson(model), dic, APIMethod.GetWorkBookList);
+                }
+                else
+                {
+                    result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, method, JsonHelper.ToJson(model), null, APIMethod.GetWorkBookList);
+                }
+                if (result != null)
+                {
+                    iUploadGroupModel.UploadGroupStatus = UploadGroupStatus.已保存;
+                    // The opus set editor waits for this message to close.
+                    ucFileUpload.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        Messenger.Default.Send<UploadGroupTypes>(iUploadGroupModel.UploadGroupType);
+                    }));
+                }
+                else
+                {
+                    iUploadGroupModel.UploadGroupStatus = UploadGroupStatus.保存失败;
+                }
+                DeleteUploadRecord(iUploadGroupModel);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Error(this.GetType(), ex);
+                iUploadGroupModel.UploadGroupStatus = UploadGroupStatus.保存失败;
+            }
+        }
+
         void groupModel_GroupUploadComplated(object sender, EventArgs e)
         {
             lock (o)
