@@ -1,3 +1,4 @@
+using IxroVo.CourseTablePlugin.ViewModels;
 using System.Windows;
 
 namespace IxroVo.CourseTablePlugin.Views
@@ -7,12 +8,15 @@ namespace IxroVo.CourseTablePlugin.Views
     /// </summary>
     public partial class UCCourseTable : System.Windows.Controls.UserControl
     {
+        private CourseTableViewModel vm = new CourseTableViewModel();
+
         /// <summary>
         /// InitializeComponent creates the named elements; use them only after this call.
         /// </summary>
         public UCCourseTable()
         {
             InitializeComponent();
+            DataContext = vm;
         }
     }
 }

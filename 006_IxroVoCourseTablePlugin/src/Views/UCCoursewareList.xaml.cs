@@ -1,4 +1,3 @@
-using IxroVo.SharePluginLibrary.Entity;
 using System.Windows;
 using System.Windows.Controls;
 

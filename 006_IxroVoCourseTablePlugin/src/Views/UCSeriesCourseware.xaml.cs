@@ -1,4 +1,4 @@
-using IxroVo.SharePluginLibrary.Entity;
+using IxroVo.CourseTablePlugin.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -9,12 +9,17 @@ namespace IxroVo.CourseTablePlugin.Views
     /// </summary>
     public partial class UCSeriesCourseware : System.Windows.Controls.UserControl
     {
+        private UCSeriesCoursewareViewModel vm = new UCSeriesCoursewareViewModel();
+
         /// <summary>
         /// UCCoursewareList reads dgSeriesCourseware by name, so renaming it breaks that code.
         /// </summary>
         public UCSeriesCourseware()
         {
             InitializeComponent();
+            DataContext = vm;
+            // The grid's own ScrollViewer raises ScrollChanged, and the view model pages on it.
+            dgSeriesCourseware.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler((s, e) => vm.ScrollChangedCommand.Execute(e.OriginalSource)));
         }
     }
 }
