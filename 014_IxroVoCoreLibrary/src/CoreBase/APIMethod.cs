@@ -174,6 +174,13 @@ namespace IxroVo.CoreLibrary.CoreBase
        public static string GetSchoolCoursewareList = "/api/Courseware/GetSchoolCoursewareList";
        public static string GetPersonalCoursewareList = "/api/Courseware/GetPersonalCoursewareList";
        public static string GetGrowingCourseware = "/api/Courseware/GetGrowingCourseware";
+       /// <summary>
+       /// The filter lists of the courseware lists (status, school series, public growing series)
+       /// come from the same controller as the subject and grade lists.
+       /// </summary>
+       public static string GetCourseStatus = "/api/Courseware/GetCourseStatus";
+       public static string GetSchoolSeries = "/api/Courseware/GetSchoolSeries";
+       public static string GetGrowingPublicSeries = "/api/Courseware/GetGrowingPublicSeries";
 
         /// <summary>
         /// 教案
