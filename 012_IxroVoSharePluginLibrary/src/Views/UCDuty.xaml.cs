@@ -1,4 +1,3 @@
-using IxroVo.SharePluginLibrary.ViewModels.MainPageViewModel;
 using System.Windows.Controls;
 
 namespace IxroVo.SharePluginLibrary.Views
@@ -17,8 +16,10 @@ namespace IxroVo.SharePluginLibrary.Views
 
         public UCDuty()
         {
+            // Inside UCStudentInfoShow this panel binds to the UCStudentInfoShowViewModel it inherits,
+            // which opens it, fills DutyStudentList and DutyItemList and looks up lboxDuty and
+            // cBtnSelectAll; UCDutyViewModel (dpDate, DutyClosed) is for a host that sets it.
             InitializeComponent();
-            this.DataContext = new UCDutyViewModel();
         }
 
         public void OnDutyClosed(bool isRefresh)

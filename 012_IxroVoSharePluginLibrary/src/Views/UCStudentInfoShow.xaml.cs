@@ -20,6 +20,19 @@ namespace IxroVo.SharePluginLibrary.Views
         }
 
         public void ReLoadStudentInfo() {
+            // MainWindowViewModel may call this before Loaded, while the view model has no control
+            // to load into yet: the load then runs once the Loaded command has run.
+            if (!IsLoaded)
+            {
+                RoutedEventHandler handler = null;
+                handler = (sender, e) =>
+                {
+                    Loaded -= handler;
+                    ReLoadStudentInfo();
+                };
+                Loaded += handler;
+                return;
+            }
             #region 调用学生数据加载
             // With no current semester nothing is loaded, and the list keeps whatever it last
             // showed.
