@@ -82,14 +82,16 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                     switch (type)
                     {
                         case "All":
+                            // The "All" view shows the combined list, so pushed items are merged
+                            // into it.
                             if (m.DynamicType == E_Dynamic_Type.DynamicPic && m.ImageList != null && m.ImageList.Count > 0)
                             {
-                                AddPhotoItem(m.ImageList.ToList<PhotoModel>(), selectedClassAlbum.AlbumId);
+                                AddPhotoAndVideoItem(new ReturnDicModel(m.ImageList.ToList<PhotoModel>(), string.Empty, false), null, selectedClassAlbum.AlbumId, false);
                             }
 
                             if (m.VideoList != null && m.VideoList.Count > 0)
                             {
-                                AddVideoItem(m.VideoList.ToList<VideoModel>(), selectedClassAlbum.AlbumId);
+                                AddPhotoAndVideoItem(null, new ReturnDicModel(m.VideoList.ToList<VideoModel>(), string.Empty, false), selectedClassAlbum.AlbumId, false);
                             }
                             break;
                         case "AlbumPhoto":

@@ -1,5 +1,4 @@
 using IxroVo.ClassAlbumPlugin.Models;
-using IxroVo.ClassAlbumPlugin.ViewModels.ViewClass;
 using IxroVo.ClassAlbumPlugin.Views;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.Models;
@@ -75,7 +74,13 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
         public PhotoGroupModel SelectedPhotoGroupModel
         {
             get { return selectedPhotoGroupModel; }
-            set { selectedPhotoGroupModel = value; }
+            set
+            {
+                // Set after the window has made this its DataContext, so the group's bindings
+                // (likes, comment count, the like command's parameter) need the notification.
+                selectedPhotoGroupModel = value;
+                RaisePropertyChanged("SelectedPhotoGroupModel");
+            }
         }
 
         /// <summary>
@@ -249,6 +254,8 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                              else
                              {
                                  IxroVoMessageBox.Show(Application.Current.Resources["DeleteError"].ToString() + "！");
+                                 // A failed delete keeps the item in the viewer.
+                                 return;
                              }
 
                             photoAndVideoList.Remove(currentPhotoAndVideoModel);
@@ -309,12 +316,13 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
 
                         object obj = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddOrDelGood,JsonHelper.ToJson(good),null, new string[] { APIMethod.GetClassAlbumDynamic});
 
-                        // Liked state and count change only when the server returns true.
-                        // Non-boolean text throws, and the exception is logged without a message.
+                        // The server toggles the like; the liked state and count flip only when
+                        // it returns true. Non-boolean text throws, and the exception is logged
+                        // without a message.
                         if (obj != null && bool.Parse(obj.ToString()))
                         {
-                            model.IsPraise = true;
-                            model.PraiseCount += 1;
+                            model.IsPraise = !model.IsPraise;
+                            model.PraiseCount += model.IsPraise ? 1 : -1;
                         }
                     }
                     catch (Exception ex)

@@ -2,7 +2,6 @@ using IxroVo.ClassAlbumPlugin.Models;
 using IxroVo.ClassAlbumPlugin.Views;
 using IxroVo.CoreLibrary.CacheLib;
 using IxroVo.CoreLibrary.CoreBase;
-using IxroVo.CoreLibrary.CoreBase.Enums;
 using IxroVo.CoreLibrary.Models;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.CustomControlLibrary;

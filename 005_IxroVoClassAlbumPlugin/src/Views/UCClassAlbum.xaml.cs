@@ -12,11 +12,14 @@ namespace IxroVo.ClassAlbumPlugin.Views
     /// </summary>
     public partial class UCClassAlbum : UserControl
     {
+        UCClassAlbumViewModel vm = new UCClassAlbumViewModel();
+
         public UCClassAlbum()
         {
             // The radio buttons, btnNewAlbum, pop and ixrovoProgressBar are null until this call
             // returns.
             InitializeComponent();
+            this.DataContext = vm;
         }
     }
 }

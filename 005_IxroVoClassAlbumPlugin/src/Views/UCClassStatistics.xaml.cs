@@ -4,7 +4,6 @@ using System.Windows.Media.Animation;
 using IxroVo.ClassAlbumPlugin.ViewModels;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Messaging;
-using IxroVo.CoreLibrary.Utilities;
 using System.Windows.Media.Effects;
 
 namespace IxroVo.ClassAlbumPlugin.Views
@@ -14,11 +13,14 @@ namespace IxroVo.ClassAlbumPlugin.Views
     /// </summary>
     public partial class UCClassStatistics : UserControl
     {
+        UCClassStatisticsViewModel vm = new UCClassStatisticsViewModel();
+
         public UCClassStatistics()
         {
             // Loads the XAML; cBtnSelectAll, shadeBorder and both progress bars stay null until
             // then.
             InitializeComponent();
+            this.DataContext = vm;
         }
     }
 }

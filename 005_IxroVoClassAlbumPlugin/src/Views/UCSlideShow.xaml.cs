@@ -87,27 +87,22 @@ namespace IxroVo.ClassAlbumPlugin.Views
         }
         private void StartPlay()
         {
-            if (null != currentList)
+            if (null != currentList && currentList.Count > 0)
             {
-                if (i < currentList.Count - 1 && i >= 0)  //防止 当前 total 已经是最后一条
+                // An out-of-range index wraps first, so every picture is shown, the last and a
+                // single one included. With Count 4, i of 4 becomes 0, and i of -1 becomes 3.
+                if (i >= currentList.Count)
                 {
-                    currentImagePath = currentList[i];
-                    //图片的绽放
-                    DoHandlerStop(UIElement.OpacityProperty, 1, 0, 1, imgAdvertPic, new EventHandler(SwitchPic));
+                    i = 0;
                 }
-                else
+                else if (i < 0)
                 {
-                    // An out-of-range index shows nothing on this step; it only wraps. With Count
-                    // 4, i of 4 becomes 0, and i of -1 becomes 3.
-                    if (i >= currentList.Count)
-                    {
-                        i = 0;
-                    }
-                    else
-                    {
-                        i = currentList.Count - 1;
-                    }
+                    i = currentList.Count - 1;
                 }
+
+                currentImagePath = currentList[i];
+                //图片的绽放
+                DoHandlerStop(UIElement.OpacityProperty, 1, 0, 1, imgAdvertPic, new EventHandler(SwitchPic));
             }
         }
         private void SwitchPic(object sender, EventArgs e)

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
+using GalaSoft.MvvmLight;
 
 namespace IxroVo.CoreLibrary.Models
 {
     /// <summary>
     /// 评论模型
     /// </summary>
-    public class CommentModel
+    public class CommentModel : ObservableObject
     {
         /// <summary>
         /// 评论ID
@@ -66,7 +67,14 @@ namespace IxroVo.CoreLibrary.Models
         /// <summary>
         /// 子评论
         /// </summary>
-        public List<CommentModel> ChildComment { get; set; }
+        public List<CommentModel> ChildComment
+        {
+            get { return childComment; }
+            // Replies are added and removed by assigning a new list, so the change is announced
+            // for the reply tree on screen.
+            set { childComment = value; RaisePropertyChanged("ChildComment"); }
+        }
+        private List<CommentModel> childComment = new List<CommentModel>();
 
         /// <summary>
         /// 评论得分

@@ -90,7 +90,15 @@ namespace IxroVo.CoreLibrary.Models
         /// <summary>
         /// 荣誉榜
         /// </summary>
-        HONORROLE = 18
+        HONORROLE = 18,
+        /// <summary>
+        /// 班级相册的照片、视频动态（AddMood）
+        /// </summary>
+        DynamicPic = 班级动态,
+        /// <summary>
+        /// 其他（相册动态的点赞、评论）
+        /// </summary>
+        其他 = 19
 
     }
 }
