@@ -4,10 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using IxroVo.SharePluginLibrary.Views;
-using IxroVo.CoreLibrary.Utilities;
-using IxroVo.CoreLibrary.WebServiceCore;
 using IxroVo.CustomControlLibrary;
-using IxroVo.SharePluginLibrary.Managers;
 using IxroVo.SharePluginLibrary.Models;
 using IxroVo.CoursewareLibPlugin.Views;
 
