@@ -181,6 +181,10 @@ namespace IxroVo.CoreLibrary.CoreBase
        public static string GetCourseStatus = "/api/Courseware/GetCourseStatus";
        public static string GetSchoolSeries = "/api/Courseware/GetSchoolSeries";
        public static string GetGrowingPublicSeries = "/api/Courseware/GetGrowingPublicSeries";
+       /// <summary>
+       /// The recently used courseware of the courseware library (a count, not a page range).
+       /// </summary>
+       public static string GetLastUseCourseware = "/api/Courseware/GetLastUseCourseware";
 
         /// <summary>
         /// 教案
