@@ -573,8 +573,6 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         void attendClassWindow_Closed(object sender, EventArgs e)
         {
             StopPlay();
-            // This runs in response to Closed, after the window has already closed.
-            attendClassWindow.Close();
         }
         void ucCourseAnimation_MouseDown(object sender, MouseButtonEventArgs e)
         {

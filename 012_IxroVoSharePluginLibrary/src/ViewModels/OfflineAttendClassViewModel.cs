@@ -423,7 +423,6 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             // Media is stopped when the window closes, so audio and animations do not keep playing
             // after it is gone.
             StopPlay();
-            attendClassWindow.Close();
         }
 
         private void ucCourseAnimation_MouseDown(object sender, MouseButtonEventArgs e)
