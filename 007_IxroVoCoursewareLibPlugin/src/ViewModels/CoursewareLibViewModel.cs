@@ -1758,10 +1758,15 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                     }
                     else
                     {
-                        // Choosing a series tab only records the series in the field, so no change
-                        // notification fires and no list is reloaded at this point.
-                        // LoadCoursewareList later reads this field as its seriesId.
-                        selectedSchoolSeries = tabItem.Tag as DicModel;
+                        // All series tabs show the one CoursewareList, so choosing another series
+                        // reloads it for that series. The first series is already the selected one
+                        // when LoadSchoolSeries adds its tab, and that load fills the list.
+                        if (selectedSchoolSeries != tabItem.Tag)
+                        {
+                            selectedSchoolSeries = tabItem.Tag as DicModel;
+                            startNum = 1;
+                            LoadCoursewareList(startNum, startNum + onePageNum, true);
+                        }
                     }
                 }
             }
