@@ -162,10 +162,9 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                 image.Margin = new Thickness(10, 5, 10, 5);
                                 BitmapImage bi = new BitmapImage();
                                 bi.BeginInit();
-                                // The picker returns absolute paths, yet the Uri is built as
-                                // Relative. GetSectionList later reads this same string back
-                                // through Source.ToString() to get the upload path and extension.
-                                bi.UriSource = new Uri(f_names[i], UriKind.Relative);
+                                // The picker returns absolute paths. GetSectionList later reads
+                                // the path back through UriSource.LocalPath for the upload.
+                                bi.UriSource = new Uri(f_names[i], UriKind.Absolute);
                                 bi.EndInit();
                                 image.Source = bi;
                                 Paragraph photoParagraph = new Paragraph();
@@ -393,7 +392,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         Image img = ((InlineUIContainer)inline).Child as Image;
                         if (img != null)
                         {
-                            string source = img.Source.ToString();
+                            string source = ((BitmapImage)img.Source).UriSource.LocalPath;
                             // The saved name is a new GUID plus the source extension taken from
                             // the last dot. A path with no dot makes Substring(-1) throw.
                             string saveName = Guid.NewGuid().ToString() + source.Substring(source.LastIndexOf("."));
