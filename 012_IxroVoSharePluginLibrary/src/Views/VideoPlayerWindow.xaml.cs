@@ -43,11 +43,7 @@ namespace IxroVo.SharePluginLibrary.Views
         /// <param name="iPath"></param>
         public void PlayVideo(string iPath)
         {
-            // Rewrite only when a streaming address is set; otherwise the path plays unchanged.
-            if (!string.IsNullOrWhiteSpace(ConfigBase.UDPServerAddress))
-            {
-                iPath = iPath.Replace(ConfigBase.FileServerAddress, "http://" + ConfigBase.UDPServerAddress);
-            }
+            // UCVideoPlayer.PlayVideo points the path at the relay itself when one is set.
             this.ucVideoPlayer.PlayVideo(iPath);
         }
     }
