@@ -202,7 +202,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
 
                         // The last argument is the list method, presumably so the cached list can
                         // be affected by the deletion; the reload below then fetches fresh data.
-                        object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelWorkbook, null, parames, APIMethod.GetWorkBookList);
+                        object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelWorkbook, (string)null, parames, APIMethod.GetWorkBookList);
                         // A null result and a false result both lead to the same error message, so
                         // the user cannot tell a failed request from a refused delete.
                         if (result != null)

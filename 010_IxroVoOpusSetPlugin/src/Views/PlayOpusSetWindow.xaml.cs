@@ -1,7 +1,4 @@
-using IxroVo.CoreLibrary.Flows;
-using IxroVo.CoreLibrary.Handler;
 using IxroVo.CoreLibrary.Models;
-using IxroVo.CoreLibrary.PublicAPI;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.CustomControlLibrary;
 using IxroVo.OpusSetPlugin.ViewModels;

@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using IxroVo.CustomControlLibrary;
-using IxroVo.OpusSetPlugin.ViewModel;
-using IxroVo.OpusSetPlugin.Model;
-using IxroVo.PluginCoreLibrary;
-using IxroVo.OpusSetPlugin.Service;
+using IxroVo.OpusSetPlugin.ViewModels;
 using System.Windows.Threading;
-using IxroVo.PluginCoreLibrary.Utility;
 
 namespace IxroVo.OpusSetPlugin.Views
 {
@@ -15,11 +11,13 @@ namespace IxroVo.OpusSetPlugin.Views
     /// </summary>
     public partial class UCOpusSet : UserControl
     {
+        UCOpusSetViewModel vm = new UCOpusSetViewModel();
         public UCOpusSet()
         {
             // Loads the XAML. rbtnOpusSet, rbtnStudent and ixrovoProgressBar stay null until this
             // call returns.
             InitializeComponent();
+            this.DataContext = vm;
         }
     }
 }

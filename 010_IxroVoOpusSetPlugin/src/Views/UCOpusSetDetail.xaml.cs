@@ -1,9 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using IxroVo.OpusSetPlugin.ViewModel;
-using IxroVo.OpusSetPlugin.Model;
-using IxroVo.PluginCoreLibrary;
-using IxroVo.OpusSetPlugin.Utility;
 
 namespace IxroVo.OpusSetPlugin.Views
 {

@@ -1,6 +1,4 @@
-using IxroVo.CoreLibrary.Constants;
 using IxroVo.CoreLibrary.Models;
-using IxroVo.CoreLibrary.Utils.FileUtils;
 using IxroVo.SharePluginLibrary.Views;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,12 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using IxroVo.CustomControlLibrary;
-using IxroVo.OpusSetPlugin.ViewModel;
-using IxroVo.OpusSetPlugin.DL;
-using IxroVo.OpusSetPlugin.Model;
-using IxroVo.OpusSetPlugin.Utility;
-using IxroVo.PluginCoreLibrary;
-using IxroVo.OpusSetPlugin.Service;
 
 namespace IxroVo.OpusSetPlugin.Views
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using IxroVo.OpusSetPlugin.ViewModel;
-using IxroVo.OpusSetPlugin.Utility;
 
 namespace IxroVo.OpusSetPlugin.Views
 {

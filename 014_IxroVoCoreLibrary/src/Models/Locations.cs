@@ -12,6 +12,14 @@ namespace IxroVo.CoreLibrary.Models
         /// <summary>
         /// 底部
         /// </summary>
-        Bottom
+        Bottom,
+        /// <summary>
+        /// 左页
+        /// </summary>
+        Left,
+        /// <summary>
+        /// 右页
+        /// </summary>
+        Right
     }
 }
