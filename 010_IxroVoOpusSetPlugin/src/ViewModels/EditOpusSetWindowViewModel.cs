@@ -5,7 +5,6 @@ using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.OpusSetPlugin.Models;
 using IxroVo.OpusSetPlugin.Views;
 using IxroVo.SharePluginLibrary.Models;
-using ActivityModel = IxroVo.OpusSetPlugin.Models.ActivityModel;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;

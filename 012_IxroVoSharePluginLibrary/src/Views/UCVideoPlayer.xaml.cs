@@ -32,6 +32,16 @@ namespace IxroVo.SharePluginLibrary.Views
             SharePluginConfig.MusicPlayer?.PauseMedia();
         }
 
+        private string videoPath;
+
+        /// <summary>
+        /// 创建播放指定视频的播放器，PlayVideo()开始播放
+        /// </summary>
+        public UCVideoPlayer(string iPath) : this()
+        {
+            videoPath = iPath;
+        }
+
         private bool isShowControl = true;
 
         #region UI事件
@@ -78,6 +88,14 @@ namespace IxroVo.SharePluginLibrary.Views
 
             mediaElement.Source = new Uri(iPath);
             mediaElement.PlayMedia();
+        }
+
+        /// <summary>
+        /// 播放构造时给定的视频
+        /// </summary>
+        public void PlayVideo()
+        {
+            PlayVideo(videoPath);
         }
 
         /// <summary>
