@@ -14,9 +14,32 @@ namespace IxroVo.SharePluginLibrary.Views
         public PopTemplateWindow()
         {
             InitializeComponent();
-            // Owning the main window keeps this pop-up above it and tied to its lifetime.
-            this.Owner = Application.Current.MainWindow;
+            // SharePluginConfig is first touched while the main window is still being built (the
+            // mini player sets MusicPlayer), when it cannot own a window yet and MainWindowViewModel
+            // may not exist: owning it and handing on the queues wait for its Loaded.
+            Window mainWindow = Application.Current.MainWindow;
+            if (mainWindow != null && !mainWindow.IsLoaded)
+            {
+                mainWindow.Loaded += (sender, e) => OwnAndBindQueues(mainWindow);
+            }
+            else
+            {
+                OwnAndBindQueues(mainWindow);
+            }
             this.MouseDown += new MouseButtonEventHandler(PopTemplateWindow_MouseDown);
+        }
+
+        /// <summary>
+        /// Owning the main window keeps this pop-up above it and tied to its lifetime. This window
+        /// stays hidden until something is queued, so its two views never load before the login
+        /// closes: their Loaded commands run here, which bind them and announce both view models
+        /// to MainWindowViewModel before it reads the upload and download records.
+        /// </summary>
+        private void OwnAndBindQueues(Window mainWindow)
+        {
+            this.Owner = mainWindow;
+            ((UCFileUploadViewModel)ucFileUpload.DataContext).UCFileUploadLoadCommand.Execute(ucFileUpload);
+            ((UCFileDownloadViewModel)ucFileDownload.DataContext).UCFileDownloadLoadCommand.Execute(ucFileDownload);
         }
 
         /// <summary>

@@ -11,11 +11,7 @@ namespace IxroVo.SharePluginLibrary.Views
         public UCFileDownload()
         {
             InitializeComponent();
-            UCFileDownloadViewModel vm = new UCFileDownloadViewModel();
-            this.DataContext = vm;
-            // SharePluginConfig builds this control, hidden inside PopWindow, so it never loads before
-            // the login closes: the view model announces itself now, for MainWindowViewModel to hold it.
-            vm.UCFileDownloadLoadCommand.Execute(this);
+            this.DataContext = new UCFileDownloadViewModel();
         }
     }
 }

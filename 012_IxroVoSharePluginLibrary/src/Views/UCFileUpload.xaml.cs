@@ -11,11 +11,7 @@ namespace IxroVo.SharePluginLibrary.Views
         public UCFileUpload()
         {
             InitializeComponent();
-            UCFileUploadViewModel vm = new UCFileUploadViewModel();
-            this.DataContext = vm;
-            // SharePluginConfig builds this control, hidden inside PopWindow, so it never loads before
-            // the login closes: the view model announces itself now, for MainWindowViewModel to hold it.
-            vm.UCFileUploadLoadCommand.Execute(this);
+            this.DataContext = new UCFileUploadViewModel();
         }
     }
 }
