@@ -54,81 +54,28 @@ namespace IxroVo.OpusSetPlugin.Models
     }
 
     /// <summary>
-    /// 活动类型
+    /// 活动类型：与每天的活动类型同样的字段，Id即TypeId
     /// </summary>
-    public class ActivityTypeModel
+    public class ActivityTypeModel : DayActivityModel
     {
         /// <summary>
         /// 活动类型ID
         /// </summary>
-        [JsonProperty("id")]
-        public string Id { get; set; }
-        /// <summary>
-        /// 活动类型名称
-        /// </summary>
-        [JsonProperty("name")]
-        public string TypeName { get; set; }
-        /// <summary>
-        /// 合并开始时间
-        /// </summary>
-        [JsonProperty("startTime")]
-        public string StartTime { get; set; }
-        /// <summary>
-        /// 是否合并
-        /// </summary>
-        [JsonProperty("isMerge")]
-        public int IsMerge { get; set; }
-        /// <summary>
-        /// 时段：0为上午，1为下午
-        /// </summary>
-        [JsonProperty("timePeriod")]
-        public int TimePeriod { get; set; }
-        /// <summary>
-        /// 是否作业
-        /// </summary>
-        [JsonProperty("isHomeTask")]
-        public bool IsHomeTask { get; set; }
+        public string Id
+        {
+            get { return TypeId; }
+        }
     }
 
     /// <summary>
-    /// 一周中的一个活动
+    /// 一周中的一个活动：活动的字段加上它的类型
     /// </summary>
-    public class ActivityListModel
+    public class ActivityListModel : ActivityModel
     {
-        /// <summary>
-        /// 活动Id
-        /// </summary>
-        [JsonProperty("id")]
-        public string Id { get; set; }
         /// <summary>
         /// 活动类型ID
         /// </summary>
         [JsonProperty("typeId")]
         public string TypeId { get; set; }
-        /// <summary>
-        /// 活动名称
-        /// </summary>
-        [JsonProperty("name")]
-        public string ActivityName { get; set; }
-        /// <summary>
-        /// 活动日期
-        /// </summary>
-        [JsonProperty("time")]
-        public DateTime ActivityDate { get; set; }
-        /// <summary>
-        /// 是否上课活动，0为非上课，1为上课
-        /// </summary>
-        [JsonProperty("isClass")]
-        public int IsClass { get; set; }
-        /// <summary>
-        /// 是否整周的活动（每天都有）
-        /// </summary>
-        [JsonProperty("isWholeWeek")]
-        public bool IsWholeWeek { get; set; }
-        /// <summary>
-        /// 是否作业
-        /// </summary>
-        [JsonProperty("isHomeTask")]
-        public bool IsHomeTask { get; set; }
     }
 }
