@@ -1,5 +1,4 @@
 using ClassPlat.Views;
-using IxroVo.CoreLibrary.BLL.SetUp;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.Models;
 using IxroVo.CoreLibrary.PublicLib;
@@ -313,6 +312,8 @@ namespace ClassPlat.ViewModels
             ConfigBase.TeacherId = iModel.TeacherId;
             ConfigBase.TeacherName = iModel.TeacherName;
             ConfigBase.TeacherPhoto = iModel.HeadPhoto;
+            //接口访问令牌
+            ConfigBase.JWTToken = APIHelper.JwtToken = iModel.Token;
             UserFace = ConfigBase.TeacherPhoto;
             ConfigBase.IsLogin = true;
             string password = passwordBox.Password.Trim();

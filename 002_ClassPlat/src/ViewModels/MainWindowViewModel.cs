@@ -30,7 +30,6 @@ using System.Threading;
 using IxroVo.GraffitiboardPlugin.Views;
 using IxroVo.CartoonLibPlugin.Views;
 using System.Threading.Tasks;
-using IxroVo.SharePluginLibrary.Models.ActiveEntity;
 using System.ComponentModel;
 using System.Timers;
 using System.Net.NetworkInformation;
@@ -738,6 +737,8 @@ namespace ClassPlat.ViewModels
                 timer = new System.Timers.Timer(1000);
                 timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
                 timer.Start();
+                APIHelper.SetTimeOffTicks();
+                GetConfigInfo();
                 ShowLoginWindow(0);
             }           
         }

@@ -1,4 +1,3 @@
-using IxroVo.CoreLibrary.BLL.SetUp;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.Models;
 using IxroVo.CoreLibrary.PublicLib;

@@ -1,5 +1,5 @@
-using ClassPlat.Model;
 using IxroVo.CustomControlLibrary;
+using ClassPlat.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -11,9 +11,12 @@ namespace ClassPlat.Views
     /// </summary>
     public partial class LoginWindow : Window
     {
+        LoginWindowViewModel vm = new LoginWindowViewModel();
+
         public LoginWindow()
         {
             InitializeComponent();
+            this.DataContext = vm;
         }
 
         /// <summary>

@@ -1,9 +1,7 @@
-using ClassPlat.UserControls;
-using ClassPlat.Utility;
+using ClassPlat.ViewModels;
 using System.Windows;
 using IxroVo.CustomControlLibrary;
 using GalaSoft.MvvmLight.Messaging;
-using ClassPlat.Model;
 
 namespace ClassPlat.Views
 {
@@ -12,11 +10,14 @@ namespace ClassPlat.Views
     /// </summary>
     public partial class SysConfigWindow : Window
     {
+        SysConfigViewModel vm = new SysConfigViewModel();
+
         public SysConfigWindow()
         {
             // InitializeComponent creates pBoxOldPwd, pBoxPwd and pBoxSecondPwd, which stay null
             // until it runs.
             InitializeComponent();
+            this.DataContext = vm;
         }
     }
 }
