@@ -1530,7 +1530,6 @@ namespace ClassPlat.ViewModels
         /// <param name="ar"></param>
         private void AcceptCallback(IAsyncResult ar)
         {
-            allDone.Set();
             Socket socketWatch = (Socket)ar.AsyncState;
             //连接到客户端的套接字
             Socket socketConnect = socketWatch.EndAccept(ar);
@@ -1538,6 +1537,8 @@ namespace ClassPlat.ViewModels
             //获取客户端发送过来的地址
             int r = socketConnect.Receive(buffer);
             ConfigBase.UDPServerAddress = Encoding.Default.GetString(buffer, 0, r);
+            //地址保存后再通知等待的界面线程
+            allDone.Set();
             mainWindow.Dispatcher.BeginInvoke(new Action(delegate()
             {
                 ixrovoProgressBar.Visibility = System.Windows.Visibility.Hidden;
