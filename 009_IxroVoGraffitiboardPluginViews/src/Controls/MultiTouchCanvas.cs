@@ -1,29 +1,24 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Controls;
-using System.Windows.Ink;
 
 namespace IxroVo.GraffitiboardPlugin.Controls
 {
     /// <summary>
-    /// A page of the graffiti board: it takes ink from the mouse, a pen or fingers, keeps every
-    /// change of its strokes for Undo and Redo, and holds the pupils' avatars put on the page.
+    /// A page of the graffiti board: an ink page (mouse, pen or fingers) whose stroke changes can
+    /// be undone and redone, holding the pupils' avatars put on the page.
     /// </summary>
-    public class MultiTouchCanvas : InkCanvas
+    public class MultiTouchCanvas : IxroVo.CustomControlLibrary.DesignerCanvas
     {
         /// <summary>
         /// Room taken by one avatar in the row along the top of the page.
         /// </summary>
         private const double StudentHeaderSpace = 90;
-        private readonly Stack<StrokeCollection[]> undoChanges = new Stack<StrokeCollection[]>();
-        private readonly Stack<StrokeCollection[]> redoChanges = new Stack<StrokeCollection[]>();
-        private bool isReplaying;
+        private bool canUndo, canRedo;
 
         /// <summary>
         /// The pen chosen for this page; the board sets the drawing attributes that go with it.
         /// </summary>
-        public PenMode PenMode { get; set; }
+        public new PenMode PenMode { get; set; }
 
         /// <summary>
         /// Raised with this page after each change of its strokes, Undo and Redo included.
@@ -32,36 +27,27 @@ namespace IxroVo.GraffitiboardPlugin.Controls
 
         public MultiTouchCanvas()
         {
-            Strokes.StrokesChanged += Strokes_StrokesChanged;
+            // Toolbox stencils are not dropped on the board's pages.
+            AllowDrop = false;
+            OperationStatusChanged += (undo, redo) =>
+            {
+                canUndo = undo;
+                canRedo = redo;
+                if (StrokesChanged != null)
+                {
+                    StrokesChanged(this);
+                }
+            };
         }
 
         public bool CanUndo()
         {
-            return undoChanges.Count > 0;
+            return canUndo;
         }
 
         public bool CanRedo()
         {
-            return redoChanges.Count > 0;
-        }
-
-        public void Undo()
-        {
-            Replay(undoChanges, redoChanges, true);
-        }
-
-        public void Redo()
-        {
-            Replay(redoChanges, undoChanges, false);
-        }
-
-        /// <summary>
-        /// Removes all strokes, as one change that Undo can bring back, and the avatars.
-        /// </summary>
-        public void Clear()
-        {
-            Strokes.Clear();
-            Children.Clear();
+            return canRedo;
         }
 
         /// <summary>
@@ -74,43 +60,6 @@ namespace IxroVo.GraffitiboardPlugin.Controls
             SetLeft(student, 10 + index * StudentHeaderSpace);
             SetTop(student, 10);
             Children.Add(student);
-        }
-
-        private void Strokes_StrokesChanged(object sender, StrokeCollectionChangedEventArgs e)
-        {
-            if (isReplaying)
-            {
-                return;
-            }
-            undoChanges.Push(new[] { e.Added, e.Removed });
-            redoChanges.Clear();
-            RaiseStrokesChanged();
-        }
-
-        /// <summary>
-        /// Takes the last change from one stack, undoes or redoes it, and keeps it on the other.
-        /// </summary>
-        private void Replay(Stack<StrokeCollection[]> from, Stack<StrokeCollection[]> to, bool isUndo)
-        {
-            if (from.Count == 0)
-            {
-                return;
-            }
-            StrokeCollection[] change = from.Pop();
-            isReplaying = true;
-            Strokes.Remove(isUndo ? change[0] : change[1]);
-            Strokes.Add(isUndo ? change[1] : change[0]);
-            isReplaying = false;
-            to.Push(change);
-            RaiseStrokesChanged();
-        }
-
-        private void RaiseStrokesChanged()
-        {
-            if (StrokesChanged != null)
-            {
-                StrokesChanged(this);
-            }
         }
     }
 }
