@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using IxroVo.SharePluginLibrary.ViewModels.MainPageViewModel;
 
 namespace IxroVo.SharePluginLibrary.Views
 {
@@ -14,12 +15,22 @@ namespace IxroVo.SharePluginLibrary.Views
         public delegate void DutyClosedHandler(bool isRefresh);
         public event DutyClosedHandler DutyClosed;
 
+        UCDutyViewModel vm = new UCDutyViewModel();
+
         public UCDuty()
         {
-            // Inside UCStudentInfoShow this panel binds to the UCStudentInfoShowViewModel it inherits,
-            // which opens it, fills DutyStudentList and DutyItemList and looks up lboxDuty and
-            // cBtnSelectAll; UCDutyViewModel (dpDate, DutyClosed) is for a host that sets it.
             InitializeComponent();
+            this.DataContext = vm;
+            // The host (the student panel) shows this panel; each time it is shown the day's
+            // pupils and the duty items are loaded. DutyClosed tells the host to hide it again.
+            IsVisibleChanged += (sender, e) =>
+            {
+                if (IsVisible)
+                {
+                    vm.LoadStudentInfoList();
+                    vm.LoadDutyItems();
+                }
+            };
         }
 
         public void OnDutyClosed(bool isRefresh)

@@ -17,6 +17,16 @@ namespace IxroVo.SharePluginLibrary.Views
             #region 加载数据绑定
             this.DataContext = vm;
             #endregion
+            // The duty panel closes through its own view model: hide it, and reload the day
+            // when a duty was assigned for today.
+            ucDuty.DutyClosed += isRefresh =>
+            {
+                vm.CloseDutyCommand.Execute(null);
+                if (isRefresh)
+                {
+                    ReLoadStudentInfo();
+                }
+            };
         }
 
         public void ReLoadStudentInfo() {
