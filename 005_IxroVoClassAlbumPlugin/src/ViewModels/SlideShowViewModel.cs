@@ -200,14 +200,14 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 //获取显示菜单的动画
                 Storyboard Checked = (Storyboard)slideShowWindow.Resources["CheckedStoryboard"];
 
-                Checked.Begin();
+                Checked.Begin(slideShowWindow);
             }
             else
             {
                 //获取隐藏菜单的动画
                 Storyboard UnChecked = (Storyboard)slideShowWindow.Resources["UnCheckedStoryboard"];
 
-                UnChecked.Begin();
+                UnChecked.Begin(slideShowWindow);
             }
         }
         #endregion
