@@ -691,16 +691,18 @@ namespace IxroVo.CourseTablePlugin.ViewModels
         /// </summary>
         void ChangeLayout()
         {
-            // This toggles between the week strip and the week picker. Closing scales the picker
-            // from 1 to 2, then hides it and shows the strip once the animation completes. Opening
-            // hides the strip at once and scales the picker from 2 down to 1.
+            // This toggles between the week strip and the week picker. Closing shows the strip at
+            // once, laid out so that a following ScreenTranslate reads its width, then scales the
+            // picker from 1 to 2 and hides it once the animation completes. Opening hides the strip
+            // at once and scales the picker from 2 down to 1.
             if (isWeekShow)
             {
+                csWeek.Visibility = System.Windows.Visibility.Visible;
+                csWeek.UpdateLayout();
                 DoubleAnimation scale = new DoubleAnimation(1, 2, TimeSpan.FromMilliseconds(200));
                 scale.Completed += (s, ee) =>
                 {
                     week.Visibility = System.Windows.Visibility.Collapsed;
-                    csWeek.Visibility = System.Windows.Visibility.Visible;
                 };
                 week.RenderTransform.BeginAnimation(ScaleTransform.ScaleXProperty, scale);
                 week.RenderTransform.BeginAnimation(ScaleTransform.ScaleYProperty, scale);
