@@ -54,9 +54,15 @@ namespace IxroVo.CustomControlLibrary
             Children.Clear();
         }
 
+        /// <summary>
+        /// Drops the selection of a selecting page; Select would switch any other tool to Select.
+        /// </summary>
         public void ClearSelection()
         {
-            Select(new StrokeCollection());
+            if (ActiveEditingMode == InkCanvasEditingMode.Select)
+            {
+                Select(new StrokeCollection());
+            }
         }
 
         protected override void OnDrop(DragEventArgs e)
