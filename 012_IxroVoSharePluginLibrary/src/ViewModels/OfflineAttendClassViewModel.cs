@@ -27,6 +27,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         private IxroVoImage ixrovoImage;
         private UCFlashDetail flash;
         private Grid gridMusic;
+        private Grid gridVideo;
+        private UCVideoPlayer ucVideoPlayer;
         private IxroVoProgressBar ixrovoProgressBar;
         private IxroVoSprocketProgressBar sprocketControl;
         private Border borderResource;
@@ -113,6 +115,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     // parent, not through the window.
                     ixrovoImage = ((IxroVoImage)((contentControl.Template)).FindName("ixrovoImage", contentControl));
                     gridMusic = (Grid)((contentControl.Template).FindName("gridMusic", contentControl));
+                    gridVideo = (Grid)((contentControl.Template).FindName("gridVideo", contentControl));
+                    ucVideoPlayer = (UCVideoPlayer)((contentControl.Template).FindName("ucVideoPlayer", contentControl));
                     flash = (UCFlashDetail)((contentControl.Template).FindName("flash", contentControl));
                     sprocketControl = (IxroVoSprocketProgressBar)((contentControl.Template).FindName("sprocketControl", contentControl));
                     musicPlayer = ((IxroVoMediaElement)((contentControl.Template).FindName("musicPlayer", contentControl)));
@@ -561,7 +565,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                             ixrovoImage.EJImageUrl =url;
                             break;
                         case 2:
-                            //视频播放由ucCourseAnimation控件执行
+                            gridVideo.RenderTransform = new TranslateTransform(0, 0);
+                            ucVideoPlayer.PlayVideo(url);
                             break;
                         case 3:
                             gridMusic.RenderTransform = new TranslateTransform(0, 0);
@@ -582,6 +587,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
 
         private void StopPlay()
         {
+            ucVideoPlayer.StopVideo();
             musicPlayer.PauseMedia();
             flash.Stop();
         }
