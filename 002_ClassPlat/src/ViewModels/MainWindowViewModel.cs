@@ -1286,6 +1286,11 @@ namespace ClassPlat.ViewModels
                 ucStudentInfoShow.Margin = new Thickness(80, 0, 80, 0);
                 gridLeft.Children.Add(ucStudentInfoShow);
             }
+            else
+            {
+                // Another login or semester: the panel shows the new class's pupils.
+                ucStudentInfoShow.ReLoadStudentInfo();
+            }
         }
 
         /// <summary>
