@@ -784,10 +784,10 @@ namespace IxroVo.GraffitiboardPlugin.Views
                 TeacherId = ConfigBase.TeacherId,
                 IsAddAutograph = false,
                 UploadFileList = uploadFileList,
-                UploadGroupType = UploadGroupTypes.Graffitiboard,
+                UploadGroupType = UploadGroupTypes.涂鸦板,
                 UploadedCount = 0,
                 UploadTotalCount = uploadFileList.Count,
-                UploadGroupStatus = UploadGroupStatus.Waiting,
+                UploadGroupStatus = UploadGroupStatus.等待上传,
                 UploadGroupLevel = 0
             };
             string content = JsonHelper.ToJson(groupModel);

@@ -982,10 +982,10 @@ namespace ClassPlat.ViewModels
                     {
                         uploadFile
                     },
-                    UploadGroupType = UploadGroupTypes.NewAlbum,
+                    UploadGroupType = UploadGroupTypes.班级相册,
                     UploadedCount = 0,
                     UploadTotalCount = 1,
-                    UploadGroupStatus = UploadGroupStatus.Unknown,
+                    UploadGroupStatus = UploadGroupStatus.等待上传,
                     UploadGroupLevel = 0
                 };
                 string groupjson = JsonHelper.ToJson(uploadGroup);

@@ -654,7 +654,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                     UploadGroupType = UploadGroupTypes.作品卡作品集,
                     UploadedCount = 0,
                     UploadTotalCount = 1,
-                    UploadGroupStatus = UploadGroupStatus.未开始,
+                    UploadGroupStatus = UploadGroupStatus.等待上传,
                     UploadGroupLevel = 0
                 };
                 string groupData = JsonHelper.ToJson(uploadGroupModel);
@@ -712,7 +712,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                     UploadGroupType = UploadGroupTypes.作品卡作品集,
                     UploadedCount = 0,
                     UploadTotalCount = 1,
-                    UploadGroupStatus = UploadGroupStatus.未开始,
+                    UploadGroupStatus = UploadGroupStatus.等待上传,
                     UploadGroupLevel = 0
                 };
                 string groupData = JsonHelper.ToJson(uploadGroupModel);

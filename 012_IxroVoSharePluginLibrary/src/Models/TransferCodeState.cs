@@ -36,10 +36,6 @@ namespace IxroVo.SharePluginLibrary.Models
         /// <summary>
         /// 上传完成
         /// </summary>
-        完成 = 7,
-        /// <summary>
-        /// 等待上传
-        /// </summary>
-        等待 = 等待上传
+        完成 = 7
     }
 }

@@ -200,7 +200,7 @@ namespace IxroVo.SharePluginLibrary.Models
         {
             // Picks the first file in list order that is 等待 or 暂停中; if none is left, nothing
             // starts and the status is unchanged.
-            UploadFileModel model = this.UploadFileList.FirstOrDefault(t => t.State == TransferCodeState.等待 || t.State == TransferCodeState.暂停中);
+            UploadFileModel model = this.UploadFileList.FirstOrDefault(t => t.State == TransferCodeState.等待上传 || t.State == TransferCodeState.暂停中);
             if (model != null)
             {
                 UploadGroupStatus = UploadGroupStatus.正在上传;

@@ -28,12 +28,6 @@ namespace IxroVo.SharePluginLibrary.Models
         /// <summary>
         /// 数据已保存
         /// </summary>
-        已保存,
-        /// <summary>
-        /// 新建的组尚未开始，与等待上传相同
-        /// </summary>
-        Waiting = 等待上传,
-        Unknown = 等待上传,
-        未开始 = 等待上传
+        已保存
     }
 }

@@ -61,11 +61,6 @@ namespace IxroVo.SharePluginLibrary.Models
         /// 涂鸦板
         /// </summary>
         涂鸦板,
-        Graffitiboard = 涂鸦板,
-        /// <summary>
-        /// 摄像头拍摄的照片、录像存入班级相册
-        /// </summary>
-        NewAlbum = 班级相册,
         /// <summary>
         /// 作品卡作品集
         /// </summary>
