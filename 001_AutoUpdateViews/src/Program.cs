@@ -12,7 +12,8 @@ namespace AutoUpdate
         [STAThread]
         public static void Main(string[] args)
         {
-            new Application().Run(new MainWindow());
+            // ClassPlat passes the new version's download path as the first argument.
+            new Application().Run(new MainWindow(args.Length > 0 ? args[0] : null));
         }
     }
 }
