@@ -198,7 +198,7 @@ namespace IxroVo.SharePluginLibrary.Models
         /// </summary>
         private void Upload()
         {
-            // Picks the first file in list order that is 等待 or 暂停中; if none is left, nothing
+            // Picks the first file in list order that is 等待上传 or 暂停中; if none is left, nothing
             // starts and the status is unchanged.
             UploadFileModel model = this.UploadFileList.FirstOrDefault(t => t.State == TransferCodeState.等待上传 || t.State == TransferCodeState.暂停中);
             if (model != null)
