@@ -235,7 +235,7 @@ namespace ClassPlat.ViewModels
             {
                 if (!cts.IsCancellationRequested)
                 {
-                    if(t.IsCompleted&& t.Result != null)
+                    if(t.Status == TaskStatus.RanToCompletion && t.Result != null)
                     {
                         LoginResultModel teacherLoginModel = t.Result;
                         loginWindow.Dispatcher.BeginInvoke(new Action(() =>
