@@ -396,23 +396,30 @@ namespace ClassPlat.ViewModels
         /// <param name="dirPath">文件夹路径</param>
         private void GetAllFiles(string dirPath)
         {
-            DirectoryInfo dirInfo = new DirectoryInfo(dirPath);
-
-            foreach (FileInfo file in dirInfo.GetFiles())
+            try
             {
-                // The running total is posted after every file, so the shown size climbs while the
-                // scan proceeds. BeginInvoke is needed because this runs off the UI thread.
-                fileTotalSize += file.Length;
-                sysConfigWindow.Dispatcher.BeginInvoke(new Action(delegate
+                DirectoryInfo dirInfo = new DirectoryInfo(dirPath);
+
+                foreach (FileInfo file in dirInfo.GetFiles())
                 {
-                    CacheSize = FileHelper.GetFileSize(fileTotalSize);
-                }));
-            }
+                    // The running total is posted after every file, so the shown size climbs while the
+                    // scan proceeds. BeginInvoke is needed because this runs off the UI thread.
+                    fileTotalSize += file.Length;
+                    sysConfigWindow.Dispatcher.BeginInvoke(new Action(delegate
+                    {
+                        CacheSize = FileHelper.GetFileSize(fileTotalSize);
+                    }));
+                }
 
-            // Recursion depth equals the folder nesting depth.
-            foreach (DirectoryInfo subDir in dirInfo.GetDirectories())
+                // Recursion depth equals the folder nesting depth.
+                foreach (DirectoryInfo subDir in dirInfo.GetDirectories())
+                {
+                    GetAllFiles(subDir.FullName);//迭代子目录
+                }
+            }
+            catch (System.Exception ex)
             {
-                GetAllFiles(subDir.FullName);//迭代子目录
+                LogHelper.Error(this.GetType(), ex);
             }
         }
         /// <summary>
