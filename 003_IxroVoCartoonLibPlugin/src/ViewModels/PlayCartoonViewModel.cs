@@ -385,14 +385,14 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 // thread.
                 ucPlayCartoon.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (t.Result != null)
+                    if (!t.IsFaulted && t.Result != null)
                     {
                         ShowCartoonInfo(t.Result);
                     }
                 }));
 
                 // Passes the cached result on so the server step can compare JSON text with it.
-                return t.Result;
+                return t.IsFaulted ? null : t.Result;
             });
             Task<ReturnDicModel> task = taskCacheContinue.ContinueWith(t =>
             {
@@ -424,7 +424,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
             {
                 ucPlayCartoon.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (t.Result != null)
+                    if (!t.IsFaulted && t.Result != null)
                     {
                         ShowCartoonInfo(t.Result);
                     }
