@@ -58,6 +58,10 @@ namespace IxroVo.ClassActivityPlugin.ViewModels
             // opened.
             Messenger.Default.Register<Dictionary<string, CommentModel>>(this, (m) =>
             {
+                if (selectedClassAcitvityModel == null)
+                {
+                    return;
+                }
                 if (m.ContainsKey("AddComment"))
                 {
                     selectedClassAcitvityModel.CommentCount += 1;
@@ -399,7 +403,8 @@ namespace IxroVo.ClassActivityPlugin.ViewModels
             object jsonResult = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelActivity, (string)null, pars, APIMethod.GetClassActivityList);
             // On success the item is removed from its day group; an emptied group stays in the
             // list.
-            if (jsonResult != null && bool.Parse(jsonResult.ToString()))
+            bool deleted;
+            if (jsonResult != null && bool.TryParse(jsonResult.ToString(), out deleted) && deleted)
             {
                 ActivityTimeLineModel timeLine = activityTimeLineList.FirstOrDefault(t => t.ClassActivityList.Contains(iActivityModel));
                 if (timeLine != null)
