@@ -179,17 +179,18 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
 
             var refreshTask = task.ContinueWith<ReturnDicModel>(t =>
             {
+                ReturnDicModel cached = t.Exception == null ? t.Result : null;
                 //呈现到界面来
                 ucClassStatistics.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (t.Result != null)
+                    if (cached != null)
                     {
-                        ShowClassStatistics(t.Result);
+                        ShowClassStatistics(cached);
                     }
                 }));
 
                 // Passes the cache result on so the server stage can compare against it.
-                return t.Result;
+                return cached;
             });
 
             refreshTask.ContinueWith<ReturnDicModel>(t =>
@@ -216,12 +217,13 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 #endregion
             }).ContinueWith(t =>
             {
+                ReturnDicModel result = t.Exception == null ? t.Result : null;
                 //呈现到界面来
                 ucClassStatistics.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (t.Result != null)
+                    if (result != null)
                     {
-                        ShowClassStatistics(t.Result);
+                        ShowClassStatistics(result);
                     }
                     else
                     {
@@ -491,7 +493,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                         {
                             FileId = itemPhoto.Id,
                             FileName = itemPhoto.Name,
-                            SaveFilePath = dir + "\\" + ToFileName(itemPhoto.Name + itemPhoto.FileUrl.Substring(itemPhoto.FileUrl.LastIndexOf("."))),
+                            SaveFilePath = dir + "\\" + ToFileName(itemPhoto.Name + GetUrlExtension(itemPhoto.FileUrl)),
                             ServerFilePath = itemPhoto.FileUrl
                         };
 
@@ -522,7 +524,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                         {
                             FileId = itemVideo.Id,
                             FileName = itemVideo.Name,
-                            SaveFilePath = dir + "\\" + ToFileName(itemVideo.Name + itemVideo.FileUrl.Substring(itemVideo.FileUrl.LastIndexOf("."))),
+                            SaveFilePath = dir + "\\" + ToFileName(itemVideo.Name + GetUrlExtension(itemVideo.FileUrl)),
                             ServerFilePath = itemVideo.FileUrl
                         };
 
@@ -568,6 +570,18 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 result = result.Replace('.', '_');
 
             return result;
+        }
+
+        /// <summary>
+        /// 取地址中最后一个点及其后的部分，没有则返回空串
+        /// </summary>
+        private static String GetUrlExtension(String url)
+        {
+            if (String.IsNullOrEmpty(url))
+                return String.Empty;
+
+            int index = url.LastIndexOf(".");
+            return index < 0 ? String.Empty : url.Substring(index);
         }
         #endregion
     }
