@@ -374,14 +374,15 @@ namespace IxroVo.CourseTablePlugin.ViewModels
             });
             Task<ReturnDicModel> cache = load.ContinueWith<ReturnDicModel>((t) =>
             {
+                ReturnDicModel cached = t.Exception == null ? t.Result : null;
                 ucCourseTable.Dispatcher.BeginInvoke(new Action(() => {
-                    if (t.Result != null)
+                    if (cached != null)
                     {
-                        ShowCourseTable(t.Result);
+                        ShowCourseTable(cached);
                     }
                 }));
                 // The cached result is passed on so the server step can compare JSON text with it.
-                return t.Result;
+                return cached;
             });
             Task<ReturnDicModel> remote = cache.ContinueWith<ReturnDicModel>((t) => {
                 Dictionary<string, string> param = new Dictionary<string, string>();
@@ -405,14 +406,19 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 }
             });
             remote.ContinueWith((t) => {
+                if (t.Exception != null)
+                {
+                    LogHelper.Error(typeof(CourseTableViewModel), t.Exception);
+                }
+                ReturnDicModel remoteResult = t.Exception == null ? t.Result : null;
                 ucCourseTable.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     // A null here means the server call returned nothing. The failure message is
                     // shown even if cached data is already displayed. The progress bar is hidden
                     // only at this final step.
-                    if (t.Result!=null)
+                    if (remoteResult!=null)
                     {
-                        ShowCourseTable(t.Result);
+                        ShowCourseTable(remoteResult);
                     }
                     else
                     {
@@ -475,22 +481,23 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 addCourseTableModel.TeacherId = ConfigBase.TeacherId;
                 addCourseTableModel.ClassId = ConfigBase.CurrentClass.ClassId;
                 // For a new slot, the id is generated on the client and written back into the
-                // model. A later save of the same item then takes the update path instead of
-                // adding again.
+                // model once the add succeeds. A later save of the same item then takes the update
+                // path instead of adding again.
                 if (iClassTableModel.IsNew)
                 {
                     addCourseTableModel.CourseTableId = Guid.NewGuid().ToString();
-                    iClassTableModel.Id = addCourseTableModel.CourseTableId;
                     var result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl,
                         APIMethod.AddCourseTable,
                         JsonHelper.ToJson(addCourseTableModel), null, new string[] { APIMethod.GetCourseTable });
                     if (result != null)
                     {
+                        iClassTableModel.Id = addCourseTableModel.CourseTableId;
                         IxroVoMessageBox.Show(Application.Current.Resources["SaveCourseTableSuccess"].ToString());
                     }
                     else
                     {
                        IxroVoMessageBox.Show(Application.Current.Resources["SaveCourseTableFail"].ToString());
+                       return;
                     }
                 }
                 else
