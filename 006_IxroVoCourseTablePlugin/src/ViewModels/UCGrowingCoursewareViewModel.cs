@@ -129,10 +129,10 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                         isScrollToButtom = false;
                     }
 
-                    // With Auto or Hidden visibility every scroll event counts as reaching the
-                    // bottom and requests the next page.
-                    if ((sv.VerticalScrollBarVisibility == ScrollBarVisibility.Auto) ||
-                        (sv.VerticalScrollBarVisibility == ScrollBarVisibility.Hidden))
+                    // With Auto or Hidden visibility another page loads only while the rows do
+                    // not yet fill the viewport.
+                    if (((sv.VerticalScrollBarVisibility == ScrollBarVisibility.Auto) ||
+                        (sv.VerticalScrollBarVisibility == ScrollBarVisibility.Hidden)) && extentHeight > 0 && extentHeight <= viewportHeight)
                     {
                         isScrollToButtom = true;
                     }
@@ -150,8 +150,8 @@ namespace IxroVo.CourseTablePlugin.ViewModels
 
         /// <summary>
         /// Runs the cache read, shows it, then queries the server and shows only what differs, each
-        /// as a step in one task chain. A fault in an earlier step surfaces through t.Result in the
-        /// next.
+        /// as a step in one task chain. A fault in an earlier step ends the chain with the
+        /// load-failure message.
         /// </summary>
         private void LoadSeries()
         {
@@ -172,7 +172,10 @@ jsonResult, false);
 
                     // The first cached series drives the courseware query, matching the
                     // SelectedSeries set later on the UI thread.
-                    firstSeriesResult = seriesList[0].Id;
+                    if (seriesList != null && seriesList.Count > 0)
+                    {
+                        firstSeriesResult = seriesList[0].Id;
+                    }
                 }
 
                 Dictionary<string, string> dicParameter;
@@ -244,9 +247,11 @@ task.ContinueWith(t =>
                     dicRealResult["SeriesList"] = new ReturnDicModel(seriesList,
 o.ToString(), (dicResult["SeriesList"] != null && o.ToString() == dicResult["SeriesList"].JsonValue));
 
-                    // This assumes the server returns at least one series; an empty list makes
-                    // this index throw and faults the chain.
-                    firstSeriesResult = seriesList[0].Id;
+                    // An empty series list from the server leaves the series id empty.
+                    if (seriesList != null && seriesList.Count > 0)
+                    {
+                        firstSeriesResult = seriesList[0].Id;
+                    }
                 }
 
                 Dictionary<string, string> dicParameter;
@@ -267,6 +272,15 @@ ReturnDicModel(JsonHelper.ToObject<List<CoursewareListModel>>(result.ToString())
                 return dicRealResult;
             }).ContinueWith(t =>
             {
+                if (t.Exception != null)
+                {
+                    ucGrowingCourseware.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        IxroVoMessageBox.Show(Application.Current.Resources["LoadDataFail"].ToString());
+                    }));
+                    return;
+                }
+
                 Dictionary<string, ReturnDicModel> dicResult = t.Result;
 
                 ucGrowingCourseware.Dispatcher.BeginInvoke(new Action(() =>
