@@ -121,9 +121,9 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                         isLoadMore = false;
                     }
 
-                    // With Auto or Hidden bars every scroll change loads another page, regardless
-                    // of position.
-                    if (sv.VerticalScrollBarVisibility == ScrollBarVisibility.Auto || sv.VerticalScrollBarVisibility == ScrollBarVisibility.Hidden)
+                    // With Auto or Hidden bars another page loads only while the rows do not yet
+                    // fill the viewport.
+                    if ((sv.VerticalScrollBarVisibility == ScrollBarVisibility.Auto || sv.VerticalScrollBarVisibility == ScrollBarVisibility.Hidden) && all > 0 && all <= page)
                     {
                         isLoadMore = true;
                     }
