@@ -247,9 +247,8 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> typeList = JsonHelper.ToObject<List<DicModel>>(resultType);
                     dicResult["TypeList"] = new ReturnDicModel(typeList, resultType, false);
-                    // This assumes the list has at least one entry. An empty JSON array would
-                    // throw here and fault the whole task chain.
-                    selectedTypeId = typeList[0].Id;
+                    // An empty JSON array leaves the subject id empty.
+                    selectedTypeId = typeList.Count > 0 ? typeList[0].Id : string.Empty;
                 }
 
                 string resultGrade = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareGradeList, null);
@@ -265,7 +264,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
 
                     if (selectedGrade == null)
                     {
-                        selectedGradeId = gradeList[0].Id;
+                        selectedGradeId = gradeList.Count > 0 ? gradeList[0].Id : string.Empty;
                     }
                     else
                     {
@@ -280,7 +279,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> statusList = JsonHelper.ToObject<List<DicModel>>(resultStatus);
                     dicResult["StatusList"] = new ReturnDicModel(statusList, resultStatus, false);
-                    selectedStatusId = statusList[0].Id;
+                    selectedStatusId = statusList.Count > 0 ? statusList[0].Id : string.Empty;
                 }
 
                 string resultSeries = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetGrowingPublicSeries, null);
@@ -290,7 +289,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> seriesList = JsonHelper.ToObject<List<DicModel>>(resultSeries);
                     dicResult["SeriesList"] = new ReturnDicModel(seriesList, resultSeries, false);
-                    selectedSeriesId = seriesList[0].Id;
+                    selectedSeriesId = seriesList.Count > 0 ? seriesList[0].Id : string.Empty;
                 }
 
                 Dictionary<string, string> parameter = new Dictionary<string, string>();
@@ -322,7 +321,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     if (t.Result["TypeList"] != null)
                     {
                         TypeList = (List<DicModel>)t.Result["TypeList"].Vaule;
-                        SelectedType = typeList[0];
+                        SelectedType = typeList.FirstOrDefault();
                     }
 
                     if (t.Result["GradeList"] != null)
@@ -332,7 +331,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
 
                         if (selectedGrade == null)
                         {
-                            SelectedGrade = gradeList[0];
+                            SelectedGrade = gradeList.FirstOrDefault();
                         }
                         else
                         {
@@ -343,7 +342,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     if (t.Result["StatusList"] != null)
                     {
                         StatusList = (List<DicModel>)t.Result["StatusList"].Vaule;
-                        SelectedStatus = statusList[0];
+                        SelectedStatus = statusList.FirstOrDefault();
                     }
 
                     if (t.Result["CoursewareList"] != null)
@@ -381,7 +380,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     // reassigning lists and selections, which would otherwise reset the user's
                     // choice.
                     dicResult["TypeList"] = new ReturnDicModel(typeList, resultType.ToString(), t.Result["TypeList"] != null && resultType.ToString() == t.Result["TypeList"].JsonValue);
-                    selectedTypeId = typeList[0].Id;
+                    selectedTypeId = typeList.Count > 0 ? typeList[0].Id : string.Empty;
                 }
 
                 object resultGrade = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareGradeList, null);
@@ -395,7 +394,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
 
                     if (selectedGrade == null)
                     {
-                        selectedGradeId = gradeList[0].Id;
+                        selectedGradeId = gradeList.Count > 0 ? gradeList[0].Id : string.Empty;
                     }
                     else
                     {
@@ -411,7 +410,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> statusList = JsonHelper.ToObject<List<DicModel>>(resultStatus.ToString());
                     dicResult["StatusList"] = new ReturnDicModel(statusList, resultStatus.ToString(), t.Result["StatusList"] != null && resultStatus.ToString() == t.Result["StatusList"].JsonValue);
-                    selectedStatusId = statusList[0].Id;
+                    selectedStatusId = statusList.Count > 0 ? statusList[0].Id : string.Empty;
                 }
 
                 object resultSeries = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetGrowingPublicSeries, null);
@@ -421,7 +420,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> seriesList = JsonHelper.ToObject<List<DicModel>>(resultSeries.ToString());
                     dicResult["SeriesList"] = new ReturnDicModel(seriesList, resultSeries.ToString(), t.Result["SeriesList"] != null && resultSeries.ToString() == t.Result["SeriesList"].JsonValue);
-                    selectedSeriesId = seriesList[0].Id;
+                    selectedSeriesId = seriesList.Count > 0 ? seriesList[0].Id : string.Empty;
                 }
 
                 Dictionary<string, string> parameter = new Dictionary<string, string>();
@@ -463,7 +462,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     if (t.Result["TypeList"] != null && !t.Result["TypeList"].IsSameWithCache)
                     {
                         TypeList = (List<DicModel>)t.Result["TypeList"].Vaule;
-                        SelectedType = typeList[0];
+                        SelectedType = typeList.FirstOrDefault();
                     }
 
                     if (t.Result["GradeList"] != null && !t.Result["GradeList"].IsSameWithCache)
@@ -474,7 +473,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
 
                         if (selectedGrade == null)
                         {
-                            SelectedGrade = gradeList[0];
+                            SelectedGrade = gradeList.FirstOrDefault();
                         }
                         else
                         {
@@ -485,7 +484,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     if (t.Result["StatusList"] != null && !t.Result["StatusList"].IsSameWithCache)
                     {
                         StatusList = (List<DicModel>)t.Result["StatusList"].Vaule;
-                        SelectedStatus = statusList[0];
+                        SelectedStatus = statusList.FirstOrDefault();
                     }
 
                     if (t.Result["CoursewareList"] != null)
