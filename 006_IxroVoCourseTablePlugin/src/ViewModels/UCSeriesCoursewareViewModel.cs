@@ -230,7 +230,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     // The first series is the default. Its Id feeds the courseware query below and
                     // matches the item selected on the UI thread, since de-duplication keeps the
                     // first entry first.
-                    serialId = schoolSeriesList[0].Id;
+                    serialId = schoolSeriesList.Count > 0 ? schoolSeriesList[0].Id : string.Empty;
                 }
                 //课程类型
                 string typeResult = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareSubjectList, null);
@@ -239,7 +239,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> typeList = JsonHelper.ToObject<List<DicModel>>(typeResult);
                     dicResult["TypeList"] = new ReturnDicModel(typeList, typeResult,false);
-                    typeId = typeList[0].Id;
+                    typeId = typeList.Count > 0 ? typeList[0].Id : string.Empty;
                 }
                 //课程年级
                 string gradeResult = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareGradeList, null);
@@ -264,7 +264,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> statusList = JsonHelper.ToObject<List<DicModel>>(statusResult);
                     dicResult["StatusList"] = new ReturnDicModel(statusList, statusResult,false);
-                    statusId = statusList[0].Id;
+                    statusId = statusList.Count > 0 ? statusList[0].Id : string.Empty;
                 }
 
                 //教材
@@ -321,7 +321,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     if (t.Result["TypeList"] != null)
                     {
                         this.TypeList = (List<DicModel>)t.Result["TypeList"].Vaule;
-                        SelectedType = this.typeList[0];
+                        SelectedType = this.typeList.FirstOrDefault();
                     }
                     if (t.Result["GradeList"] != null)
                     {
@@ -337,7 +337,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     if (t.Result["StatusList"] != null)
                     {
                         this.StatusList = (List<DicModel>)t.Result["StatusList"].Vaule;
-                        SelectedStatus = this.statusList[0];
+                        SelectedStatus = this.statusList.FirstOrDefault();
                     }
                     if (t.Result["CoursewareList"] != null)
                     {
@@ -371,7 +371,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     // text matches the server reply exactly. The UI step below then skips
                     // rebuilding that filter.
                     dicResult["SchoolSeries"] = new ReturnDicModel(schoolSeriesList, schoolSeriesResult.ToString(), t.Result["SchoolSeries"] != null && schoolSeriesResult.ToString() == t.Result["SchoolSeries"].JsonValue);
-                    serialId = schoolSeriesList[0].Id;
+                    serialId = schoolSeriesList.Count > 0 ? schoolSeriesList[0].Id : string.Empty;
                 }
                 //类型
                 object typeResult = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareSubjectList, null);
@@ -380,7 +380,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> typeList = JsonHelper.ToObject<List<DicModel>>(typeResult.ToString());
                     dicResult["TypeList"] = new ReturnDicModel(typeList, typeResult.ToString(), t.Result["TypeList"] != null && typeResult.ToString() == t.Result["TypeList"].JsonValue);
-                    typeId = typeList[0].Id;
+                    typeId = typeList.Count > 0 ? typeList[0].Id : string.Empty;
                 }
                 //年级下拉框
                 object gradeResult = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareGradeList, null);
@@ -402,7 +402,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                 {
                     List<DicModel> statusList = JsonHelper.ToObject<List<DicModel>>(statusResult.ToString());
                     dicResult["StatusList"] = new ReturnDicModel(statusList, statusResult.ToString(), t.Result["StatusList"] != null && statusResult.ToString() == t.Result["StatusList"].JsonValue);
-                    statusId = statusList[0].Id;
+                    statusId = statusList.Count > 0 ? statusList[0].Id : string.Empty;
                 }
                 //教材列表
                 param = new Dictionary<string, string>();
@@ -450,7 +450,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     if (t.Result["TypeList"] != null && !t.Result["TypeList"].IsSameWithCache)
                     {
                         this.TypeList = (List<DicModel>)t.Result["TypeList"].Vaule;
-                        SelectedType = this.typeList[0];
+                        SelectedType = this.typeList.FirstOrDefault();
                     }
                     if (t.Result["GradeList"] != null && !t.Result["GradeList"].IsSameWithCache)
                     {
@@ -464,7 +464,7 @@ namespace IxroVo.CourseTablePlugin.ViewModels
                     if (t.Result["StatusList"] != null && !t.Result["StatusList"].IsSameWithCache)
                     {
                         this.StatusList = (List<DicModel>)t.Result["StatusList"].Vaule;
-                        SelectedStatus = this.statusList[0];
+                        SelectedStatus = this.statusList.FirstOrDefault();
                     }
                     // This branch has no IsSameWithCache test because AddCoursewareItem itself
                     // ignores results equal to the cached ones.
