@@ -756,8 +756,7 @@ namespace IxroVo.CourseTablePlugin.Views
                 else
                 {
                     //新增
-                    mod.Id = Guid.NewGuid().ToString();
-                    course.CourseTableId = mod.Id;
+                    course.CourseTableId = Guid.NewGuid().ToString();
                     var back = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl,
                         APIMethod.AddCourseTable,
                         JsonHelper.ToJson(course),
@@ -766,6 +765,7 @@ namespace IxroVo.CourseTablePlugin.Views
                     if (back != null)
                     {
                         //新增成功
+                        mod.Id = course.CourseTableId;
                         txt.IsReadOnly = true;
                         txt.IsShowLength = false;
                         // Adding the model to the list is what lets the redraw find it by Week and
