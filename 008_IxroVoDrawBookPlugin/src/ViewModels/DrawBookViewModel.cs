@@ -32,7 +32,7 @@ namespace IxroVo.DrawBookPlugin.ViewModels
 
         /// <summary>
         /// startNum is the 1-based position of the first item of the next page. It is reset to 1 by
-        /// a new search, a new filter and entering the personal tab.
+        /// a new search, a new filter and entering a paged tab.
         /// </summary>
         private int startNum = 1; //查询绘本数据起始值
         /// <summary>
@@ -100,9 +100,10 @@ namespace IxroVo.DrawBookPlugin.ViewModels
         }
 
         /// <summary>
-        /// This holds the book whose window was opened last, and Window_Closed relies on it.
+        /// This holds the book whose window was opened last.
         /// </summary>
         private DrawBookModel selectedDrawBookModel;
+        private Dictionary<object, DrawBookModel> openedBookModels = new Dictionary<object, DrawBookModel>();
         /// <summary>
         /// Setting this raises PropertyChanged, unlike the collection properties above.
         /// </summary>
@@ -334,8 +335,8 @@ namespace IxroVo.DrawBookPlugin.ViewModels
                 return new RelayCommand<Object>((x) =>
                 {
                     DrawBookModel selectedModel = (DrawBookModel)x;
-                    // The selection is stored before the window opens because Window_Closed reads
-                    // it when the window goes away.
+                    // The selection is stored before the window opens, and each window is mapped to
+                    // its book so Window_Closed reads the right one when the window goes away.
                     SelectedDrawBookModel = selectedModel;
 
                     // School books open the reader directly by id. Other books open a detail page,
@@ -343,6 +344,7 @@ namespace IxroVo.DrawBookPlugin.ViewModels
                     if (tabItemName == schoolDrawbookName)
                     {
                         ReadDrawBookWindow readDrawBookWindow = new ReadDrawBookWindow(selectedModel.DrawBookId);
+                        openedBookModels[readDrawBookWindow] = selectedModel;
                         readDrawBookWindow.Closed += new EventHandler(Window_Closed);
                         // Setting Owner keeps the child window above the plugin window and ties it
                         // to that window's minimize and close.
@@ -355,6 +357,7 @@ namespace IxroVo.DrawBookPlugin.ViewModels
                         {
                             UCMppDrawBookDetail ucMppDrawBookDetail = new UCMppDrawBookDetail(selectedModel);
                             ModuleTemplateWindow drawBookDetailWindow = new ModuleTemplateWindow(Application.Current.Resources["DrawbookDetail"].ToString(), ucMppDrawBookDetail);
+                            openedBookModels[drawBookDetailWindow] = selectedModel;
                             drawBookDetailWindow.Closed += new EventHandler(Window_Closed);
                             drawBookDetailWindow.Owner = drawBookWindow;
                             drawBookDetailWindow.Show();
@@ -363,6 +366,7 @@ namespace IxroVo.DrawBookPlugin.ViewModels
                         {
                             UCDrawBookDetail ucDrawBookDetail = new UCDrawBookDetail(selectedModel);
                             ModuleTemplateWindow drawBookDetailWindow = new ModuleTemplateWindow(Application.Current.Resources["DrawbookDetail"].ToString(), ucDrawBookDetail);
+                            openedBookModels[drawBookDetailWindow] = selectedModel;
                             drawBookDetailWindow.Closed += new EventHandler(Window_Closed);
                             drawBookDetailWindow.Owner = drawBookWindow;
                             drawBookDetailWindow.Show();
@@ -458,11 +462,12 @@ namespace IxroVo.DrawBookPlugin.ViewModels
 
         /// <summary>
         /// This is the shared Closed handler for the reading and detail windows. It records the
-        /// view for selectedDrawBookModel, so it depends on that still being the book whose window
-        /// just closed.
+        /// view for the book mapped to the window that just closed.
         /// </summary>
         void Window_Closed(object sender, EventArgs e)
         {
+            DrawBookModel selectedDrawBookModel = openedBookModels[sender];
+            openedBookModels.Remove(sender);
             // Focus is returned to the plugin window once the owned window has gone.
             drawBookWindow.Activate();
 
@@ -515,7 +520,7 @@ namespace IxroVo.DrawBookPlugin.ViewModels
 
                     if (tabItemName == Application.Current.Resources["PersonalCollect"].ToString())
                     {
-                        // Only the personal collection resets startNum when its tab is entered.
+                        // Each paged tab resets startNum when it is entered.
                         // The library and school tabs load their first page with fixed ranges in
                         // LoadConditions and InitSchoolDrawbook.
                         startNum = 1;
@@ -523,6 +528,8 @@ namespace IxroVo.DrawBookPlugin.ViewModels
                     }
                     else if (tabItemName == Application.Current.Resources["GrowingDrawbookLib"].ToString())
                     {
+                        searchByType = true;
+                        startNum = 1;
                         LoadConditions();
                     }
                     else if (tabItemName == Application.Current.Resources["RecommandDrawbook"].ToString())
@@ -531,6 +538,8 @@ namespace IxroVo.DrawBookPlugin.ViewModels
                     }
                     else if (tabItemName == schoolDrawbookName)
                     {
+                        searchByType = true;
+                        startNum = 1;
                         InitSchoolDrawbook();
                     }
                 }
