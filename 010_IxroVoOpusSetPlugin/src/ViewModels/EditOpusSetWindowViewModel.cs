@@ -149,18 +149,20 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 selectedWeek = value;
                 RaisePropertyChanged("SelectedWeek");
                 // The previous and next buttons are enabled from the position of the new week in
-                // the list. At either end only one flag is cleared, so the other flag keeps its
-                // earlier value. With one week or none, both buttons are disabled.
+                // the list. At either end one flag is cleared and the other flag is set. With one
+                // week or none, both buttons are disabled.
                 if (WeekList.Count > 1)
                 {
                     int index = WeekList.IndexOf(selectedWeek);
                     if (index == 0)
                     {
                         CanPreviousWeek = false;
+                        CanNextWeek = true;
                     }
                     else if (index == WeekList.Count - 1)
                     {
                         CanNextWeek = false;
+                        CanPreviousWeek = true;
                     }
                     else
                     {
