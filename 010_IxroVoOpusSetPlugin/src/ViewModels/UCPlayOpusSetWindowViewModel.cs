@@ -30,8 +30,8 @@ namespace IxroVo.OpusSetPlugin.ViewModels
         private ModuleTemplateWindow menuWindow;//菜单界面
 
         /// <summary>
-        /// Exposed through PageList but never filled in the code shown. The window receives its
-        /// pages through ShowPages.
+        /// Exposed through PageList and filled by LoadPages with the finished pages. The window
+        /// receives its pages through ShowPages.
         /// </summary>
         private ObservableCollection<OSPageModel> pageList = new ObservableCollection<OSPageModel>();
 
@@ -325,7 +325,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
         /// </summary>
         private void LoadPages(List<PageModel> list)
         {
-            // Shadows the pageList field; the ObservableCollection field is never filled here.
+            // Shadows the pageList field; the field is refilled from this list before ShowPages.
             // Pages go to the window only through ShowPages.
             List<OSPageModel> pageList = new List<OSPageModel>();
             if (list != null)
@@ -363,6 +363,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
             }
             // Runs even when list is null or nothing is finished, so the window always receives a
             // list, possibly empty, after loading.
+            this.pageList = new ObservableCollection<OSPageModel>(pageList);
             playOpusSetWindow.ShowPages(pageList);
         }
     }
