@@ -550,10 +550,10 @@ namespace IxroVo.ResourceCenterPlugin.ViewModels
                     if (type == Application.Current.Resources["SchoolResourceLib"].ToString())
                     {
                         startNum = 1;
-                        if (typeList != null)
+                        if (typeList != null && typeList.Count > 0)
                         {
                             // SelectedType is set before loading so the load reads the first
-                            // type's Id. While typeList is still null, nothing loads for this tab.
+                            // type's Id. While typeList is still null or empty, nothing loads for this tab.
                             SelectedType = typeList[0];
                             LoadSchoolResource(startNum, startNum + onePageNum, true);
                         }
@@ -561,7 +561,7 @@ namespace IxroVo.ResourceCenterPlugin.ViewModels
                     else if (type == Application.Current.Resources["PersonalResource"].ToString())
                     {
                         startNum = 1;
-                        if (typeList != null)
+                        if (typeList != null && typeList.Count > 0)
                         {
                             SelectedType = typeList[0];
                             LoadPersoalResource(startNum, startNum + onePageNum, true);
@@ -835,15 +835,13 @@ namespace IxroVo.ResourceCenterPlugin.ViewModels
                     // or the one-row overlap between pages, refreshes the fields instead of adding
                     // the item twice.
                     ResModel m = schoolResourceList.FirstOrDefault(t => t.Id == item.Id);
+                    bool isNew = m == null;
                     if (m == null)
                     {
                         m = new ResModel();
                         m.Id = item.Id;
-                        // Each new item is queued at Background priority, and its fields are
-                        // filled in below before the queued add runs, so the item is complete when
-                        // it reaches the list. Rendering and input outrank Background, so they can
-                        // run between adds.
-                        Application.Current.MainWindow.Dispatcher.BeginInvoke(new Action<ResModel>(t => schoolResourceList.Add(t)), DispatcherPriority.Background, m);
+                        // Each new item is added after its fields are filled in below, so the
+                        // item is complete when it reaches the list.
                     }
                     m.ResourceName = item.ResourceName;
                     m.AddDate = item.AddDate;
@@ -868,6 +866,10 @@ namespace IxroVo.ResourceCenterPlugin.ViewModels
                     m.FileCount = item.FileNum;
                     m.ResourceFaceUrl = item.CoverImg;
                     m.SharerPhoto = item.HeadPhoto;
+                    if (isNew)
+                    {
+                        schoolResourceList.Add(m);
+                    }
                 }
             }
         }
@@ -971,13 +973,13 @@ namespace IxroVo.ResourceCenterPlugin.ViewModels
                 foreach (ResourceModel item in (List<ResourceModel>)result.Vaule)
                 {
                     ResModel m = personalResourceList.FirstOrDefault(t => t.Id == item.Id);
+                    bool isNew = m == null;
                     if (m == null)
                     {
                         m = new ResModel();
                         m.Id = item.Id;
-                        // Queued at Background priority after its fields are filled below, as in
+                        // Added after its fields are filled below, as in
                         // AddSchoolResource.
-                        Application.Current.MainWindow.Dispatcher.BeginInvoke(new Action<ResModel>(t => personalResourceList.Add(t)), DispatcherPriority.Background, m);
                     }
                     m.ResourceName = item.ResourceName;
                     m.AddDate = item.AddDate;
@@ -1001,6 +1003,10 @@ namespace IxroVo.ResourceCenterPlugin.ViewModels
                     m.FileCount = item.FileNum;
                     m.ResourceFaceUrl = item.CoverImg;
                     m.SharerPhoto = item.HeadPhoto;
+                    if (isNew)
+                    {
+                        personalResourceList.Add(m);
+                    }
                 }
             }
         }
