@@ -267,7 +267,7 @@ namespace IxroVo.SharePluginLibrary
                         // >= 250000.
                         parameter.Add("isLast", ((uploadedSize + this.pieceSize) >= fileSize).ToString());
                         parameter.Add("relativeServerName", relativeServerPath);
-                        byte[] buffer = file.GetPieceByOffset((int)uploadedSize);
+                        byte[] buffer = file.GetPieceByOffset(uploadedSize);
                         var ret = APIHelper.Post(ConfigBase.SoftConfigInfo.FileUrl, APIMethod.UploadCarveFile, buffer, parameter, remoteFilePath);
                         if (ret != null)
                         {

@@ -62,9 +62,9 @@ namespace IxroVo.SharePluginLibrary.FileHandler
             {
                 // The last piece holds only the remaining bytes. For example, piece 2 of a
                 // 2500-byte file is 2500 - 2048 = 452 bytes.
-                fSize = (int)(fi.Length - index * pieceSize);
+                fSize = (int)(fi.Length - (Int64)index * pieceSize);
             }
-            Int32 offset = index * pieceSize;
+            Int64 offset = (Int64)index * pieceSize;
 
             var curData = new byte[fSize];
 
@@ -83,7 +83,7 @@ namespace IxroVo.SharePluginLibrary.FileHandler
         /// </summary>
         /// <param name="offset"></param>
         /// <returns></returns>
-        public virtual byte[] GetPieceByOffset(int offset)
+        public virtual byte[] GetPieceByOffset(Int64 offset)
         {
             // An offset at or past the end of the file returns null. A read near the end is
             // shortened to the bytes that remain.
