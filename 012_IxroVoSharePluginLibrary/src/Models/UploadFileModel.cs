@@ -286,7 +286,13 @@ namespace IxroVo.SharePluginLibrary.Models
             FileSize = FileHelper.GetFileSize(uploadTaskModel.FileSize);
             FileUploadSize = FileHelper.GetFileSize(uploadTaskModel.UploadedSize);
             AverSpeed = uploadTaskModel.AverageSpeed;
-            TimeRemaining = TimeSpanToString(uploadTaskModel.ElapsedTime);
+            double uploaded = uploadTaskModel.UploadedSize;
+            TimeSpan remaining = TimeSpan.Zero;
+            if (uploaded > 0)
+            {
+                remaining = TimeSpan.FromTicks((long)(uploadTaskModel.ElapsedTime.Ticks * ((uploadTaskModel.FileSize - uploaded) / uploaded)));
+            }
+            TimeRemaining = TimeSpanToString(remaining);
             UploadPercent = uploadTaskModel.UploadProgress;
             State = uploadTaskModel.UploadStatus;
         }
