@@ -225,6 +225,7 @@ namespace IxroVo.SharePluginLibrary
             // A new token source is created on every start because a cancelled one cannot be
             // reused. StopUpload cancels this one.
             this.uploadToken = new CancellationTokenSource();
+            var currentToken = this.uploadToken;
             this.uploadTask = new Task(() =>
             {
                 try
@@ -247,7 +248,7 @@ namespace IxroVo.SharePluginLibrary
                     {
                         // Cancellation is checked once per piece, so StopUpload takes effect only
                         // after the current Post has returned.
-                        if (uploadToken.Token.IsCancellationRequested)
+                        if (currentToken.Token.IsCancellationRequested)
                             break;
 
                         // Completion is checked before each piece. For a zero-length file this is
@@ -342,7 +343,10 @@ namespace IxroVo.SharePluginLibrary
                 return false;
             }
 
-            return (bool)ret;
+            var added = (bool)ret;
+            if (!added)
+                UploadStatus = TransferCodeState.转码失败;
+            return added;
         }
 
         /// <summary>
@@ -378,7 +382,8 @@ namespace IxroVo.SharePluginLibrary
             }
             catch (Exception ex)
             {
-                // On an exception the status stays at whatever was last set.
+                // On an exception the status is set to transcode failed.
+                UploadStatus = TransferCodeState.转码失败;
                 LogHelper.Error(this.GetType(), ex);
             }
         }

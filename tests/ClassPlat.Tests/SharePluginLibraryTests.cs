@@ -104,6 +104,36 @@ namespace ClassPlat.Tests
             }
             File.Delete(path);
         }
+
+        [Fact]
+        public void UploadOfAVideo_EndsAsTranscodeFailed_WhenTheTranscodeIsRefusedOrItsStatusUnreadable()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            File.WriteAllText(path, "video");
+            using (var server = new TestServer())
+            using (new TempCache())
+            {
+                ConfigBase.SoftConfigInfo = new SoftInfoModel { FileUrl = server.Address };
+                int completed = 0;
+                server.Enqueue(Ok(5));
+                server.Enqueue("{\"ResponseStatus\":1,\"Data\":false}");
+                UploadTaskModel refused = new UploadTaskModel(path, "/ChildPlat/Album/v.mp4", true, "v1");
+                refused.FileUploadComplated += (sender, e) => completed++;
+                refused.Upload();
+                WaitFor(() => completed == 1);
+                Assert.Equal(TransferCodeState.转码失败, refused.UploadStatus);
+
+                server.Enqueue(Ok(5));
+                server.Enqueue("{\"ResponseStatus\":1,\"Data\":true}");
+                server.Enqueue("{\"ResponseStatus\":1,\"Data\":\"busy\"}");
+                UploadTaskModel unreadable = new UploadTaskModel(path, "/ChildPlat/Album/v.mp4", true, "v2");
+                unreadable.FileUploadComplated += (sender, e) => completed++;
+                unreadable.Upload();
+                WaitFor(() => completed == 2);
+                Assert.Equal(TransferCodeState.转码失败, unreadable.UploadStatus);
+            }
+            File.Delete(path);
+        }
     }
 
     public class FileDownloadTests
