@@ -303,11 +303,11 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         double endX = Mouse.GetPosition(attendClassWindow).X;
                         double offset = endX - startX;
                         // A drag of 5 pixels or less is treated as a click and leaves the element
-                        // where it was dragged. Between 6 and 50 pixels, screenNum keeps its
-                        // previous value, so the swipe repeats the last direction. At the start
-                        // that value is 0, which counts as next.
+                        // where it was dragged. Between 6 and 50 pixels, screenNum is 0 and the
+                        // element slides back into place.
                         if (Math.Abs(offset) > offsetPixel)
                         {
+                            screenNum = 0;
                             if (offset > 50)
                             {
                                 screenNum = -1;
@@ -341,6 +341,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         double offset = endX - startX;
                         if (Math.Abs(offset) > offsetPixel)
                         {
+                            screenNum = 0;
                             if (offset > 50)
                             {
                                 screenNum = -1;
@@ -375,8 +376,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         private int screenTime = 500;
         private void da_Completed(object sender, EventArgs e)
         {
-            // Any screenNum of 0 or more advances, so a first short swipe with screenNum still 0
-            // goes to the next resource.
+            // A negative screenNum steps back and a positive one steps forward. With 0 the
+            // resource stays.
             if (screenNum < 0)
             {
                 var item = selectedCourseModel.ResourceList.IndexOf(currentResouceModel);
@@ -387,7 +388,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 }
                 CurrentResourceModel = selectedCourseModel.ResourceList[item];
             }
-            else
+            else if (screenNum > 0)
             {
                 var item = selectedCourseModel.ResourceList.IndexOf(currentResouceModel);
                 item++;
@@ -432,6 +433,10 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     // across openings. It is never reset to null.
                     if (graffitiboardWindow == null)
                     {
+                        if (currentAttendRecord == null)
+                        {
+                            LoadAttendRecord();
+                        }
                         GraffitiboardViewModel viewModel = new GraffitiboardViewModel();
                         viewModel.CurrentAttendRecord = currentAttendRecord;
                         graffitiboardWindow = new GraffitiboardWindow();
@@ -451,6 +456,10 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             {
                 return new RelayCommand(() =>
                 {
+                    if (currentAttendRecord == null)
+                    {
+                        LoadAttendRecord();
+                    }
                     StudentViewModel studentViewModel = new StudentViewModel();
                     studentViewModel.CurrentAttendRecord = currentAttendRecord;
                     StudentWindow studentWindow = new StudentWindow();
@@ -470,10 +479,14 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             {
                 return new RelayCommand(() =>
                 {
+                    if (currentAttendRecord == null)
+                    {
+                        LoadAttendRecord();
+                    }
                     ClassRecordViewModel classRecordViewModel = new ClassRecordViewModel();
                     classRecordViewModel.CurrentAttendRecord = currentAttendRecord;
-                    // Only photos marked IsClassRecord are shown here. currentAttendRecord must
-                    // already exist, which is only the case after courseware details have loaded.
+                    // Only photos marked IsClassRecord are shown here. currentAttendRecord is
+                    // created above if courseware details have not loaded yet.
                     foreach(var item in currentAttendRecord.PhotoList.FindAll(t=>t.IsClassRecord))
                     {
                         classRecordViewModel.ClassRecordImageList.Add(item);
@@ -604,6 +617,10 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         private void AddCaptureImage(string iFileName)
         {
             var fileinfo = new FileInfo(iFileName);
+            if (currentAttendRecord == null)
+            {
+                LoadAttendRecord();
+            }
             // A capture that reuses an existing file path refreshes that photo's thumbnail and
             // adds no duplicate entry.
             var photoModel = currentAttendRecord.PhotoList.FirstOrDefault(t => t.ImagePath == iFileName);
@@ -772,9 +789,9 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     currentItem.ResourceThumbnail = item.Thumbnail;
                     currentItem.OrderNum = item.OrderNum;
                 }
-                // A new attendance record with a new RecordId is created every time changed data
-                // is shown. With a cache hit followed by a different live response, this runs
-                // twice.
+                // The attendance record is created once and its details are refreshed every time
+                // changed data is shown. With a cache hit followed by a different live response,
+                // this runs twice.
                 LoadAttendRecord();
 
             }
@@ -787,23 +804,23 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             ixrovoProgressBar.Visibility = Visibility.Visible;
             SelectedCourseModel.IsShowTheme = false;
             StopPlay();
+            var resource = currentResouceModel;
             // The Animation URL is resolved through FileCache on a background thread so the UI
             // does not block. The other resource types use the URL directly.
             Thread thread = new Thread(new ThreadStart(() =>
             {
-                var url = currentResouceModel.ResourceUrl;
-                if (currentResouceModel.ResourceType == (int)FileType.Animation)
+                var url = resource.ResourceUrl;
+                if (resource.ResourceType == (int)FileType.Animation)
                 {
-                    url = FileCache.FromUrl(currentResouceModel.ResourceUrl);
+                    url = FileCache.FromUrl(resource.ResourceUrl);
                 }
 
                 attendClassWindow.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     ixrovoProgressBar.Visibility = Visibility.Hidden;
-                    // This reads currentResouceModel when the Dispatcher callback runs, not when
-                    // it was queued. Fast navigation can therefore apply the later resource's type
-                    // to an earlier URL.
-                    switch (currentResouceModel.ResourceType)
+                    // This uses the resource captured when loading started, so the type always
+                    // matches the URL resolved for it.
+                    switch (resource.ResourceType)
                     {
                         case (int)FileType.Animation:
                             flash.RenderTransform = new TranslateTransform(0, 0);
@@ -897,16 +914,19 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             // This runs with the courseware's data, so selectedCourseModel must already be
             // updated. PhotoList is not set here and is presumably initialised by
             // ClassRecordModel, since AddCaptureImage adds to it directly.
-            CurrentAttendRecord = new ClassRecordModel();
+            if (CurrentAttendRecord == null)
+            {
+                CurrentAttendRecord = new ClassRecordModel();
+                CurrentAttendRecord.RecordId = Guid.NewGuid().ToString();
+                CurrentAttendRecord.AppraiseList = new List<CourseAppraiseModel>();
+            }
             CurrentAttendRecord.ClassId = ConfigBase.CurrentClass.ClassId;
             CurrentAttendRecord.ClassName = ConfigBase.CurrentClass.ClassName;
             CurrentAttendRecord.CourseDate = DateTime.Now;
             CurrentAttendRecord.IsShare = true;
             CurrentAttendRecord.CoursewareId = selectedCourseModel.CoursewareId;
             CurrentAttendRecord.OriginalId = selectedCourseModel.OriginalId;
-            CurrentAttendRecord.RecordId = Guid.NewGuid().ToString();
             CurrentAttendRecord.TeacherId = ConfigBase.TeacherId;
-            CurrentAttendRecord.AppraiseList = new List<CourseAppraiseModel>();
             CurrentAttendRecord.Summary = selectedCourseModel.Summary;
         }
 
