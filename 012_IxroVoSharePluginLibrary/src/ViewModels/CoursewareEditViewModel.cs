@@ -326,7 +326,6 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     }
                     // The window closes after queueing, once the slide-out animation completes.
                     MoveFileToUploadDir();
-                    ScreenTranslate(grid.Width);
                 });
             }
         }
@@ -610,8 +609,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 courseware.Tag = selectedCourseModel.CoursewareTag;
                 courseware.TeacherId = ConfigBase.TeacherId;
                 courseware.TeachPlan = selectedCourseModel.CoursewareTeachPlan;
-                // With no grade or subject selected, this throws. The outer catch then logs it and
-                // nothing is queued.
+                // With no grade or subject selected, this throws. The outer catch then logs it,
+                // nothing is queued and the window stays open.
                 courseware.GradeId = selectedGrade.Id;
                 courseware.SubjectId = selectedType.Id;
                 courseware.Owner = isNew ? E_Courseware_Owner.教师个人 : (E_Courseware_Owner)selectedCourseModel.Owner;
@@ -678,10 +677,14 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     coursewareEditWindow.OnSaveCompleted();
                 }
                 #endregion
+                ScreenTranslate(grid.Width);
             }
             catch (Exception ex)
             {
+                if (isChangeTheme)
+                    list.Remove(themeModel);
                 LogHelper.Error(typeof(CoursewareEditViewModel), ex);
+                IxroVoMessageBox.Show(Application.Current.Resources["SaveError"].ToString() + "！");
             }
         }
 
@@ -759,6 +762,10 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 SelectedCourseModel.CoursewareTeachPlan = model.TeachPlan;
                 SelectedCourseModel.GradeName = model.GradeName;
                 SelectedCourseModel.CoursewareType = model.SubjectName;
+                if (typeList != null && typeList.Any(i => i.DisplayName == model.SubjectName))
+                    SelectedType = typeList.Last(i => i.DisplayName == model.SubjectName);
+                if (gradeList != null && gradeList.Any(i => i.DisplayName == model.GradeName))
+                    SelectedGrade = gradeList.Last(i => i.DisplayName == model.GradeName);
                 // Zero means no cover is shown, and any other value shows it.
                 SelectedCourseModel.IsShowTheme = model.IsTheme == 0 ? false : true;
                 SelectedCourseModel.CoursewareTag = model.Tag;
