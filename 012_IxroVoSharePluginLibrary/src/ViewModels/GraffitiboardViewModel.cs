@@ -218,15 +218,15 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 //在界面上添加数据
                 graffitiboardWindow.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (t.Result != null)
+                    if (!t.IsFaulted && t.Result != null)
                     {
                         AddStudentInfoItem(t.Result);
                     }
                 }));
                 // t.Result is returned at once and is not held until the dispatcher has added the
                 // items. The server download can therefore start before the cached roster is on
-                // screen.
-                return t.Result;
+                // screen. A failed cache read is passed on as no cache.
+                return t.IsFaulted ? null : t.Result;
             });
 
             var downloadTask = uiTask.ContinueWith<ReturnDicModel>((t) =>
@@ -253,10 +253,15 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             Task uiCompletion = downloadTask.ContinueWith((t) =>
             {
                 // The progress bar is hidden here whether or not loading worked. An exception in
-                // an earlier task surfaces at t.Result inside this delegate on the UI thread.
+                // an earlier task is logged and reported inside this delegate on the UI thread.
                 graffitiboardWindow.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (t.Result != null)
+                    if (t.IsFaulted)
+                    {
+                        LogHelper.Error(typeof(GraffitiboardViewModel), t.Exception);
+                        IxroVoMessageBox.Show(Application.Current.Resources["LoadDataFail"].ToString());
+                    }
+                    else if (t.Result != null)
                     {
                         AddStudentInfoItem(t.Result);
                     }
@@ -297,10 +302,18 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     toolboxItemGrid.RowDefinitions.Add(rowDefinition);
                     Image image = new Image();
                     image.IsHitTestVisible = false;
-                    // The toolbox image uses the raw StudentHeader URL as an absolute Uri. It is
-                    // not rewritten to the external address as stuItem.StudentHeader is below, and
-                    // a relative or empty value throws.
-                    image.Source = new BitmapImage(new Uri(item.StudentHeader, UriKind.Absolute));
+                    // The toolbox image is rewritten to the external address in the same way as
+                    // stuItem.StudentHeader below. A value that is not an absolute URL shows no image.
+                    string headerUrl = item.StudentHeader;
+                    if (!string.IsNullOrWhiteSpace(ConfigBase.UDPServerAddress) && !string.IsNullOrEmpty(headerUrl))
+                    {
+                        headerUrl = "http://" + ConfigBase.UDPServerAddress + headerUrl.Replace(ConfigBase.FileServerAddress, string.Empty);
+                    }
+                    Uri headerUri;
+                    if (Uri.TryCreate(headerUrl, UriKind.Absolute, out headerUri))
+                    {
+                        image.Source = new BitmapImage(headerUri);
+                    }
                     image.Margin = new Thickness(5);
                     toolboxItemGrid.Children.Add(image);
                     StackPanel infoStackPanel = new StackPanel();
@@ -344,7 +357,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     stuItem.StudentNo = int.Parse(string.IsNullOrWhiteSpace(item.StudentNo) ? "0" : item.StudentNo);
                     string iconUrl = item.StudentHeader;
                     //当配置了外网地址，在加载资源时，需将相关路径替换为外网路径
-                    if (!string.IsNullOrWhiteSpace(ConfigBase.UDPServerAddress))
+                    if (!string.IsNullOrWhiteSpace(ConfigBase.UDPServerAddress) && !string.IsNullOrEmpty(iconUrl))
                     {
                         iconUrl = iconUrl.Replace(ConfigBase.FileServerAddress, string.Empty);
                         iconUrl = "http://" + ConfigBase.UDPServerAddress + iconUrl;
