@@ -295,13 +295,20 @@ namespace IxroVo.SharePluginLibrary.ViewModels.MainPageViewModel
             // replaces it.
             var task1 = Task<ReturnDicModel>.Factory.StartNew(() =>
             {
-                Dictionary<string, string> params1 = new Dictionary<string, string>();
-                params1.Add("classId", ConfigBase.CurrentClass.ClassId);
-                var cacheResult = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetAppraiseList, params1);
-                if (!string.IsNullOrEmpty(cacheResult))
+                try
                 {
-                    var appraiseGroupList = JsonHelper.ToObject<List<AppraiseGroupModel>>(cacheResult);
-                    return new ReturnDicModel(appraiseGroupList, cacheResult, false);
+                    Dictionary<string, string> params1 = new Dictionary<string, string>();
+                    params1.Add("classId", ConfigBase.CurrentClass.ClassId);
+                    var cacheResult = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetAppraiseList, params1);
+                    if (!string.IsNullOrEmpty(cacheResult))
+                    {
+                        var appraiseGroupList = JsonHelper.ToObject<List<AppraiseGroupModel>>(cacheResult);
+                        return new ReturnDicModel(appraiseGroupList, cacheResult, false);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Error(ex);
                 }
                 // A null result means there is no cache. The next steps treat that as "nothing
                 // shown yet".
