@@ -30,6 +30,11 @@ namespace IxroVo.SharePluginLibrary.ViewModels.MainPageViewModel
         private UCDuty ucDuty;
 
         /// <summary>
+        /// 学生列表加载序号
+        /// </summary>
+        private int loadVersion;
+
+        /// <summary>
         /// 值日日期
         /// </summary>
         private DateTime dutyDate = DateTime.Now;
@@ -269,6 +274,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels.MainPageViewModel
         /// </summary>
         public void LoadStudentInfoList()
         {
+            int version = System.Threading.Interlocked.Increment(ref loadVersion);
             Task<ReturnDicModel> taskLoadCache = Task.Factory.StartNew<ReturnDicModel>(() =>
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -295,7 +301,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels.MainPageViewModel
                 // can't be overwritten by older cache data.
                 ucDuty.Dispatcher.Invoke(new Action(() =>
                 {
-                    if (t.Result != null)
+                    if (t.Result != null && version == loadVersion)
                     {
                         AddStudentInfoItem(t.Result);
                     }
@@ -331,6 +337,10 @@ namespace IxroVo.SharePluginLibrary.ViewModels.MainPageViewModel
             {
                 ucDuty.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (version != loadVersion)
+                    {
+                        return;
+                    }
                     if (t.Result != null)
                     {
                         AddStudentInfoItem(t.Result);
