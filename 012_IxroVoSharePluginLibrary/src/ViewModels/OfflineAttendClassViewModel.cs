@@ -233,10 +233,11 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         double offset = x1 - startX;
 
                         // A drag of 5 px or less does nothing. Between 5 and 50 px, screenNum
-                        // keeps whatever direction it held before, and the slide still runs. Only
-                        // beyond 50 px is the direction set fresh.
+                        // is 0 and the element slides back into place. Only
+                        // beyond 50 px is a direction set.
                         if (Math.Abs(offset) > offsetPixel)
                         {
+                            screenNum = 0;
                             // Dragging right (positive offset) means go back, so -1. Dragging left
                             // means go forward, so 1.
                             if (offset > 50)
@@ -271,6 +272,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         // still completes or snaps.
                         if (Math.Abs(offset) > offsetPixel)
                         {
+                            screenNum = 0;
                             if (offset > 50)
                             {
                                 screenNum = -1;
@@ -313,8 +315,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
 
         private void da_Completed(object sender, EventArgs e)
         {
-            // Only a negative screenNum steps back. Both 1 and 0 fall to the else branch and step
-            // forward.
+            // Only a negative screenNum steps back and only a positive one steps forward. With 0
+            // the resource stays.
             if (screenNum < 0)
             {
                 int index = selectedCourseModel.ResourceList.IndexOf(currentResouceModel);
@@ -323,7 +325,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 CurrentResourceModel = selectedCourseModel.ResourceList[index];
 
             }
-            else
+            else if (screenNum > 0)
             {
                 int index = selectedCourseModel.ResourceList.IndexOf(currentResouceModel);
                 index++;
