@@ -38,6 +38,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         private DateTime currentDate;
         private MainStudentInfoModel selectedStudent;
         private AppraiseWindow appraiseWindow;
+        private HubConnection hubConnection;
 
         public DateTime CurrentDate
         {
@@ -595,11 +596,11 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                 // the same item twice to one student.
                                 if (studentModel.AppraiseList.FirstOrDefault(t => t.ItemName == model.ItemName) == null)
                                 {                                    
-                                    // The Guid is stored on the shared item model and also sent as
-                                    // the praise record Id. DeleteAppraiseCommand later reads
+                                    // The Guid is stored on a per-student copy of the item and also
+                                    // sent as the praise record Id. DeleteAppraiseCommand later reads
                                     // AppraiseId from that item to delete the record on the
                                     // server.
-                                    model.AppraiseId = Guid.NewGuid().ToString();
+                                    MainAppraiseItemModel studentItem = new MainAppraiseItemModel() { ItemId = model.ItemId, ItemName = model.ItemName, AppraiseLevel = model.AppraiseLevel, LongWord = model.LongWord, AppraiseId = Guid.NewGuid().ToString() };
                                     AddStudentAppraiseModel appraiseModel = new AddStudentAppraiseModel()
                                     {
                                         StudentId = studentModel.StudentId,
@@ -608,10 +609,10 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                         CourseId = string.Empty,
                                         AddDate = DateTime.Parse(currentDate.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss")),
                                         Content = model.LongWord,
-                                        Id = model.AppraiseId
+                                        Id = studentItem.AppraiseId
                                     };
                                     appraiseList.Add(appraiseModel);
-                                    studentModel.AppraiseList.Add(model);
+                                    studentModel.AppraiseList.Add(studentItem);
                                 }
                             }
                             
@@ -669,7 +670,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         // OpenOneAppraiseCommand.
                         if (selectedStudent.AppraiseList.FirstOrDefault(t => t.ItemName == model.ItemName) == null)
                         {
-                            model.AppraiseId = Guid.NewGuid().ToString();
+                            MainAppraiseItemModel studentItem = new MainAppraiseItemModel() { ItemId = model.ItemId, ItemName = model.ItemName, AppraiseLevel = model.AppraiseLevel, LongWord = model.LongWord, AppraiseId = Guid.NewGuid().ToString() };
                             AddStudentAppraiseModel appraiseModel = new AddStudentAppraiseModel()
                             {
                                 StudentId = selectedStudent.StudentId,
@@ -678,10 +679,10 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                 CourseId = string.Empty,
                                 AddDate = DateTime.Parse(currentDate.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss")),
                                 Content = model.LongWord,
-                                Id = model.AppraiseId
+                                Id = studentItem.AppraiseId
                             };
                             appraiseList.Add(appraiseModel);
-                            selectedStudent.AppraiseList.Add(model);
+                            selectedStudent.AppraiseList.Add(studentItem);
                         }
                         object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AppraiseStudent, JsonHelper.ToJson(appraiseList), null, APIMethod.GetStudentSituationList);
                         if (result != null && bool.Parse(result.ToString()))
@@ -1000,7 +1001,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         if (lboxDuty.SelectedItems.Count > 0)
                         {
                             // One request is sent per selected student. The local row is updated
-                            // whether or not the server accepted it.
+                            // only when the server accepted it.
                             foreach (MainStudentInfoModel studentModel in lboxDuty.SelectedItems)
                             {
 
@@ -1015,6 +1016,11 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                     TeacherId = ConfigBase.TeacherId
                                 };
                                 object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AssignStudentDuty, JsonHelper.ToJson(dutyModel), null, APIMethod.GetStudentSituationList);
+                                if (result == null || !bool.Parse(result.ToString()))
+                                {
+                                    IxroVoMessageBox.Show(Application.Current.Resources["DutyFail"].ToString() + "！");
+                                    continue;
+                                }
                                 studentModel.Duty = new MainDutyModel()
                                 {
                                     DutyId = dutyId,
@@ -1551,9 +1557,13 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             dictionary.Add("ClassId", ConfigBase.CurrentClass.ClassId);
             // The ClassId is sent as a query string on the connection so the hub can route pushes
-            // for this class. The connection is never stored, so it lives only as long as SignalR
-            // keeps it referenced.
-            HubConnection hubConnection = new HubConnection(ConfigBase.SoftConfigInfo.PushUrl, dictionary);//连接服务  
+            // for this class. The connection is stored, and any earlier one is stopped before a
+            // new one is created.
+            if (hubConnection != null)
+            {
+                hubConnection.Stop();
+            }
+            hubConnection = new HubConnection(ConfigBase.SoftConfigInfo.PushUrl, dictionary);//连接服务  
             var socket = hubConnection.CreateHubProxy("ClassPlatHub");
 			socket.On<PushModel>("ReceiveMessage", model =>
             {
