@@ -67,6 +67,11 @@ namespace IxroVo.SharePluginLibrary.Views
         private AVIWriter aviWriter = null;
 
         /// <summary>
+        /// AVI写出锁
+        /// </summary>
+        private readonly object aviLock = new object();
+
+        /// <summary>
         /// 是否正在录制
         /// </summary>
         private bool isRecording = false;
@@ -263,7 +268,7 @@ namespace IxroVo.SharePluginLibrary.Views
 
         /// <summary>
         /// Stops audio, then the AVI writer, then the camera. Combine is reached through the audio
-        /// stop and opens the AVI file.
+        /// stop, or right after the AVI writer when a recording has no audio, and opens the AVI file.
         /// </summary>
         void CameraControlWindow_Closed(object sender, EventArgs e)
         {
@@ -272,10 +277,15 @@ namespace IxroVo.SharePluginLibrary.Views
             this.flashingWindow = null;
 
             //关闭录音
+            bool hasAudio = this.audioCapture != null;
             StopRecordAudio();
 
             //关闭录像
             StopRecordVideo();
+            if (this.isRecording && !hasAudio)
+            {
+                this.Combine();
+            }
 
             //关闭视频设备
             CloseCamera();
@@ -294,6 +304,7 @@ namespace IxroVo.SharePluginLibrary.Views
         {
             // Replaces the device and restarts the preview in photo mode at the best supported
             // resolution.
+            CloseCamera();
             FilterInfo device = cBoxCapture.SelectedItem as FilterInfo;
             videoDevice = new VideoCaptureDevice(device.MonikerString);
 
@@ -532,8 +543,15 @@ namespace IxroVo.SharePluginLibrary.Views
                     //停止录制视频
                     StopRecordVideo();
 
+                    bool hasAudio = this.audioCapture != null;
+
                     //停止录制音频
                     StopRecordAudio();
+
+                    if (!hasAudio)
+                    {
+                        this.Combine();
+                    }
 
                     if (this.stopwatch != null)
                     {
@@ -564,7 +582,13 @@ namespace IxroVo.SharePluginLibrary.Views
                 }));
 
                 //添加帧
-                this.aviWriter.AddFrame(image);
+                lock (this.aviLock)
+                {
+                    if (this.aviWriter != null)
+                    {
+                        this.aviWriter.AddFrame(image);
+                    }
+                }
             }
         }
 
@@ -652,6 +676,14 @@ namespace IxroVo.SharePluginLibrary.Views
             catch (Exception ex)
             {
                 LogHelper.Error(typeof(CameraControlWindow), ex);
+                lock (this.aviLock)
+                {
+                    if (this.aviWriter != null)
+                    {
+                        this.aviWriter.Dispose();
+                        this.aviWriter = null;
+                    }
+                }
             }
         }
 
@@ -661,10 +693,14 @@ namespace IxroVo.SharePluginLibrary.Views
         private void StopRecordVideo()
         {
             // Close finishes the AVI so Combine can open it.
-            if (aviWriter != null)
+            lock (this.aviLock)
             {
-                this.aviWriter.Close();
-                this.aviWriter.Dispose();
+                if (aviWriter != null)
+                {
+                    this.aviWriter.Close();
+                    this.aviWriter.Dispose();
+                    this.aviWriter = null;
+                }
             }
         }
         #endregion
@@ -761,8 +797,11 @@ namespace IxroVo.SharePluginLibrary.Views
         private void OnRecordingStopped(object sender, StoppedEventArgs e)
         {
             // Disposing the writer finalizes the WAV header. Combine needs the completed file.
-            this.audioWriter.Dispose();
-            this.audioWriter = null;
+            if (this.audioWriter != null)
+            {
+                this.audioWriter.Dispose();
+                this.audioWriter = null;
+            }
             this.audioCapture.Dispose();
             this.audioCapture = null;
 
