@@ -43,11 +43,12 @@ namespace IxroVo.SharePluginLibrary.Views
         }
 
         /// <summary>
-        /// Pressing anywhere on the window drags it, as it has no title bar.
+        /// Pressing the left button anywhere on the window drags it, as it has no title bar.
         /// </summary>
         private void PopTemplateWindow_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            this.DragMove();
+            if (e.ChangedButton == MouseButton.Left && e.LeftButton == MouseButtonState.Pressed)
+                this.DragMove();
         }
 
         private void IxroVoButton_Click(object sender, RoutedEventArgs e)
