@@ -47,10 +47,10 @@ namespace IxroVo.SharePluginLibrary.Views
             // With no current semester nothing is loaded, and the list keeps whatever it last
             // showed.
             if (CoreLibrary.CoreBase.ConfigBase.CurrentSemester != null) {
-                 // Now keeps its time of day while EndDate.Date is midnight, so any moment on the
-                 // end date itself fails this test and takes the else branch.
+                 // The end date is compared by calendar day, so any moment on the end date itself
+                 // passes this test.
                  if (CoreLibrary.CoreBase.ConfigBase.CurrentSemester.StartDate.Date <= DateTime.Now
-                  && CoreLibrary.CoreBase.ConfigBase.CurrentSemester.EndDate.Date >= DateTime.Now)
+                  && CoreLibrary.CoreBase.ConfigBase.CurrentSemester.EndDate.Date >= DateTime.Now.Date)
                  {
                      vm.LoadStudentInfoList(DateTime.Now);
                  }
