@@ -12,17 +12,17 @@ namespace IxroVo.ThemeLibrary.Converts
         {
             if (value == null)
             {
-                return 24;
+                return 24d;
             }
             if (string.IsNullOrWhiteSpace(value.ToString()))
             {
-                return 24;
+                return 24d;
             }
             if (value.ToString().Length > 6)
             {
-                return 16;
+                return 16d;
             }
-            return 24;
+            return 24d;
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
