@@ -30,12 +30,12 @@ namespace IxroVo.CoreLibrary.CacheLib
                 
                 string filepath = string.Empty;
 
-                if (url.ToLower().StartsWith("http://"))
+                if (url.ToLower().StartsWith("http://") || url.ToLower().StartsWith("https://"))
                 {//访问网络
                     //获取扩展名，无扩展名退出
                     if (url.Contains("."))
                     {        //获取文件扩展名
-                        string ext = url.Substring(url.LastIndexOf("."));
+                        string ext = Path.GetExtension(new Uri(url).AbsolutePath);
                         string fileMD5 = MD5EncryptHelper.GetMD5HashFromStr(url);      //对url进行MD5处理
                         // The directory and name are joined with no separator, so
                         // AppCacheDirectory must end with one.
