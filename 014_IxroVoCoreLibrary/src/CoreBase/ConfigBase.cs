@@ -125,19 +125,19 @@ namespace IxroVo.CoreLibrary.CoreBase
 			if (type == 0)
 			{
 				// Calling this again while an editor is open replaces the field with the new
-				// window, but the first window's Closed handler still clears the field and
-				// activates the owner.
+				// window; the first window's Closed handler still activates the owner but only
+				// clears the field if it still points to that window.
 				EditCoursewareWindow = new MainWindow(Growing.AuthorwareCenter.Models.OpenModes.EditCourseware, coursewareId,ConfigBase.UserId,ConfigBase.UserAccount,ConfigBase.SchoolId, ConfigBase.JWTToken);
-				// The handler reads the static field rather than the sender, so it relies on the
+				// The handler uses the sender as the closing window, so it does not rely on the
 				// field still pointing to this window when it closes.
 				EditCoursewareWindow.Closed += (sender, e) =>
 				{
 					// Closing the window returns focus to the owner, so the owner must still be
 					// alive when the child closes.
-					EditCoursewareWindow.Owner.Activate();
+					((System.Windows.Window)sender).Owner.Activate();
 					// Clearing the field lets the closed window be collected and marks that no
 					// editor is open.
-					EditCoursewareWindow = null;
+					if (ReferenceEquals(EditCoursewareWindow, sender)) EditCoursewareWindow = null;
 				};
 				// The owner is set before Show so the child stays above the owner window and is
 				// minimized along with it.
@@ -151,8 +151,8 @@ namespace IxroVo.CoreLibrary.CoreBase
 				PlayCoursewareWindow = new PlayerWindow(coursewareId, ConfigBase.UserId, ConfigBase.UserAccount, ConfigBase.SchoolId, ConfigBase.JWTToken);
 				PlayCoursewareWindow.Closed += (sender, e) =>
 				{
-					PlayCoursewareWindow.Owner.Activate();
-					PlayCoursewareWindow = null;
+					((System.Windows.Window)sender).Owner.Activate();
+					if (ReferenceEquals(PlayCoursewareWindow, sender)) PlayCoursewareWindow = null;
 				};
 				PlayCoursewareWindow.Owner = owner;
 				PlayCoursewareWindow.Show();
@@ -164,8 +164,8 @@ namespace IxroVo.CoreLibrary.CoreBase
 				EditCoursewareWindow = new MainWindow(Growing.AuthorwareCenter.Models.OpenModes.AddCourseware, coursewareId, ConfigBase.UserId, ConfigBase.UserAccount, ConfigBase.SchoolId, ConfigBase.JWTToken);
 				EditCoursewareWindow.Closed += (sender, e) =>
 				{
-					EditCoursewareWindow.Owner.Activate();
-					EditCoursewareWindow = null;
+					((System.Windows.Window)sender).Owner.Activate();
+					if (ReferenceEquals(EditCoursewareWindow, sender)) EditCoursewareWindow = null;
 				};
 				EditCoursewareWindow.Owner = owner;
 				EditCoursewareWindow.Show();
