@@ -75,7 +75,7 @@ namespace IxroVo.CoreLibrary.PublicLib
                     return string.Empty;
                 }
 
-                System.Text.StringBuilder hexsnr = new System.Text.StringBuilder();
+                System.Text.StringBuilder hexsnr = new System.Text.StringBuilder(64);
                 if (fw_read_hex(ihdev, 0, hexsnr) != 0)
                 {
                     return string.Empty;
