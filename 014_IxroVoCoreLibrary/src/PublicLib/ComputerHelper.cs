@@ -213,7 +213,7 @@ namespace IxroVo.CoreLibrary.PublicLib
 
                 if ((PnpInstanceID.Length <= 3 || PnpInstanceID.Substring(0, 3) != "PCI") && MediaSubType == 0x01)
                 {
-                    break;
+                    continue;
                 }
 
                 foreach (var ipinfo in info.GetIPProperties().UnicastAddresses)
