@@ -103,6 +103,15 @@ namespace ClassPlat.Tests
 
                 Assert.NotEqual(File.ReadAllBytes(plain), File.ReadAllBytes(encrypted));
                 Assert.Equal(File.ReadAllBytes(plain), File.ReadAllBytes(decrypted));
+
+                // Longer files already standing at the output paths are replaced whole.
+                File.WriteAllBytes(encrypted, new byte[200]);
+                File.WriteAllBytes(decrypted, new byte[200]);
+                DESEncryptHelper.EncryptFile(plain, encrypted);
+                DESEncryptHelper.DecryptFile(encrypted, decrypted);
+
+                Assert.True(new FileInfo(encrypted).Length < 200);
+                Assert.Equal(File.ReadAllBytes(plain), File.ReadAllBytes(decrypted));
             }
             finally
             {

@@ -123,6 +123,7 @@ namespace IxroVo.CoreLibrary.PublicLib
             CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write);
             cs.Write(inputByteArray, 0, inputByteArray.Length);
             cs.FlushFinalBlock();
+            ms.Position = 0;
             return ms;
         }
 
@@ -172,6 +173,7 @@ namespace IxroVo.CoreLibrary.PublicLib
             CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write);
             cs.Write(inputByteArray, 0, inputByteArray.Length);
             cs.FlushFinalBlock();
+            ms.Position = 0;
             return ms;
         }
 
@@ -279,7 +281,7 @@ namespace IxroVo.CoreLibrary.PublicLib
         public static void EncryptFile(string inFile, string outFile)
         {
             using (FileStream inputFileStream = new FileStream(inFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (FileStream outFilestream = File.OpenWrite(outFile))
+            using (FileStream outFilestream = File.Create(outFile))
             {
                 long length = inputFileStream.Length;
 
@@ -340,7 +342,7 @@ namespace IxroVo.CoreLibrary.PublicLib
         public static void DecryptFile(string inFile, string outFile)
         {
             using (FileStream encryptedFileStream = File.OpenRead(inFile))
-            using (FileStream outFileStream = File.OpenWrite(outFile))
+            using (FileStream outFileStream = File.Create(outFile))
             {
                 long fileLength = encryptedFileStream.Length;
 
