@@ -89,7 +89,16 @@ namespace IxroVo.CoreLibrary.PublicLib
             int total = 0;
             int recv;
             byte[] datasize = new byte[4];
-            recv = s.Receive(datasize, 0, 4, SocketFlags.None);
+            int got = 0;
+            while (got < 4)
+            {
+                recv = s.Receive(datasize, got, 4 - got, SocketFlags.None);
+                if (recv == 0)
+                {
+                    return null;
+                }
+                got += recv;
+            }
             int size = BitConverter.ToInt32(datasize, 0);
             int dataleft = size;
             byte[] data = new byte[size];
