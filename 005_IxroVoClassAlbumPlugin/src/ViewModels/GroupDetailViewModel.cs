@@ -658,9 +658,10 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                         double offsetX = Mouse.GetPosition(contentControl).X - switchStartX;
                         // A drag of 5 px or less counts as a click and does nothing. Only a drag
                         // beyond 50 px in either direction sets screenNum; a drag of 6 to 50 px
-                        // reuses the value from the previous gesture.
+                        // leaves it 0, so the item slides back into place.
                         if (Math.Abs(offsetX) > swicthOffsetPixel)
                         {
+                            screenNum = 0;
                             // A rightward drag (positive offset) means the previous item, and a
                             // leftward drag means the next.
                             if (offsetX > 50)
@@ -693,6 +694,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                         double offsetX = Mouse.GetPosition(contentControl).X - switchStartX;
                         if (Math.Abs(offsetX) > swicthOffsetPixel)
                         {
+                            screenNum = 0;
                             if (offsetX > 50)
                             {
                                 screenNum = -1;
@@ -726,8 +728,9 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
         }
 
         /// <summary>
-        /// Runs when the slide animation ends. A negative screenNum steps back and any other value
-        /// steps forward, and both are clamped so the first and last items never wrap around.
+        /// Runs when the slide animation ends. A negative screenNum steps back, a positive one steps
+        /// forward and 0 stays, and both steps are clamped so the first and last items never wrap
+        /// around.
         /// </summary>
         private void da_Completed(object sender, EventArgs e)
         {
@@ -743,7 +746,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 CurrentPhotoAndVideoModel = photoAndVideoList[currentIndex];
      
             }
-            else
+            else if (screenNum > 0)
             {
                 currentIndex++;
 
