@@ -264,9 +264,10 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         dic.Add("commentId", model.CommentId);
                         dic.Add("userId", ConfigBase.TeacherId);
                         object objModel = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelComment, null, dic, new string[] { APIMethod.GetCommentList });
-                        // The response text must parse as a bool. Any other text makes bool.Parse
-                        // throw instead of showing the error box.
-                        if (objModel != null && bool.Parse(objModel.ToString()))
+                        // Only a response that reads true removes the reply; any other text
+                        // shows the error box.
+                        bool deleted;
+                        if (objModel != null && bool.TryParse(objModel.ToString(), out deleted) && deleted)
                         {
                             // Only one level is searched: the parent is the top-level comment
                             // whose direct children include this id. A reply nested deeper, or one
@@ -308,7 +309,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         object objModel = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.DelComment, null, dic, new string[] { APIMethod.GetCommentList });
                         // Same success check as for replies. Only "true" removes the comment
                         // locally.
-                        if (objModel != null && bool.Parse(objModel.ToString()))
+                        bool deleted;
+                        if (objModel != null && bool.TryParse(objModel.ToString(), out deleted) && deleted)
                         {
                             commentList.Remove(model);
                             //发送通知
