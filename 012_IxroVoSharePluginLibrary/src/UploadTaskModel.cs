@@ -272,7 +272,7 @@ namespace IxroVo.SharePluginLibrary
                         var ret = APIHelper.Post(ConfigBase.SoftConfigInfo.FileUrl, APIMethod.UploadCarveFile, buffer, parameter, remoteFilePath);
                         if (ret != null)
                         {
-                            var model = (FileResponseModel)JsonHelper.ToObject<FileResponseModel>(ret.ToString());
+                            var model = JsonHelper.ToObject<FileResponseModel>(ret.ToString());
 
                             var ts = DateTime.Now - this.startTime;
                             var timeDiff = ts.TotalSeconds;

@@ -223,7 +223,7 @@ namespace ClassPlat.ViewModels
                 object returnValue = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.ValidLogin, JsonHelper.ToJson(currentModel));
                 if (returnValue != null)
                 {
-                    LoginResultModel loginModel = (LoginResultModel)returnValue.ToString().ToObject<LoginResultModel>();
+                    LoginResultModel loginModel = returnValue.ToString().ToObject<LoginResultModel>();
                     return loginModel;
                 }
                 else

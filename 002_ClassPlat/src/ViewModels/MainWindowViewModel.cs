@@ -1016,7 +1016,7 @@ namespace ClassPlat.ViewModels
                 List<TeacherClassModel> tcList = null;
                 if (!string.IsNullOrEmpty(json))
                 {
-                    tcList = (List<TeacherClassModel>)JsonHelper.ToObject<List<TeacherClassModel>>(json);
+                    tcList = JsonHelper.ToObject<List<TeacherClassModel>>(json);
                     cacheDic["ClassList"] = new ReturnDicModel((Object)tcList, json, false);
                 }
                 string classId = string.Empty;
@@ -1028,14 +1028,14 @@ namespace ClassPlat.ViewModels
                     json = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetSemesterByClass, p);
                     if (!string.IsNullOrEmpty(json))
                     {
-                        SemesterModel semesterModel = (SemesterModel)JsonHelper.ToObject<SemesterModel>(json);
+                        SemesterModel semesterModel = JsonHelper.ToObject<SemesterModel>(json);
                         cacheDic["SemesterModel"] = new ReturnDicModel((Object)semesterModel, json, false);
                     }
                     //班级相册
                     json = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetClassAlbumList, p);
                     if (!string.IsNullOrEmpty(json))
                     {
-                        List<AlbumModel> albumLists = (List<AlbumModel>)JsonHelper.ToObject<List<AlbumModel>>(json);
+                        List<AlbumModel> albumLists = JsonHelper.ToObject<List<AlbumModel>>(json);
                         if (albumLists != null && albumLists.Count > 0)
                         {
                             defaultAlbum = albumLists.FirstOrDefault(a => a.IsManage == 0 && a.AlbumName == "默认相册");
@@ -1077,7 +1077,7 @@ namespace ClassPlat.ViewModels
                 List<TeacherClassModel> tcList = null;
                 if (json != null)
                 {
-                    tcList = (List<TeacherClassModel>)JsonHelper.ToObject<List<TeacherClassModel>>(json.ToString());
+                    tcList = JsonHelper.ToObject<List<TeacherClassModel>>(json.ToString());
                     cacheDic["ClassList"] = new ReturnDicModel((Object)tcList, json.ToString(), result.Result["ClassList"] != null && json.ToString() == result.Result["ClassList"].JsonValue);
                 }
                 string classId = string.Empty;
@@ -1089,14 +1089,14 @@ namespace ClassPlat.ViewModels
                     json = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetSemesterByClass, p);
                     if (json != null)
                     {
-                        SemesterModel semesterModel = (SemesterModel)JsonHelper.ToObject<SemesterModel>(json.ToString());
+                        SemesterModel semesterModel = JsonHelper.ToObject<SemesterModel>(json.ToString());
                         cacheDic["SemesterModel"] = new ReturnDicModel((Object)semesterModel, json.ToString(), result.Result["SemesterModel"] != null && json.ToString() == result.Result["SemesterModel"].JsonValue);
                     }
                     //班级相册
                     json = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetClassAlbumList, p);
                     if (json != null)
                     {
-                        List<AlbumModel> albumLists = (List<AlbumModel>)JsonHelper.ToObject<List<AlbumModel>>(json.ToString());
+                        List<AlbumModel> albumLists = JsonHelper.ToObject<List<AlbumModel>>(json.ToString());
                         if (albumLists != null && albumLists.Count > 0)
                         {
                             defaultAlbum = albumLists.FirstOrDefault(a => a.IsManage == 0 && a.AlbumName == "默认相册");
@@ -1140,7 +1140,7 @@ namespace ClassPlat.ViewModels
                 string json = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetClassAlbumList, p);
                 if (!string.IsNullOrEmpty(json))
                 {
-                    List<AlbumModel> albumLists = (List<AlbumModel>)JsonHelper.ToObject<List<AlbumModel>>(json);
+                    List<AlbumModel> albumLists = JsonHelper.ToObject<List<AlbumModel>>(json);
                     if (albumLists != null && albumLists.Count > 0)
                     {
                         defaultAlbum = albumLists.FirstOrDefault(a => a.IsManage == 0 && a.AlbumName == "默认相册");
@@ -1149,7 +1149,7 @@ namespace ClassPlat.ViewModels
                 json = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetSemesterByClass, p);
                 if (!string.IsNullOrEmpty(json))
                 {
-                    SemesterModel model = (SemesterModel)JsonHelper.ToObject<SemesterModel>(json);
+                    SemesterModel model = JsonHelper.ToObject<SemesterModel>(json);
                     return new ReturnDicModel(model, json, false);
                 }
                 else
@@ -1179,7 +1179,7 @@ namespace ClassPlat.ViewModels
                     object json = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetClassAlbumList, p);
                     if (json != null)
                     {
-                        List<AlbumModel> albumLists = (List<AlbumModel>)JsonHelper.ToObject<List<AlbumModel>>(json.ToString());
+                        List<AlbumModel> albumLists = JsonHelper.ToObject<List<AlbumModel>>(json.ToString());
                         if (albumLists != null && albumLists.Count > 0)
                         {
                             defaultAlbum = albumLists.FirstOrDefault(a => a.IsManage == 0 && a.AlbumName == "默认相册");
@@ -1188,7 +1188,7 @@ namespace ClassPlat.ViewModels
                     json = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetSemesterByClass, p);
                     if (json != null)
                     {
-                        SemesterModel model = (SemesterModel)JsonHelper.ToObject<SemesterModel>(json.ToString());
+                        SemesterModel model = JsonHelper.ToObject<SemesterModel>(json.ToString());
                         return new ReturnDicModel(model, json.ToString(), result.Result != null && json.ToString() == result.Result.JsonValue);
                     }
                     else
@@ -1480,7 +1480,7 @@ namespace ClassPlat.ViewModels
             t.Start();
             if (t.Result != null)
             {
-                SoftInfoModel smodel = (SoftInfoModel)JsonHelper.ToObject<SoftInfoModel>(t.Result.ToString());
+                SoftInfoModel smodel = JsonHelper.ToObject<SoftInfoModel>(t.Result.ToString());
                 ConfigBase.SoftConfigInfo = smodel;
                 if (smodel.NewVersion != null)
                 {

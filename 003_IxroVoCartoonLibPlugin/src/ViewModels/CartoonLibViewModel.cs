@@ -387,7 +387,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 string result = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetSuggestCartoonList, param);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    List<CartoonListModel> suggestList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result.ToString());
+                    List<CartoonListModel> suggestList = JsonHelper.ToObject<List<CartoonListModel>>(result.ToString());
                     // Cache results are always marked as not the same, so they are always drawn.
                     dicResult["SuggestList"] = new ReturnDicModel(suggestList, result, false);
                 }
@@ -397,7 +397,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 string result1 = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetHotPlayCartoonList, param);
                 if (!string.IsNullOrEmpty(result1))
                 {
-                    List<CartoonListModel> hotPlayList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result1.ToString());
+                    List<CartoonListModel> hotPlayList = JsonHelper.ToObject<List<CartoonListModel>>(result1.ToString());
                     dicResult["HotPlayList"] = new ReturnDicModel(hotPlayList, result1, false);
                 }
 
@@ -409,7 +409,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 string result2 = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetLastPlayCartoonList, param);
                 if (!string.IsNullOrEmpty(result2))
                 {
-                    List<CartoonListModel> lastPlayList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result2.ToString());
+                    List<CartoonListModel> lastPlayList = JsonHelper.ToObject<List<CartoonListModel>>(result2.ToString());
                     dicResult["LastPlayList"] = new ReturnDicModel(lastPlayList, result2, false);
                 }
 
@@ -456,7 +456,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 object result = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetSuggestCartoonList, param);
                 if (result != null)
                 {
-                    List<CartoonListModel> suggestList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result.ToString());
+                    List<CartoonListModel> suggestList = JsonHelper.ToObject<List<CartoonListModel>>(result.ToString());
                     // With no cached copy the flag is false, so the server list is always drawn.
                     dicResult["SuggestList"] = new ReturnDicModel(suggestList, result.ToString(), t.Result["SuggestList"] == null ? false : (result.ToString() == t.Result["SuggestList"].JsonValue));
                 }
@@ -466,7 +466,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 object result1 = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetHotPlayCartoonList, param);
                 if (result1 != null)
                 {
-                    List<CartoonListModel> hotPlayList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result1.ToString());
+                    List<CartoonListModel> hotPlayList = JsonHelper.ToObject<List<CartoonListModel>>(result1.ToString());
                     dicResult["HotPlayList"] = new ReturnDicModel(hotPlayList, result1.ToString(), t.Result["HotPlayList"] == null ? false : (result1.ToString() == t.Result["HotPlayList"].JsonValue));
                 }
 
@@ -476,7 +476,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 object result2 = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetLastPlayCartoonList, param);
                 if (result2 != null)
                 {
-                    List<CartoonListModel> lastPlayList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result2.ToString());
+                    List<CartoonListModel> lastPlayList = JsonHelper.ToObject<List<CartoonListModel>>(result2.ToString());
                     dicResult["LastPlayList"] = new ReturnDicModel(lastPlayList, result2.ToString(), t.Result["LastPlayList"] == null ? false : (result2.ToString() == t.Result["LastPlayList"].JsonValue));
                 }
 
@@ -606,7 +606,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 string result = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetLastPlayCartoonList, param);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    List<CartoonListModel> lastPlayList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result.ToString());
+                    List<CartoonListModel> lastPlayList = JsonHelper.ToObject<List<CartoonListModel>>(result.ToString());
                     return new ReturnDicModel(lastPlayList, result, false);
                 }
                 else
@@ -632,7 +632,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 object result1 = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetLastPlayCartoonList, param);
                 if (result1 != null)
                 {
-                    List<CartoonListModel> lastPlayList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result1.ToString());
+                    List<CartoonListModel> lastPlayList = JsonHelper.ToObject<List<CartoonListModel>>(result1.ToString());
                     // With no cached answer the server answer is always drawn. Otherwise it is
                     // skipped when the strings match.
                     return new ReturnDicModel(lastPlayList, result1.ToString(), (t.Result == null ? false : (result1.ToString() == t.Result.JsonValue)));
@@ -715,7 +715,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 string result = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCartoonTypeList, null);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    List<DicModel> typeList = (List<DicModel>)JsonHelper.ToObject<List<DicModel>>(result);
+                    List<DicModel> typeList = JsonHelper.ToObject<List<DicModel>>(result);
                     dicResult["TypeList"] = new ReturnDicModel(typeList, result, false);
 
                     // The first page is requested only when at least one type exists. An empty
@@ -735,7 +735,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                         string result1 = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetAllCartoonListByType, param);
                         if (!string.IsNullOrEmpty(result1))
                         {
-                            List<CartoonListModel> cartoonList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result1.ToString());
+                            List<CartoonListModel> cartoonList = JsonHelper.ToObject<List<CartoonListModel>>(result1.ToString());
                             dicResult["CartoonList"] = new ReturnDicModel(cartoonList, result1, false);
                         }
                     }
@@ -780,7 +780,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 object result3 = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCartoonTypeList, null);
                 if (result3 != null)
                 {
-                    List<DicModel> typeList = (List<DicModel>)JsonHelper.ToObject<List<DicModel>>(result3.ToString());
+                    List<DicModel> typeList = JsonHelper.ToObject<List<DicModel>>(result3.ToString());
                     // The type list is compared as a whole JSON string, like the other lists.
                     dicResult["TypeList"] = new ReturnDicModel(typeList, result3.ToString(), t.Result["TypeList"] == null ? false : (result3.ToString() == t.Result["TypeList"].JsonValue));
 
@@ -795,7 +795,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                         object result4 = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetAllCartoonListByType, param);
                         if (result4 != null)
                         {
-                            List<CartoonListModel> cartoonList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result4.ToString());
+                            List<CartoonListModel> cartoonList = JsonHelper.ToObject<List<CartoonListModel>>(result4.ToString());
                             dicResult["CartoonList"] = new ReturnDicModel(cartoonList, result4.ToString(), (t.Result["CartoonList"] == null ? false : (result4.ToString() == t.Result["CartoonList"].JsonValue)));
                         }
                     }
@@ -858,7 +858,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 string result = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetSearchCartoonList, param);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    List<CartoonListModel> cartoonList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result);
+                    List<CartoonListModel> cartoonList = JsonHelper.ToObject<List<CartoonListModel>>(result);
                     return new ReturnDicModel(cartoonList, result, false);
                 }
                 else
@@ -889,7 +889,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 object result3 = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetSearchCartoonList, param);
                 if (result3 != null)
                 {
-                    List<CartoonListModel> cartoonList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result3.ToString());
+                    List<CartoonListModel> cartoonList = JsonHelper.ToObject<List<CartoonListModel>>(result3.ToString());
                     // A null cached answer forces the server page to be drawn.
                     return new ReturnDicModel(cartoonList, result3.ToString(), (t.Result == null ? false : (result3.ToString() == t.Result.JsonValue)));
                 }
@@ -936,7 +936,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 string result = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetAllCartoonListByType, param);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    List<CartoonListModel> cartoonList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result);
+                    List<CartoonListModel> cartoonList = JsonHelper.ToObject<List<CartoonListModel>>(result);
                     return new ReturnDicModel(cartoonList, result, false);
                 }
                 else
@@ -969,7 +969,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
                 object result = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetAllCartoonListByType, param);
                 if (result != null)
                 {
-                    List<CartoonListModel> cartoonList = (List<CartoonListModel>)JsonHelper.ToObject<List<CartoonListModel>>(result.ToString());
+                    List<CartoonListModel> cartoonList = JsonHelper.ToObject<List<CartoonListModel>>(result.ToString());
                     return new ReturnDicModel(cartoonList, result.ToString(), (t.Result == null ? false : (result.ToString() == t.Result.JsonValue)));
                 }
                 else

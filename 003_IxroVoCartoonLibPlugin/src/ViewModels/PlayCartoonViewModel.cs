@@ -371,7 +371,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
 
                 if (!String.IsNullOrEmpty(resultStrCache))
                 {
-                    CartoonSingleModel cartoonDetailModel = JsonHelper.ToObject<CartoonSingleModel>(resultStrCache) as CartoonSingleModel;
+                    CartoonSingleModel cartoonDetailModel = JsonHelper.ToObject<CartoonSingleModel>(resultStrCache);
                     return new ReturnDicModel(cartoonDetailModel, resultStrCache, false);
                 }
                 else
@@ -408,7 +408,7 @@ namespace IxroVo.CartoonLibPlugin.ViewModels
 
                 if (resultObj != null)
                 {
-                    CartoonSingleModel cartoonDetailModel = JsonHelper.ToObject<CartoonSingleModel>(resultObj.ToString()) as CartoonSingleModel;
+                    CartoonSingleModel cartoonDetailModel = JsonHelper.ToObject<CartoonSingleModel>(resultObj.ToString());
                     // Marked same-as-cache when the server text equals the cached text exactly, so
                     // ShowCartoonInfo skips replacing an episode the cache already set.
                     return new ReturnDicModel(cartoonDetailModel, resultObj.ToString(), t.Result != null && resultObj.ToString() == t.Result.JsonValue);

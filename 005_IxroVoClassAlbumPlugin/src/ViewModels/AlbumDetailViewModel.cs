@@ -793,7 +793,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 string objResult = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetPhotoListByAlbum, parms);
                 if (!string.IsNullOrEmpty(objResult))
                 {
-                    List<PhotoModel> resultList = (List<PhotoModel>)JsonHelper.ToObject<List<PhotoModel>>(objResult);
+                    List<PhotoModel> resultList = JsonHelper.ToObject<List<PhotoModel>>(objResult);
                     return new ReturnDicModel(resultList, objResult, false);
                 }
                 else
@@ -835,7 +835,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 object objResult = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetPhotoListByAlbum, parms);
                 if (objResult != null)
                 {
-                    List<PhotoModel> resultList = (List<PhotoModel>)JsonHelper.ToObject<List<PhotoModel>>(objResult.ToString());
+                    List<PhotoModel> resultList = JsonHelper.ToObject<List<PhotoModel>>(objResult.ToString());
                     // The server page counts as same-as-cache only when a cached copy existed and
                     // the JSON strings are identical. AddPhotoItem then adds nothing.
                     return new ReturnDicModel(resultList, objResult.ToString(), t.Result != null && objResult.ToString() == t.Result.JsonValue);
@@ -951,7 +951,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 string objResult = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetVideoListByAlbum, parms);
                 if (!string.IsNullOrEmpty(objResult))
                 {
-                    List<VideoModel> resultList = (List<VideoModel>)JsonHelper.ToObject<List<VideoModel>>(objResult);
+                    List<VideoModel> resultList = JsonHelper.ToObject<List<VideoModel>>(objResult);
                     return new ReturnDicModel(resultList, objResult, false);
                 }
                 else
@@ -993,7 +993,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 object objResult = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetVideoListByAlbum, parms);
                 if (objResult != null)
                 {
-                    List<VideoModel> resultList = (List<VideoModel>)JsonHelper.ToObject<List<VideoModel>>(objResult.ToString());
+                    List<VideoModel> resultList = JsonHelper.ToObject<List<VideoModel>>(objResult.ToString());
                     // The result matches the cache only when a cached copy existed and the JSON
                     // text is identical.
                     return new ReturnDicModel(resultList, objResult.ToString(), t.Result != null && objResult.ToString() == t.Result.JsonValue);

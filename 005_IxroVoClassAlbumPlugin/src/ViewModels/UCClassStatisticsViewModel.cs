@@ -166,7 +166,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
 
                 if (!String.IsNullOrEmpty(json))
                 {
-                    List<ClassStatisticsModel> list = (List<ClassStatisticsModel>)JsonHelper.ToObject<List<ClassStatisticsModel>>(json);
+                    List<ClassStatisticsModel> list = JsonHelper.ToObject<List<ClassStatisticsModel>>(json);
 
                     // The raw JSON is kept so the server reply can later be compared against it as
                     // text.
@@ -206,7 +206,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
 
                 if (obj != null)
                 {
-                    List<ClassStatisticsModel> list = (List<ClassStatisticsModel>)JsonHelper.ToObject<List<ClassStatisticsModel>>(obj.ToString());
+                    List<ClassStatisticsModel> list = JsonHelper.ToObject<List<ClassStatisticsModel>>(obj.ToString());
 
                     // IsSameWithCache is true only when a cache existed and the server text is
                     // exactly equal; then ShowClassStatistics leaves the list untouched.
@@ -305,7 +305,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                     if (json != null)
                     {
                         //获取班级相册列表
-                        List<IxroVo.CoreLibrary.Models.AlbumModel> albumList = (List<IxroVo.CoreLibrary.Models.AlbumModel>)JsonHelper.ToObject<List<IxroVo.CoreLibrary.Models.AlbumModel>>(json.ToString());
+                        List<IxroVo.CoreLibrary.Models.AlbumModel> albumList = JsonHelper.ToObject<List<IxroVo.CoreLibrary.Models.AlbumModel>>(json.ToString());
 
                         foreach (var item in albumList)
                         {
@@ -348,7 +348,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                                 if (jsonPhoto != null)
                                 {
                                     //获取照片列表
-                                    List<IxroVo.CoreLibrary.Models.PhotoModel> photoList = (List<IxroVo.CoreLibrary.Models.PhotoModel>)JsonHelper.ToObject<List<IxroVo.CoreLibrary.Models.PhotoModel>>(jsonPhoto.ToString());
+                                    List<IxroVo.CoreLibrary.Models.PhotoModel> photoList = JsonHelper.ToObject<List<IxroVo.CoreLibrary.Models.PhotoModel>>(jsonPhoto.ToString());
 
                                     foreach (var pitem in photoList)
                                     {
@@ -385,7 +385,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                                 if (jsonVideo != null)
                                 {
                                     //获取视频列表
-                                    List<IxroVo.CoreLibrary.Models.VideoModel> videoList = (List<IxroVo.CoreLibrary.Models.VideoModel>)JsonHelper.ToObject<List<IxroVo.CoreLibrary.Models.VideoModel>>(jsonVideo.ToString());
+                                    List<IxroVo.CoreLibrary.Models.VideoModel> videoList = JsonHelper.ToObject<List<IxroVo.CoreLibrary.Models.VideoModel>>(jsonVideo.ToString());
 
                                     foreach (var vitem in videoList)
                                     {

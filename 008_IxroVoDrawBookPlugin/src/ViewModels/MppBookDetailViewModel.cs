@@ -289,7 +289,7 @@ namespace IxroVo.DrawBookPlugin.ViewModels
 
                 if (!string.IsNullOrEmpty(jsonValue))
                 {
-                    List<DrawbookListModel> drawBookList = (List<DrawbookListModel>)JsonHelper.ToObject<List<DrawbookListModel>>(jsonValue);
+                    List<DrawbookListModel> drawBookList = JsonHelper.ToObject<List<DrawbookListModel>>(jsonValue);
                     return new ReturnDicModel(drawBookList, jsonValue, false);
                 }
                 else
@@ -324,7 +324,7 @@ namespace IxroVo.DrawBookPlugin.ViewModels
 
                 if (returnValue != null)
                 {
-                    List<DrawbookListModel> drawBookList = (List<DrawbookListModel>)JsonHelper.ToObject<List<DrawbookListModel>>(returnValue.ToString());
+                    List<DrawbookListModel> drawBookList = JsonHelper.ToObject<List<DrawbookListModel>>(returnValue.ToString());
 
                     // This compares the raw JSON text exactly. When it matches the cache,
                     // AddDrawBookMppItem leaves the list alone, so the cached view is not rebuilt.

@@ -788,7 +788,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
             object data = APIHelper.GetWithJWT(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetTeachWeekInfo, dicParas);
             if (data != null)
             {
-                TeachWeekInfoModel teachWeekInfoModel = (TeachWeekInfoModel)JsonHelper.ToObject<TeachWeekInfoModel>(data.ToString());
+                TeachWeekInfoModel teachWeekInfoModel = JsonHelper.ToObject<TeachWeekInfoModel>(data.ToString());
                 // teachWeekInfo and the bound collections are replaced only on the UI thread, so
                 // SelectedDayCommand never sees a half-built week.
                 editOpusSetWindow.Dispatcher.Invoke(new Action(() =>

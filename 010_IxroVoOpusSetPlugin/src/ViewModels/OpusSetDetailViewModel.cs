@@ -128,7 +128,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 string jsonStr = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetStudentWorkbookInfo, getParas);
                 if (!string.IsNullOrEmpty(jsonStr))
                 {
-                    StudentWorkbookInfoModel info = JsonHelper.ToObject<StudentWorkbookInfoModel>(jsonStr) as StudentWorkbookInfoModel;
+                    StudentWorkbookInfoModel info = JsonHelper.ToObject<StudentWorkbookInfoModel>(jsonStr);
                     // Cache results are never marked as the same as the cache, so they are always
                     // applied.
                     return new ReturnDicModel(info, jsonStr, false);
@@ -165,7 +165,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 object jsonObj = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetStudentWorkbookInfo, getParas);
                 if (jsonObj != null)
                 {
-                    StudentWorkbookInfoModel info = JsonHelper.ToObject<StudentWorkbookInfoModel>(jsonObj.ToString()) as StudentWorkbookInfoModel;
+                    StudentWorkbookInfoModel info = JsonHelper.ToObject<StudentWorkbookInfoModel>(jsonObj.ToString());
                     // IsSameWithCache is true only when the live JSON text equals the cached JSON
                     // exactly, which lets ShowStudentWorkbookInfo skip a redundant refresh. Any
                     // difference, even whitespace, counts as changed.
@@ -314,7 +314,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 string jsonStr = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetWorkBookInfo, getParas);
                 if (!string.IsNullOrEmpty(jsonStr))
                 {
-                    WorkbookInfoModel info = JsonHelper.ToObject<WorkbookInfoModel>(jsonStr) as WorkbookInfoModel;
+                    WorkbookInfoModel info = JsonHelper.ToObject<WorkbookInfoModel>(jsonStr);
                     return new ReturnDicModel(info, jsonStr, false);
                 }
                 else
@@ -348,7 +348,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 object jsonObj = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetWorkBookInfo, getParas);
                 if (jsonObj != null)
                 {
-                    WorkbookInfoModel info = JsonHelper.ToObject<WorkbookInfoModel>(jsonObj.ToString()) as WorkbookInfoModel;
+                    WorkbookInfoModel info = JsonHelper.ToObject<WorkbookInfoModel>(jsonObj.ToString());
                     return new ReturnDicModel(info, jsonObj.ToString(),t.Result!=null && jsonObj.ToString()==t.Result.JsonValue);
                 }
                 else

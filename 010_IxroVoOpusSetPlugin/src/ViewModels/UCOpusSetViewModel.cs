@@ -243,7 +243,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 // the list keeps whatever it showed before.
                 if (!string.IsNullOrEmpty(cacheResult))
                 {
-                    List<WorkbookListModel> workbookList = (List<WorkbookListModel>)JsonHelper.ToObject<List<WorkbookListModel>>(cacheResult);
+                    List<WorkbookListModel> workbookList = JsonHelper.ToObject<List<WorkbookListModel>>(cacheResult);
                     // Cache data is always flagged as differing, so it is always shown.
                     return new ReturnDicModel(workbookList, cacheResult, false);
                 }
@@ -272,7 +272,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
 
                     if (deskResult != null)
                     {
-                        List<WorkbookListModel> workbookList = (List<WorkbookListModel>)JsonHelper.ToObject<List<WorkbookListModel>>(deskResult.ToString());
+                        List<WorkbookListModel> workbookList = JsonHelper.ToObject<List<WorkbookListModel>>(deskResult.ToString());
                         // The flag is true only when a cache was read and the server's JSON text
                         // matches it exactly, character for character; in that case the display
                         // step leaves the list untouched and avoids a redundant redraw.
@@ -330,7 +330,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 string cacheResult = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetWorkBookStudentList, parames);
                 if (!string.IsNullOrEmpty(cacheResult))
                 {
-                    List<WorkbookStudentListModel> workbookStudentList = (List<WorkbookStudentListModel>)JsonHelper.ToObject<List<WorkbookStudentListModel>>(cacheResult);
+                    List<WorkbookStudentListModel> workbookStudentList = JsonHelper.ToObject<List<WorkbookStudentListModel>>(cacheResult);
                     return new ReturnDicModel(workbookStudentList, cacheResult, false);
                 }
                 return null;
@@ -354,7 +354,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
 
                 if (deskResult != null)
                 {
-                    List<WorkbookStudentListModel> workbookStudentList = (List<WorkbookStudentListModel>)JsonHelper.ToObject<List<WorkbookStudentListModel>>(deskResult.ToString());
+                    List<WorkbookStudentListModel> workbookStudentList = JsonHelper.ToObject<List<WorkbookStudentListModel>>(deskResult.ToString());
                     // Equal JSON text with the cached copy means the list already shows this data,
                     // so it is not rebuilt.
                     return new ReturnDicModel(workbookStudentList, deskResult.ToString(), t.Result != null && deskResult.ToString() == t.Result.JsonValue);

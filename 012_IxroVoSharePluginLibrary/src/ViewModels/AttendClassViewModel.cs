@@ -661,7 +661,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 var json = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareInfo, oParams);
                 if (!String.IsNullOrEmpty(json))
                 {
-                    CoursewareModel bll = (CoursewareModel)JsonHelper.ToObject<CoursewareModel>(json);
+                    CoursewareModel bll = JsonHelper.ToObject<CoursewareModel>(json);
                     var returnModel = new ReturnDicModel(bll, json, false);
                     return returnModel;
                 }
@@ -693,7 +693,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 var json = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareInfo, oParams);
                 if (json != null)
                 {
-                    CoursewareModel bll = (CoursewareModel)JsonHelper.ToObject<CoursewareModel>(json.ToString());
+                    CoursewareModel bll = JsonHelper.ToObject<CoursewareModel>(json.ToString());
                     // IsSameWithCache is true only when a cached response exists and the live JSON
                     // matches it exactly, string for string. ShowCoursewareDetail then skips the
                     // second refresh, so LoadAttendRecord runs only once.

@@ -467,7 +467,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
 
                     // The fields are copied into the existing SelectedCourseModel rather than
                     // replacing it, so bindings to that instance keep working.
-                    CourseModel model = (CourseModel)JsonHelper.ToObject<CourseModel>(testJson);
+                    CourseModel model = JsonHelper.ToObject<CourseModel>(testJson);
                     if (model != null)
                     {
                         SelectedCourseModel.CoursewareName = model.CoursewareName;

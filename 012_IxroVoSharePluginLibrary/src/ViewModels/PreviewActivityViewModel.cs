@@ -178,7 +178,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         object objModel = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddComment, JsonHelper.ToJson(model), null, new string[] { APIMethod.GetCommentList });
                         if (objModel != null)
                         {
-                            CommentModel commentModel = (CommentModel)JsonHelper.ToObject<CommentModel>(objModel.ToString());
+                            CommentModel commentModel = JsonHelper.ToObject<CommentModel>(objModel.ToString());
                             // The server's returned model is added, not the request, so the list
                             // holds the server's own fields.
                             this.commentList.Add(commentModel);
@@ -228,7 +228,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         object objModel = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddComment, JsonHelper.ToJson(model), null, new string[] { APIMethod.GetCommentList });
                         if (objModel != null)
                         {
-                            CommentModel resultModel = (CommentModel)JsonHelper.ToObject<CommentModel>(objModel.ToString());
+                            CommentModel resultModel = JsonHelper.ToObject<CommentModel>(objModel.ToString());
                             // The reply is placed first, so the newest reply is shown at the top.
                             // Assigning a new list runs the ChildComment setter.
                             List<CommentModel> childList = commentModel.ChildComment.ToList();

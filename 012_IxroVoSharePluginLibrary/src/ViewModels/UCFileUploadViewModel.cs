@@ -252,7 +252,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 for (int i = 0; i < fileArr.Length; i++)
                 {
                     string iJson = File.ReadAllText(fileArr[i]);
-                    UploadGroupModel t = (UploadGroupModel)JsonHelper.ToObject<UploadGroupModel>(iJson);
+                    UploadGroupModel t = JsonHelper.ToObject<UploadGroupModel>(iJson);
                     if (t != null)
                     {
                         // Restored groups follow the same rule as new ones: a group with no files
@@ -403,7 +403,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         {
             try
             {
-                AddActivityModel m = (AddActivityModel)JsonHelper.ToObject<AddActivityModel>(iUploadGroupModel.GroupContent);
+                AddActivityModel m = JsonHelper.ToObject<AddActivityModel>(iUploadGroupModel.GroupContent);
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 // Video files (FileType 2) are sent with their FileId; all other files get an
                 // empty value. The key is SavePath + SaveName, so two files with the same saved
@@ -445,7 +445,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     if (result != null)
                     {
                         iUploadGroupModel.UploadGroupStatus = UploadGroupStatus.已保存;
-                        DynamicModel model = (DynamicModel)JsonHelper.ToObject<DynamicModel>(result.ToString());
+                        DynamicModel model = JsonHelper.ToObject<DynamicModel>(result.ToString());
                         Messenger.Default.Send<DynamicModel>(model);
                     }
                     else
@@ -540,7 +540,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         {
             try
             {
-                CourseRecordModel model = (CourseRecordModel)JsonHelper.ToObject<CourseRecordModel>(iUploadGroupModel.GroupContent);
+                CourseRecordModel model = JsonHelper.ToObject<CourseRecordModel>(iUploadGroupModel.GroupContent);
                 // If GroupContent does not parse into a record, nothing is saved and the status
                 // does not change.
                 if (model != null)
@@ -641,7 +641,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         {
             try
             {
-                AddCoursewareModel model = (AddCoursewareModel)JsonHelper.ToObject<AddCoursewareModel>(iUploadGroupModel.GroupContent);
+                AddCoursewareModel model = JsonHelper.ToObject<AddCoursewareModel>(iUploadGroupModel.GroupContent);
                 if (model != null)
                 {
                     Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -822,7 +822,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     if (result != null)
                     {
                         iUploadGroupModel.UploadGroupStatus = UploadGroupStatus.已保存;
-                        ResourceModel model = (ResourceModel)JsonHelper.ToObject<ResourceModel>(result.ToString());
+                        ResourceModel model = JsonHelper.ToObject<ResourceModel>(result.ToString());
                         Messenger.Default.Send<ResourceModel>(model);
                     }
                     else
@@ -925,7 +925,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     if (result != null)
                     {
                         iUploadGroupModel.UploadGroupStatus = UploadGroupStatus.已保存;
-                        DynamicModel model = (DynamicModel)JsonHelper.ToObject<DynamicModel>(result.ToString());
+                        DynamicModel model = JsonHelper.ToObject<DynamicModel>(result.ToString());
                         Messenger.Default.Send<DynamicModel>(model);
                     }
                     else
@@ -954,7 +954,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         {
             try
             {
-                AddWorkbookModel model = (AddWorkbookModel)JsonHelper.ToObject<AddWorkbookModel>(iUploadGroupModel.GroupContent);
+                AddWorkbookModel model = JsonHelper.ToObject<AddWorkbookModel>(iUploadGroupModel.GroupContent);
                 // A new opus set has no BookId yet; an edited one sends its own.
                 string method = string.IsNullOrEmpty(model.BookId) ? APIMethod.AddWorkbook : APIMethod.UpdateWorkbook;
                 Dictionary<string, string> dic = new Dictionary<string, string>();

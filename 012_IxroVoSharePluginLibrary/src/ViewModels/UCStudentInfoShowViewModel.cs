@@ -821,7 +821,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                             object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddCustomAppraiseItem, JsonHelper.ToJson(addModel), null, APIMethod.GetAppraiseList);
                             if (result != null)
                             {
-                                AppraiseItemModel resultModel = (AppraiseItemModel)JsonHelper.ToObject<AppraiseItemModel>(result.ToString());
+                                AppraiseItemModel resultModel = JsonHelper.ToObject<AppraiseItemModel>(result.ToString());
                                 // The item returned by the server is merged by ItemId, so a
                                 // repeated add does not create a duplicate entry. The server's
                                 // name, level and wording then overwrite the local values.
@@ -1082,7 +1082,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 string cacheJson = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetStudentSituationList, dictionary);
                 if (!string.IsNullOrEmpty(cacheJson))
                 {
-                    List<StudentSituationModel> cacheList = (List<StudentSituationModel>)JsonHelper.ToObject<List<StudentSituationModel>>(cacheJson);
+                    List<StudentSituationModel> cacheList = JsonHelper.ToObject<List<StudentSituationModel>>(cacheJson);
                     return new ReturnDicModel(cacheList, cacheJson, false);
                 }
                 else
@@ -1117,7 +1117,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 object result = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetStudentSituationList, dictionary);
                 if (result != null)
                 {
-                    List<StudentSituationModel> resultList = (List<StudentSituationModel>)JsonHelper.ToObject<List<StudentSituationModel>>(result.ToString());
+                    List<StudentSituationModel> resultList = JsonHelper.ToObject<List<StudentSituationModel>>(result.ToString());
                     // The web result is flagged as identical to the cache only when a cached
                     // payload existed and its raw JSON string matches the web response exactly.
                     // AddStudentInfoItem then skips the rebuild, so the list drawn from the cache
@@ -1171,7 +1171,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 string cacheJson = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetStudentSituationList, dictionary);
                 if (!string.IsNullOrEmpty(cacheJson))
                 {
-                    List<StudentSituationModel> cacheList = (List<StudentSituationModel>)JsonHelper.ToObject<List<StudentSituationModel>>(cacheJson);
+                    List<StudentSituationModel> cacheList = JsonHelper.ToObject<List<StudentSituationModel>>(cacheJson);
                     return new ReturnDicModel(cacheList, cacheJson, false);
                 }
                 else
@@ -1200,7 +1200,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 object result = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetStudentSituationList, dictionary);
                 if (result != null)
                 {
-                    List<StudentSituationModel> resultList = (List<StudentSituationModel>)JsonHelper.ToObject<List<StudentSituationModel>>(result.ToString());
+                    List<StudentSituationModel> resultList = JsonHelper.ToObject<List<StudentSituationModel>>(result.ToString());
                     return new ReturnDicModel(resultList, result.ToString(), t.Result != null && result.ToString() == t.Result.JsonValue);
                 }
                 else
@@ -1335,7 +1335,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 string cacheJson = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetAppraiseList, dictionary);
                 if (!string.IsNullOrEmpty(cacheJson))
                 {
-                    List<AppraiseTypeModel> cacheList = (List<AppraiseTypeModel>)JsonHelper.ToObject<List<AppraiseTypeModel>>(cacheJson);
+                    List<AppraiseTypeModel> cacheList = JsonHelper.ToObject<List<AppraiseTypeModel>>(cacheJson);
                     return new ReturnDicModel(cacheList, cacheJson, false);
                 }
                 else
@@ -1363,7 +1363,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 object result = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetAppraiseList, dictionary);
                 if (result != null)
                 {
-                    List<AppraiseTypeModel> resultList = (List<AppraiseTypeModel>)JsonHelper.ToObject<List<AppraiseTypeModel>>(result.ToString());
+                    List<AppraiseTypeModel> resultList = JsonHelper.ToObject<List<AppraiseTypeModel>>(result.ToString());
                     return new ReturnDicModel(resultList, result.ToString(), t.Result != null && result.ToString() == t.Result.JsonValue);
                 }
                 else
@@ -1456,7 +1456,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 string cacheJson = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetDutyItem, dictionary);
                 if (!string.IsNullOrEmpty(cacheJson))
                 {
-                    List<DutyItemModel> cacheList = (List<DutyItemModel>)JsonHelper.ToObject<List<DutyItemModel>>(cacheJson);
+                    List<DutyItemModel> cacheList = JsonHelper.ToObject<List<DutyItemModel>>(cacheJson);
                     return new ReturnDicModel(cacheList, cacheJson, false);
                 }
                 else
@@ -1484,7 +1484,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 object result = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetDutyItem, dictionary);
                 if (result != null)
                 {
-                    List<DutyItemModel> resultList = (List<DutyItemModel>)JsonHelper.ToObject<List<DutyItemModel>>(result.ToString());
+                    List<DutyItemModel> resultList = JsonHelper.ToObject<List<DutyItemModel>>(result.ToString());
                     return new ReturnDicModel(resultList, result.ToString(), t.Result != null && result.ToString() == t.Result.JsonValue);
                 }
                 else

@@ -49,7 +49,7 @@ namespace IxroVo.CoreLibrary.PublicLib
             object jsonData = APIHelper.Get(ConfigBase.SoftAPIWebSite, "/api/Time/GetServerTime", paramters, false, false);
             if (jsonData != null)
             {
-                List<string> lstDateTime = (List<string>)jsonData.ToString().ToObject<List<string>>();
+                List<string> lstDateTime = jsonData.ToString().ToObject<List<string>>();
                 DateTime serverTime = Convert.ToDateTime(lstDateTime[0]);
                 string tiemStr = lstDateTime[1];
                 TimeOffTicks = serverTime.Ticks - DateTime.UtcNow.Ticks;
@@ -612,7 +612,7 @@ namespace IxroVo.CoreLibrary.PublicLib
 
             response.Close();
 
-            HttpResponseModel responseModel = (HttpResponseModel)responseBuilder.ToString().ToObject<HttpResponseModel>();
+            HttpResponseModel responseModel = responseBuilder.ToString().ToObject<HttpResponseModel>();
             return responseModel;
         }
 

@@ -62,7 +62,7 @@ namespace IxroVo.CoreLibrary.PublicLib
             //解密
             str = DESHelper.Decrypt(str);
             Debug.WriteLine(str);
-            return (ClientToServerMessage)str.ToObject<ClientToServerMessage>();
+            return str.ToObject<ClientToServerMessage>();
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace IxroVo.CoreLibrary.PublicLib
             string str = Encoding.UTF8.GetString(bytes);
             //解密
             str = DESHelper.Decrypt(str);
-            return (ClientToServerMessage)str.ToObject<ClientToServerMessage>();
+            return str.ToObject<ClientToServerMessage>();
         }
 
         /// <summary>
