@@ -467,7 +467,7 @@ namespace IxroVo.GraffitiboardPlugin.Views
             var ctl = (RadioButton)sender;
             // Each swatch's Tag holds an #AARRGGBB string. Only the RGB part is used later,
             // because alpha comes from the opacity slider.
-            this.selectedColor = (Color)ColorConverter.ConvertFromString(((RadioButton)ctl).Tag.ToString());
+            this.selectedColor = (Color)ColorConverter.ConvertFromString(ctl.Tag.ToString());
             foreach (var item in this.gridContainer.Children)
             {
                 MultiTouchCanvas child = item as MultiTouchCanvas;

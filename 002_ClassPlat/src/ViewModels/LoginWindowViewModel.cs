@@ -255,7 +255,7 @@ namespace ClassPlat.ViewModels
                                     break;
                                 case E_LoginResult.NoAuth:
                                 case E_LoginResult.OutOfDate:
-                                    LoginSuccess((LoginResultModel)teacherLoginModel);
+                                    LoginSuccess(teacherLoginModel);
                                     break;
                                 case E_LoginResult.InvalidPlatformDevice:
                                     CancelLogin();

@@ -990,7 +990,7 @@ namespace ClassPlat.ViewModels
                 };
                 string groupjson = JsonHelper.ToJson(uploadGroup);
                 DataCache.SaveCacheData(ConfigBase.UploadDataDirectory, uploadGroup.GroupId, groupjson);
-                Messenger.Default.Send<UploadGroupModel>((UploadGroupModel)uploadGroup);
+                Messenger.Default.Send<UploadGroupModel>(uploadGroup);
             }
             catch (Exception ex)
             {
@@ -1017,7 +1017,7 @@ namespace ClassPlat.ViewModels
                 if (!string.IsNullOrEmpty(json))
                 {
                     tcList = JsonHelper.ToObject<List<TeacherClassModel>>(json);
-                    cacheDic["ClassList"] = new ReturnDicModel((Object)tcList, json, false);
+                    cacheDic["ClassList"] = new ReturnDicModel(tcList, json, false);
                 }
                 string classId = string.Empty;
                 if (tcList != null && tcList.Count > 0)
@@ -1029,7 +1029,7 @@ namespace ClassPlat.ViewModels
                     if (!string.IsNullOrEmpty(json))
                     {
                         SemesterModel semesterModel = JsonHelper.ToObject<SemesterModel>(json);
-                        cacheDic["SemesterModel"] = new ReturnDicModel((Object)semesterModel, json, false);
+                        cacheDic["SemesterModel"] = new ReturnDicModel(semesterModel, json, false);
                     }
                     //班级相册
                     json = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetClassAlbumList, p);
@@ -1078,7 +1078,7 @@ namespace ClassPlat.ViewModels
                 if (json != null)
                 {
                     tcList = JsonHelper.ToObject<List<TeacherClassModel>>(json.ToString());
-                    cacheDic["ClassList"] = new ReturnDicModel((Object)tcList, json.ToString(), result.Result["ClassList"] != null && json.ToString() == result.Result["ClassList"].JsonValue);
+                    cacheDic["ClassList"] = new ReturnDicModel(tcList, json.ToString(), result.Result["ClassList"] != null && json.ToString() == result.Result["ClassList"].JsonValue);
                 }
                 string classId = string.Empty;
                 if (tcList != null && tcList.Count > 0)
@@ -1090,7 +1090,7 @@ namespace ClassPlat.ViewModels
                     if (json != null)
                     {
                         SemesterModel semesterModel = JsonHelper.ToObject<SemesterModel>(json.ToString());
-                        cacheDic["SemesterModel"] = new ReturnDicModel((Object)semesterModel, json.ToString(), result.Result["SemesterModel"] != null && json.ToString() == result.Result["SemesterModel"].JsonValue);
+                        cacheDic["SemesterModel"] = new ReturnDicModel(semesterModel, json.ToString(), result.Result["SemesterModel"] != null && json.ToString() == result.Result["SemesterModel"].JsonValue);
                     }
                     //班级相册
                     json = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetClassAlbumList, p);

@@ -874,7 +874,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
 
                 if (!string.IsNullOrEmpty(cacheJson))
                 {
-                    List<CommentModel> cacheList = JsonHelper.ToObject<List<CommentModel>>(cacheJson) as List<CommentModel>;
+                    List<CommentModel> cacheList = JsonHelper.ToObject<List<CommentModel>>(cacheJson);
                     return new ReturnDicModel(cacheList, cacheJson, false);
                 }
                 return null;
@@ -907,7 +907,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 object obj = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCommentList, dicPara);
                 if (obj != null)
                 {
-                    List<CommentModel> list = JsonHelper.ToObject<List<CommentModel>>(obj.ToString()) as List<CommentModel>;
+                    List<CommentModel> list = JsonHelper.ToObject<List<CommentModel>>(obj.ToString());
 
 
                     // IsSameWithCache is true only when a cached result existed and the server

@@ -104,7 +104,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
         /// </summary>
         private void LoadClassRecordDetail()
         {
-            (ixrovoProgressBar as IxroVoSprocketProgressBar).Visibility = Visibility.Visible;
+            ixrovoProgressBar.Visibility = Visibility.Visible;
             foreach (ClassRecordImageModel imageModel in currentClassRecord.PhotoList)
             {
                 // The panel binds LocalImagePath, so each entry shows its thumbnail here.
@@ -118,7 +118,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
             // the indicator is visible until then.
             ucClassRecordDetail.Dispatcher.BeginInvoke(new Action(delegate
             {
-                (ixrovoProgressBar as IxroVoSprocketProgressBar).Visibility = Visibility.Hidden;
+                ixrovoProgressBar.Visibility = Visibility.Hidden;
             }), null);
         }
     }

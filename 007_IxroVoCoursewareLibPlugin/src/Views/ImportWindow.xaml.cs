@@ -94,7 +94,7 @@ namespace IxroVo.CoursewareLibPlugin.Views
                                                case ImportSteps.Importing:
                                                    txtState.Text = Application.Current.Resources["Importing"].ToString();
                                                    progress.Maximum = count;
-                                                   progress.Value = (double)index;
+                                                   progress.Value = index;
                                                    txtFileName.Text = fileName;
                                                    break;
                                                case ImportSteps.CopyResourceing:

@@ -331,7 +331,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
             if (isMove)
             {
                 isMove = false;
-                double pos = e.GetPosition((IInputElement)this.editOpusSetWindow).X - startX;
+                double pos = e.GetPosition(this.editOpusSetWindow).X - startX;
                 // Only a rightward drag of more than offsetPixel (5) pixels dismisses the panel,
                 // and smaller or leftward drags do nothing. The MouseMove handler likewise moves
                 // the panel only for such drags. When dismissal does not happen, the panel keeps
@@ -347,7 +347,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
         {
             if (isMove)
             {
-                double pos = e.GetPosition((IInputElement)this.editOpusSetWindow).X - startX;
+                double pos = e.GetPosition(this.editOpusSetWindow).X - startX;
                 if (pos > offsetPixel)//往右滑
                 {
                     double layout = startTranslateX + pos;
@@ -358,7 +358,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
 
         private void gridBg_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            startX = e.GetPosition((IInputElement)this.editOpusSetWindow).X;
+            startX = e.GetPosition(this.editOpusSetWindow).X;
             isMove = true;
         }
 
@@ -371,7 +371,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
             if (isMove)
             {
                 isMove = false;
-                double pos = e.GetPosition((IInputElement)this.editOpusSetWindow).X - startX;
+                double pos = e.GetPosition(this.editOpusSetWindow).X - startX;
                 if (pos > offsetPixel)//往右滑
                 {
                     ScreenTranslate(grid.Width);

@@ -112,7 +112,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                     // On close, focus goes back to the plugin window, which would otherwise stay
                     // behind other windows after the owned viewer disappears.
                     playOpusSetWindow.Closed += playOpusSetWindow_Closed;
-                    playOpusSetWindow.Owner = (System.Windows.Window)opusSetWindow;
+                    playOpusSetWindow.Owner = opusSetWindow;
                     playOpusSetWindow.Show();
                 });
             }
@@ -129,7 +129,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                     WorkbookStudentListModel studentWorkbook = (WorkbookStudentListModel)x;
                     PlayOpusSetWindow playOpusSetWindow = new PlayOpusSetWindow(studentWorkbook.StudentId, BrowserMode.ByStudent);
                     playOpusSetWindow.Closed += playOpusSetWindow_Closed;
-                    playOpusSetWindow.Owner = (System.Windows.Window)opusSetWindow;
+                    playOpusSetWindow.Owner = opusSetWindow;
                     playOpusSetWindow.Show();
                 });
             }
@@ -137,7 +137,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
 
         private void playOpusSetWindow_Closed(object sender, EventArgs e)
         {
-            ((System.Windows.Window)opusSetWindow).Activate();
+            opusSetWindow.Activate();
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 return new RelayCommand(() =>
                     {
                         EditOpusSetWindow editOpusSetWindow = new EditOpusSetWindow();
-                        editOpusSetWindow.Owner = (System.Windows.Window)opusSetWindow;
+                        editOpusSetWindow.Owner = opusSetWindow;
                         editOpusSetWindow.Show();
                         // The handler is attached after Show, which is enough because the window
                         // is modeless; closing it for any reason, including cancel, reloads the
@@ -174,7 +174,7 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 {
                     WorkbookListModel workbook = (WorkbookListModel)o;
                     EditOpusSetWindow editOpusSetWindow = new EditOpusSetWindow(workbook.BookId, workbook.BookName, workbook.TypeName, workbook.Intro, workbook.ActivityId);
-                    editOpusSetWindow.Owner = (System.Windows.Window)opusSetWindow;
+                    editOpusSetWindow.Owner = opusSetWindow;
                     editOpusSetWindow.Show();
                     editOpusSetWindow.Closed += (sender, e) =>
                     {

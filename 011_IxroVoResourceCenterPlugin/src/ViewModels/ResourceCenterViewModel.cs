@@ -317,7 +317,7 @@ namespace IxroVo.ResourceCenterPlugin.ViewModels
                 return new RelayCommand(() =>
                 {
                     UploadResourceWindow uploadResourceWindow = new UploadResourceWindow();
-                    uploadResourceWindow.Owner = (Window)resourceCenterWindow;
+                    uploadResourceWindow.Owner = resourceCenterWindow;
                     uploadResourceWindow.Show();
                 });
             }

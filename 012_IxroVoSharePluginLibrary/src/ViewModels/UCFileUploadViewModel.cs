@@ -500,7 +500,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 }
                 if (dic.Count != 0 && !string.IsNullOrWhiteSpace(ConfigBase.UDPServerAddress))
                 {
-                    var result = APIHelper.PostUploadRecord(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddDrawboard, JsonHelper.ToJson(model), dic, (string[])null);
+                    var result = APIHelper.PostUploadRecord(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddDrawboard, JsonHelper.ToJson(model), dic, null);
                     if (result != null && bool.Parse(result.ToString()))
                     {
                         iUploadGroupModel.UploadGroupStatus = UploadGroupStatus.已保存;
@@ -513,7 +513,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 }
                 else
                 {
-                    var result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddDrawboard, JsonHelper.ToJson(model), null, (string[])null);
+                    var result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddDrawboard, JsonHelper.ToJson(model), null, null);
                     if (result != null && bool.Parse(result.ToString()))
                     {
                         iUploadGroupModel.UploadGroupStatus = UploadGroupStatus.已保存;
