@@ -463,11 +463,9 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     {
                         serializerStr = DESEncryptHelper.Decrypt(serializerStr);//解密
                     }
-                    string testJson = serializerStr;
-
                     // The fields are copied into the existing SelectedCourseModel rather than
                     // replacing it, so bindings to that instance keep working.
-                    CourseModel model = JsonHelper.ToObject<CourseModel>(testJson);
+                    CourseModel model = JsonHelper.ToObject<CourseModel>(serializerStr);
                     if (model != null)
                     {
                         SelectedCourseModel.CoursewareName = model.CoursewareName;
