@@ -661,8 +661,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 var json = APIHelper.GetCache(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareInfo, oParams);
                 if (!String.IsNullOrEmpty(json))
                 {
-                    CoursewareModel bll = JsonHelper.ToObject<CoursewareModel>(json);
-                    var returnModel = new ReturnDicModel(bll, json, false);
+                    CoursewareModel courseware = JsonHelper.ToObject<CoursewareModel>(json);
+                    var returnModel = new ReturnDicModel(courseware, json, false);
                     return returnModel;
                 }
                 else
@@ -693,11 +693,11 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 var json = APIHelper.Get(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.GetCoursewareInfo, oParams);
                 if (json != null)
                 {
-                    CoursewareModel bll = JsonHelper.ToObject<CoursewareModel>(json.ToString());
+                    CoursewareModel courseware = JsonHelper.ToObject<CoursewareModel>(json.ToString());
                     // IsSameWithCache is true only when a cached response exists and the live JSON
                     // matches it exactly, string for string. ShowCoursewareDetail then skips the
                     // second refresh, so LoadAttendRecord runs only once.
-                    var returnModel = new ReturnDicModel(bll, json.ToString(), t.Result!=null && json.ToString() == t.Result.JsonValue);
+                    var returnModel = new ReturnDicModel(courseware, json.ToString(), t.Result!=null && json.ToString() == t.Result.JsonValue);
                     return returnModel;
                 }
                 else

@@ -525,9 +525,9 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         {
             // Resetting the selector restyles the main rows after the single-praise dialog closes.
             // This makes a new praise count appear without a reload.
-            var sss = lboxStudentInfo.ItemContainerStyleSelector;
+            var studentInfoStyleSelector = lboxStudentInfo.ItemContainerStyleSelector;
             lboxStudentInfo.ItemContainerStyleSelector = null;
-            lboxStudentInfo.ItemContainerStyleSelector = sss;
+            lboxStudentInfo.ItemContainerStyleSelector = studentInfoStyleSelector;
         }
 
 
@@ -619,13 +619,13 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                             // Setting the style selector to null and back forces WPF to
                             // re-evaluate the container styles. Without this, rows whose praise
                             // count changed would keep their old look.
-                            var sss = lboxAppraise.ItemContainerStyleSelector;
+                            var appraiseStyleSelector = lboxAppraise.ItemContainerStyleSelector;
                             lboxAppraise.ItemContainerStyleSelector = null;
-                            lboxAppraise.ItemContainerStyleSelector = sss;
+                            lboxAppraise.ItemContainerStyleSelector = appraiseStyleSelector;
 
-                            var sss2 = lboxStudentInfo.ItemContainerStyleSelector;
+                            var studentInfoStyleSelector = lboxStudentInfo.ItemContainerStyleSelector;
                             lboxStudentInfo.ItemContainerStyleSelector = null;
-                            lboxStudentInfo.ItemContainerStyleSelector = sss2;
+                            lboxStudentInfo.ItemContainerStyleSelector = studentInfoStyleSelector;
 
                             // The request is sent even if every selected student already had this
                             // item, in which case the list is empty.
