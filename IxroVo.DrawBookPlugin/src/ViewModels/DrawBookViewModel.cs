@@ -466,14 +466,14 @@ namespace IxroVo.DrawBookPlugin.ViewModels
         /// </summary>
         void Window_Closed(object sender, EventArgs e)
         {
-            DrawBookModel selectedDrawBookModel = openedBookModels[sender];
+            DrawBookModel closedDrawBookModel = openedBookModels[sender];
             openedBookModels.Remove(sender);
             // Focus is returned to the plugin window once the owned window has gone.
             drawBookWindow.Activate();
 
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("teacherId", ConfigBase.TeacherId);
-            param.Add("bookId", selectedDrawBookModel.DrawBookId);
+            param.Add("bookId", closedDrawBookModel.DrawBookId);
 
             Object result = APIHelper.Post(ConfigBase.SoftConfigInfo.ApiUrl, APIMethod.AddDrawbookViewRecord, null, param,
                 new string[] { APIMethod.GetLastViewDrawbook });
@@ -484,15 +484,15 @@ namespace IxroVo.DrawBookPlugin.ViewModels
             {
                 // Only the local count is raised, so the card shows the new value at once. The
                 // next load overwrites ReaderCount with the server's ViewNum.
-                selectedDrawBookModel.ReaderCount++;
+                closedDrawBookModel.ReaderCount++;
             }
 
             // An unfavorite made in the detail window shows up here only if the detail view
             // changed IsFavorite on the same model object it was given. The book is then dropped
             // from the personal list.
-            if (tabItemName == Application.Current.Resources["PersonalCollect"].ToString() && !selectedDrawBookModel.IsFavorite)
+            if (tabItemName == Application.Current.Resources["PersonalCollect"].ToString() && !closedDrawBookModel.IsFavorite)
             {
-                drawBookSelfList.Remove(selectedDrawBookModel);
+                drawBookSelfList.Remove(closedDrawBookModel);
             }
             else if (tabItemName == Application.Current.Resources["RecommandDrawbook"].ToString())
             {
