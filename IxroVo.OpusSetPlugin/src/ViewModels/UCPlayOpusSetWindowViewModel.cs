@@ -325,9 +325,9 @@ namespace IxroVo.OpusSetPlugin.ViewModels
         /// </summary>
         private void LoadPages(List<PageModel> list)
         {
-            // Shadows the pageList field; the field is refilled from this list before ShowPages.
-            // Pages go to the window only through ShowPages.
-            List<OSPageModel> pageList = new List<OSPageModel>();
+            // The pageList field is refilled from this list before ShowPages. Pages go to the
+            // window only through ShowPages.
+            List<OSPageModel> finishedPages = new List<OSPageModel>();
             if (list != null)
             {
 
@@ -357,14 +357,14 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                     osp.FileType = pageModel.FileType;
                     osp.IsExcellent = pageModel.IsExcellent;
                     osp.Thumbnail = pageModel.Thumbnail;
-                    pageList.Add(osp);
+                    finishedPages.Add(osp);
                     locationIndex++;
                 }
             }
             // Runs even when list is null or nothing is finished, so the window always receives a
             // list, possibly empty, after loading.
-            this.pageList = new ObservableCollection<OSPageModel>(pageList);
-            playOpusSetWindow.ShowPages(pageList);
+            pageList = new ObservableCollection<OSPageModel>(finishedPages);
+            playOpusSetWindow.ShowPages(finishedPages);
         }
     }
 }
