@@ -433,12 +433,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                     // across openings. It is never reset to null.
                     if (graffitiboardWindow == null)
                     {
-                        if (currentAttendRecord == null)
-                        {
-                            LoadAttendRecord();
-                        }
                         GraffitiboardViewModel viewModel = new GraffitiboardViewModel();
-                        viewModel.CurrentAttendRecord = currentAttendRecord;
+                        viewModel.CurrentAttendRecord = EnsureAttendRecord();
                         graffitiboardWindow = new GraffitiboardWindow();
                         graffitiboardWindow.DataContext = viewModel;
                         graffitiboardWindow.Owner = attendClassWindow;
@@ -456,12 +452,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             {
                 return new RelayCommand(() =>
                 {
-                    if (currentAttendRecord == null)
-                    {
-                        LoadAttendRecord();
-                    }
                     StudentViewModel studentViewModel = new StudentViewModel();
-                    studentViewModel.CurrentAttendRecord = currentAttendRecord;
+                    studentViewModel.CurrentAttendRecord = EnsureAttendRecord();
                     StudentWindow studentWindow = new StudentWindow();
                     studentWindow.Closed += new EventHandler(win_Closed);
                     studentWindow.DataContext = studentViewModel;
@@ -479,12 +471,8 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             {
                 return new RelayCommand(() =>
                 {
-                    if (currentAttendRecord == null)
-                    {
-                        LoadAttendRecord();
-                    }
                     ClassRecordViewModel classRecordViewModel = new ClassRecordViewModel();
-                    classRecordViewModel.CurrentAttendRecord = currentAttendRecord;
+                    classRecordViewModel.CurrentAttendRecord = EnsureAttendRecord();
                     // Only photos marked IsClassRecord are shown here. currentAttendRecord is
                     // created above if courseware details have not loaded yet.
                     foreach(var item in currentAttendRecord.PhotoList.FindAll(t=>t.IsClassRecord))
@@ -617,13 +605,9 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         private void AddCaptureImage(string iFileName)
         {
             var fileinfo = new FileInfo(iFileName);
-            if (currentAttendRecord == null)
-            {
-                LoadAttendRecord();
-            }
             // A capture that reuses an existing file path refreshes that photo's thumbnail and
             // adds no duplicate entry.
-            var photoModel = currentAttendRecord.PhotoList.FirstOrDefault(t => t.ImagePath == iFileName);
+            var photoModel = EnsureAttendRecord().PhotoList.FirstOrDefault(t => t.ImagePath == iFileName);
             if (photoModel == null)
             {
                 photoModel = new ClassRecordImageModel();
@@ -904,6 +888,19 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                 DataCache.SaveCacheData(ConfigBase.UploadDataDirectory, ugModel.GroupId, json);
                 Messenger.Default.Send<UploadGroupModel>(ugModel);
             }
+        }
+
+        /// <summary>
+        /// Returns the attendance record, creating it first when the courseware details have not
+        /// loaded yet.
+        /// </summary>
+        private ClassRecordModel EnsureAttendRecord()
+        {
+            if (currentAttendRecord == null)
+            {
+                LoadAttendRecord();
+            }
+            return currentAttendRecord;
         }
 
         /// <summary>
