@@ -600,7 +600,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                                     // sent as the praise record Id. DeleteAppraiseCommand later reads
                                     // AppraiseId from that item to delete the record on the
                                     // server.
-                                    MainAppraiseItemModel studentItem = new MainAppraiseItemModel() { ItemId = model.ItemId, ItemName = model.ItemName, AppraiseLevel = model.AppraiseLevel, LongWord = model.LongWord, AppraiseId = Guid.NewGuid().ToString() };
+                                    MainAppraiseItemModel studentItem = NewStudentAppraiseItem(model);
                                     AddStudentAppraiseModel appraiseModel = new AddStudentAppraiseModel()
                                     {
                                         StudentId = studentModel.StudentId,
@@ -670,7 +670,7 @@ namespace IxroVo.SharePluginLibrary.ViewModels
                         // OpenOneAppraiseCommand.
                         if (selectedStudent.AppraiseList.FirstOrDefault(t => t.ItemName == model.ItemName) == null)
                         {
-                            MainAppraiseItemModel studentItem = new MainAppraiseItemModel() { ItemId = model.ItemId, ItemName = model.ItemName, AppraiseLevel = model.AppraiseLevel, LongWord = model.LongWord, AppraiseId = Guid.NewGuid().ToString() };
+                            MainAppraiseItemModel studentItem = NewStudentAppraiseItem(model);
                             AddStudentAppraiseModel appraiseModel = new AddStudentAppraiseModel()
                             {
                                 StudentId = selectedStudent.StudentId,
@@ -1547,6 +1547,16 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         }
 
         #endregion
+
+        /// <summary>
+        /// A copy of a praise item for one student, with a new AppraiseId that is also sent as the
+        /// praise record Id, so deleting one student's praise removes only that record.
+        /// </summary>
+        private static MainAppraiseItemModel NewStudentAppraiseItem(MainAppraiseItemModel item)
+        {
+            return new MainAppraiseItemModel() { ItemId = item.ItemId, ItemName = item.ItemName, AppraiseLevel = item.AppraiseLevel, LongWord = item.LongWord, AppraiseId = Guid.NewGuid().ToString() };
+        }
+
         #region 推送
 
         /// <summary>
