@@ -100,13 +100,23 @@ namespace IxroVo.CoreLibrary.PublicLib
                 got += recv;
             }
             int size = BitConverter.ToInt32(datasize, 0);
+            // A negative length is no message. A large one gets its buffer as the bytes arrive,
+            // so a length prefix alone allocates no more than the peer has sent.
+            if (size < 0)
+            {
+                return null;
+            }
             int dataleft = size;
-            byte[] data = new byte[size];
+            byte[] data = new byte[Math.Min(size, 65536)];
 
 
             while (total < size)
             {
-                recv = s.Receive(data, total, dataleft, SocketFlags.None);
+                if (total == data.Length)
+                {
+                    Array.Resize(ref data, (int)Math.Min(size, 2L * data.Length));
+                }
+                recv = s.Receive(data, total, Math.Min(dataleft, data.Length - total), SocketFlags.None);
                 if (recv == 0)
                 {
                     data = null;
