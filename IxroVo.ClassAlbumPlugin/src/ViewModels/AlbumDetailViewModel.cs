@@ -95,13 +95,14 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                             }
                             break;
                         case "AlbumPhoto":
-                            if (m.DynamicType == E_Dynamic_Type.DynamicPic)
+                            if (m.DynamicType == E_Dynamic_Type.DynamicPic && m.ImageList != null && m.ImageList.Count > 0)
                             {
                                 AddPhotoItem(m.ImageList.ToList<PhotoModel>(), selectedClassAlbum.AlbumId);
                             }
                             break;
                         case "AlbumVideo":
-                            if (m.DynamicType == E_Dynamic_Type.DynamicPic)
+                            // As in the "All" view, videos are taken from any dynamic that has them.
+                            if (m.VideoList != null && m.VideoList.Count > 0)
                             {
                                 AddVideoItem(m.VideoList.ToList<VideoModel>(), selectedClassAlbum.AlbumId);
                             }
