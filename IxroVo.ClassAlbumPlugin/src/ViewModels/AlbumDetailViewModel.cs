@@ -596,9 +596,9 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
             Task<Dictionary<string, ReturnDicModel>> t2 = t1.ContinueWith(t =>
             {
                 Dictionary<string, ReturnDicModel> cacheResult = t.Result;
-                // BeginInvoke does not wait, so the server request below may start before the
-                // cached items are on screen.
-                ucAlbumPhotoVideo.Dispatcher.BeginInvoke(new Action(() =>
+                // Invoke waits until the cached items are merged, so the server step below never
+                // reads the list while the UI thread is changing it.
+                ucAlbumPhotoVideo.Dispatcher.Invoke(new Action(() =>
                 {
                     if (cacheResult["PhotoList"] != null || cacheResult["VideoList"] != null)
                     {
@@ -622,9 +622,8 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 string firstDateVideo = string.Empty;
 
                 // The cursor is worked out again here rather than reused from the cache step. By
-                // now the list may already hold the cached page that was added on the UI thread,
-                // so the cursor can differ. This runs on a pool thread and reads the collection
-                // that the UI thread fills.
+                // now the list holds any cached page that was added on the UI thread, so the
+                // cursor can differ. This runs on a pool thread, after that merge has finished.
                 if (iIsLoadMore && selectedClassAlbum.PhotoAndVideoList.Count > 0)
                 {
                     PhotoAndVideoModel lastItemPhoto = selectedClassAlbum.PhotoAndVideoList.OrderByDescending(f => f.AddTime).LastOrDefault(f => f.IsPhotoOrVideo == 0);
@@ -806,7 +805,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
             //UI线程中加载缓存信息
             Task<ReturnDicModel> t2 = t1.ContinueWith(t =>
             {
-                ucAlbumPhotoVideo.Dispatcher.BeginInvoke(new Action(() =>
+                ucAlbumPhotoVideo.Dispatcher.Invoke(new Action(() =>
                 {
                     if (t.Result != null)
                     {
@@ -821,8 +820,8 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
             {
                 string firstDatePhoto = string.Empty;
 
-                // This is recomputed after the cached page may have been merged, for the same
-                // reason as in LoadPhotoAndVideo.
+                // This is recomputed after the cached page has been merged, for the same reason
+                // as in LoadPhotoAndVideo.
                 if (iIsLoadMore && selectedClassAlbum.PhotoList.Count > 0)
                 {
                     firstDatePhoto = selectedClassAlbum.PhotoList.OrderByDescending(f => f.AddTime).LastOrDefault().AddTime.ToString();
@@ -964,7 +963,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
             //UI线程中加载缓存信息
             Task<ReturnDicModel> t2 = t1.ContinueWith(t =>
             {
-                ucAlbumPhotoVideo.Dispatcher.BeginInvoke(new Action(() =>
+                ucAlbumPhotoVideo.Dispatcher.Invoke(new Action(() =>
                 {
                     if (t.Result != null)
                     {
@@ -980,7 +979,7 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
                 string firstDateVideo = string.Empty;
 
                 // The cursor is the oldest AddTime in VideoList, recomputed after the cached page
-                // may have been added.
+                // has been added.
                 if (iIsLoadMore && selectedClassAlbum.VideoList.Count > 0)
                 {
                     firstDateVideo = selectedClassAlbum.VideoList.OrderByDescending(f => f.AddTime).LastOrDefault().AddTime.ToString();
