@@ -962,6 +962,8 @@ namespace IxroVo.ClassAlbumPlugin.ViewModels
             switch (currentPhotoAndVideoModel.IsPhotoOrVideo)
             {
                 case 0:
+                    // A video shown before this photo stops playing.
+                    ucVideoPlayer.StopVideo();
                     // A new zero transform replaces the previous one, whose X may still be held at
                     // an animation's end value, so the next photo starts in place.
                     ixrovoImage.RenderTransform = new TranslateTransform(0, 0);
