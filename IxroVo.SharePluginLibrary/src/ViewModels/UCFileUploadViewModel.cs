@@ -291,12 +291,12 @@ namespace IxroVo.SharePluginLibrary.ViewModels
         }
 
         /// <summary>
-        /// Starts the first group whose status is waiting. Groups that are running, failed or saved
-        /// are skipped. If nothing is waiting, nothing changes.
+        /// Starts the first group whose status is waiting, while no group is uploading. Groups that
+        /// are running, failed or saved are skipped. If nothing is waiting, nothing changes.
         /// </summary>
         private void Run()
         {
-            if (UploadGroupList.Count > 0)
+            if (UploadGroupList.Count > 0 && !UploadGroupList.Any(t => t.UploadGroupStatus == UploadGroupStatus.正在上传))
             {
                 UploadGroupModel currentGroupModel = UploadGroupList.FirstOrDefault(t => t.UploadGroupStatus == UploadGroupStatus.等待上传);
                 if (currentGroupModel != null)
