@@ -372,7 +372,9 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             sectionList = new List<ClassActivitySectionModel>();
             List<UploadFileModel> uploadFileList = new List<UploadFileModel>();
             //遍历段落
-            foreach (Paragraph item in richTextBox.Document.Blocks)
+            // Pasted content can bring lists, tables or sections; the paragraphs inside them are
+            // read in document order too.
+            foreach (Paragraph item in GetParagraphs(richTextBox.Document))
             {
                 //遍历行内元素
                 foreach (Inline inline in item.Inlines)
@@ -425,6 +427,28 @@ namespace IxroVo.SharePluginLibrary.ViewModels
             }
 
             return uploadFileList;
+        }
+
+        /// <summary>
+        /// The paragraphs under a document or block in document order, including those inside
+        /// lists, tables and sections.
+        /// </summary>
+        private static IEnumerable<Paragraph> GetParagraphs(DependencyObject iParent)
+        {
+            foreach (TextElement element in LogicalTreeHelper.GetChildren(iParent).OfType<TextElement>())
+            {
+                if (element is Paragraph)
+                {
+                    yield return (Paragraph)element;
+                }
+                else
+                {
+                    foreach (Paragraph paragraph in GetParagraphs(element))
+                    {
+                        yield return paragraph;
+                    }
+                }
+            }
         }
 
         #endregion
