@@ -549,9 +549,8 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                     if (t.Result["TypeList"] != null)
                     {
                         this.TypeList = t.Result["TypeList"].Vaule as List<IxroVo.CoreLibrary.Models.DicModel>;
-                        // Assumes the list holds at least one entry; the first entry becomes the
-                        // default filter.
-                        this.SelectedType = typeList[0];
+                        // The first entry becomes the default filter; an empty list selects none.
+                        this.SelectedType = typeList.FirstOrDefault();
                     }
                     #endregion
 
@@ -564,7 +563,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                         {
                             // Falls back to the first grade when no grade matches the current
                             // class level.
-                            this.SelectedGrade = gradeList[0];
+                            this.SelectedGrade = gradeList.FirstOrDefault();
                         }
                         else
                         {
@@ -577,7 +576,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                     if (t.Result["StatusList"] != null)
                     {
                         this.StatusList = t.Result["StatusList"].Vaule as List<IxroVo.CoreLibrary.Models.DicModel>;
-                        this.SelectedStatus = statusList[0];
+                        this.SelectedStatus = statusList.FirstOrDefault();
                     }
                     #endregion
 
@@ -585,7 +584,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                     if (t.Result["SeriesList"] != null)
                     {
                         this.SeriesList = t.Result["SeriesList"].Vaule as List<IxroVo.CoreLibrary.Models.DicModel>;
-                        this.SelectedSeries = seriesList[0];
+                        this.SelectedSeries = seriesList.FirstOrDefault();
                     }
                     #endregion
 
@@ -783,7 +782,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                         if (!t.Result["TypeList"].IsSameWithCache)
                         {
                             this.TypeList = t.Result["TypeList"].Vaule as List<IxroVo.CoreLibrary.Models.DicModel>;
-                            this.SelectedType = typeList[0];
+                            this.SelectedType = typeList.FirstOrDefault();
                         }
                     }
                     #endregion
@@ -797,7 +796,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                             var dicModel = gradeList.FirstOrDefault(g => g.Tag.ToString() == ConfigBase.CurrentClass.GradeLevel.ToString());
                             if (dicModel == null)
                             {
-                                this.SelectedGrade = gradeList[0];
+                                this.SelectedGrade = gradeList.FirstOrDefault();
                             }
                             else
                             {
@@ -813,7 +812,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                         if (!t.Result["StatusList"].IsSameWithCache)
                         {
                             this.StatusList = t.Result["StatusList"].Vaule as List<IxroVo.CoreLibrary.Models.DicModel>;
-                            this.SelectedStatus = statusList[0];
+                            this.SelectedStatus = statusList.FirstOrDefault();
                         }
                     }
                     #endregion
@@ -824,7 +823,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                         if (!t.Result["SeriesList"].IsSameWithCache)
                         {
                             this.SeriesList = t.Result["SeriesList"].Vaule as List<IxroVo.CoreLibrary.Models.DicModel>;
-                            this.SelectedSeries = seriesList[0];
+                            this.SelectedSeries = seriesList.FirstOrDefault();
                         }
                     }
                     #endregion
