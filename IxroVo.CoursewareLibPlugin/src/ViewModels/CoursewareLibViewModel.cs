@@ -875,14 +875,18 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
             {
                 statusId = selectedStatus.Id;
             }
+            // With no school series selected, the series is sent empty.
+            string schoolSeriesId = string.Empty;
+            if (selectedSchoolSeries != null)
+            {
+                schoolSeriesId = selectedSchoolSeries.Id;
+            }
 
             //从缓存中拿出课件数据
             Task<ReturnDicModel> taskLoadCourseDataFromCache = Task.Factory.StartNew<ReturnDicModel>(() =>
             {
                 Dictionary<string, string> param = new Dictionary<string, string>();
-                // selectedSchoolSeries must be set before this runs; it is read inside both tasks
-                // rather than copied.
-                param.Add("seriesId", selectedSchoolSeries.Id);
+                param.Add("seriesId", schoolSeriesId);
                 param.Add("teacherId", ConfigBase.TeacherId);
                 param.Add("gradeId", gradeId);
                 param.Add("subjectId", typeId);
@@ -917,7 +921,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
             Task<ReturnDicModel> taskLoadCourseDataFromServer = taskReadCourseDataFromCache.ContinueWith(t =>
             {
                 Dictionary<string, string> param = new Dictionary<string, string>();
-                param.Add("seriesId", selectedSchoolSeries.Id);
+                param.Add("seriesId", schoolSeriesId);
                 param.Add("teacherId", ConfigBase.TeacherId);
                 param.Add("gradeId", gradeId);
                 param.Add("subjectId", typeId);
