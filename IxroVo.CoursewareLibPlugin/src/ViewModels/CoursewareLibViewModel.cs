@@ -1544,20 +1544,21 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                     // name, including series tabs, uses the series loader.
                     if (tabItemName == Application.Current.Resources["SchoolCoursewareLib"].ToString())
                     {
-                        // The list is emptied here and then loaded with iIsFirstLoad false, so it
-                        // stays blank while loading and the results are added to the empty list.
+                        // The list is emptied here, so it stays blank while loading, and then
+                        // loaded as a first page: the server page replaces the cached one rather
+                        // than being merged into it.
                         schoolCoursewareList.Clear();
-                        LoadSchoolCoursewareList(startNum, startNum + onePageNum, false);
+                        LoadSchoolCoursewareList(startNum, startNum + onePageNum, true);
                     }
                     else if(tabItemName == Application.Current.Resources["GrowingCoursewareCenter"].ToString())
                     {
                         growingCoursewareList.Clear();
-                        LoadGrowingCoursewareList(startNum, startNum + onePageNum, false);
+                        LoadGrowingCoursewareList(startNum, startNum + onePageNum, true);
                     }
                     else
                     {
                         coursewareList.Clear();
-                        LoadCoursewareList(startNum, startNum + onePageNum, false);
+                        LoadCoursewareList(startNum, startNum + onePageNum, true);
                     }
                 });
             }
@@ -1576,7 +1577,7 @@ namespace IxroVo.CoursewareLibPlugin.ViewModels
                     // selected.
                     startNum = 1;
                     growingCoursewareList.Clear();
-                    LoadGrowingCoursewareList(startNum, startNum + onePageNum, false);
+                    LoadGrowingCoursewareList(startNum, startNum + onePageNum, true);
                 });
             }
         }
