@@ -235,8 +235,8 @@ namespace IxroVo.SharePluginLibrary.Models
                         writer.Seek(downloadedSize, SeekOrigin.Begin);
                         using (stream = response.GetResponseStream())
                         {
-                            // Exits only when IsDownloading turns false, through StopDownload or
-                            // Complete.
+                            // Exits only when IsDownloading turns false, through StopDownload,
+                            // Complete or the end of the stream.
                             while (IsDownloading)
                             {
                                 // Reads at most readBytes (102400 bytes) per pass.
@@ -249,11 +249,23 @@ namespace IxroVo.SharePluginLibrary.Models
                                     // every chunk, from the callback thread.
                                     DownloadedSize += length;
                                 }
+                                // Without a length from the server (-1), the end of the stream is
+                                // the end of the file.
+                                if (length == 0 && response.ContentLength < 0)
+                                {
+                                    FileTotalSize = DownloadedSize;
+                                }
                                 // Complete sets IsDownloading false, which ends the loop after
                                 // this pass.
                                 if (DownloadedSize == FileTotalSize)
                                 {
                                     this.Complete();
+                                }
+                                // A stream that ends short of FileTotalSize was cut off.
+                                else if (length == 0)
+                                {
+                                    StopDownload();
+                                    IsError = true;
                                 }
                             }
                             stream.Close();
