@@ -187,5 +187,54 @@ namespace ClassPlat.Tests
             }
             listener.Close();
         }
+
+        [Fact]
+        public void Download_EndsWithTheStreamWhenNoLengthIsSent_AndAsAnErrorWhenTheServerRefuses()
+        {
+            byte[] content = Enumerable.Range(0, 150000).Select(i => (byte)(i % 249)).ToArray();
+            HttpListener listener = new HttpListener();
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            listener.Prefixes.Add(address);
+            listener.Start();
+            new Thread(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                context.Response.SendChunked = true;
+                context.Response.OutputStream.Write(content, 0, content.Length);
+                context.Response.Close();
+                context = listener.GetContext();
+                context.Response.StatusCode = 404;
+                context.Response.Close();
+            }) { IsBackground = true }.Start();
+            using (TempCache cache = new TempCache())
+            {
+                ConfigBase.DownloadDataDirectory = cache.Root;
+                Directory.CreateDirectory(cache.Root);
+                string path = cache.Root + "song.mp3";
+                FileDownload chunked = new FileDownload { FileId = "f1", SaveFilePath = path, ServerFilePath = address + "song.mp3" };
+                bool completed = false;
+                chunked.DownloadComplated += (sender, e) => completed = true;
+                chunked.StartDownloadTask();
+                for (int i = 0; i < 100 && !completed; i++)
+                {
+                    Thread.Sleep(50);
+                }
+                Assert.True(completed);
+                Assert.Equal(content, File.ReadAllBytes(path));
+
+                FileDownload missing = new FileDownload { FileId = "f2", SaveFilePath = cache.Root + "gone.mp3", ServerFilePath = address + "gone.mp3" };
+                missing.StartDownloadTask();
+                for (int i = 0; i < 100 && !missing.IsError; i++)
+                {
+                    Thread.Sleep(50);
+                }
+                Assert.True(missing.IsError);
+                Assert.False(missing.IsDownloading);
+            }
+            listener.Close();
+        }
     }
 }

@@ -194,8 +194,7 @@ namespace IxroVo.SharePluginLibrary.Models
 
         /// <summary>
         /// Returns at once. The response is read in a BeginGetResponse callback on another thread.
-        /// The catch below covers only creating and starting the request, not the work inside the
-        /// callback.
+        /// The catch below covers creating and starting the request; the callback has its own.
         /// </summary>
         public void StartDownloadTask()
         {
@@ -219,60 +218,70 @@ namespace IxroVo.SharePluginLibrary.Models
                 }
                 request.BeginGetResponse(ar =>
                 {
-                    WebResponse response = request.EndGetResponse(ar);
-                    // A resumed request answers only the bytes after downloadedSize.
-                    FileTotalSize = downloadedSize + response.ContentLength;
-                    // A ContentLength of zero on a new download is taken as a missing file.
-                    // FileNotFound is raised and nothing is written.
-                    if (FileTotalSize == 0)
+                    try
                     {
-                        OnFileNotFound();
-                        return;
-                    }
-
-                    using (writer = new FileStream(this.SaveFilePath, FileMode.OpenOrCreate))
-                    {
-                        writer.Seek(downloadedSize, SeekOrigin.Begin);
-                        using (stream = response.GetResponseStream())
+                        WebResponse response = request.EndGetResponse(ar);
+                        // A resumed request answers only the bytes after downloadedSize.
+                        FileTotalSize = downloadedSize + response.ContentLength;
+                        // A ContentLength of zero on a new download is taken as a missing file.
+                        // FileNotFound is raised and nothing is written.
+                        if (FileTotalSize == 0)
                         {
-                            // Exits only when IsDownloading turns false, through StopDownload,
-                            // Complete or the end of the stream.
-                            while (IsDownloading)
-                            {
-                                // Reads at most readBytes (102400 bytes) per pass.
-                                byte[] bytes = new byte[this.readBytes];
-                                int length = stream.Read(bytes, 0, bytes.Length);
-                                if (length > 0)
-                                {
-                                    writer.Write(bytes, 0, length);
-                                    // The setter updates DownloadedSizeStr and DownloadProgress on
-                                    // every chunk, from the callback thread.
-                                    DownloadedSize += length;
-                                }
-                                // Without a length from the server (-1), the end of the stream is
-                                // the end of the file.
-                                if (length == 0 && response.ContentLength < 0)
-                                {
-                                    FileTotalSize = DownloadedSize;
-                                }
-                                // Complete sets IsDownloading false, which ends the loop after
-                                // this pass.
-                                if (DownloadedSize == FileTotalSize)
-                                {
-                                    this.Complete();
-                                }
-                                // A stream that ends short of FileTotalSize was cut off.
-                                else if (length == 0)
-                                {
-                                    StopDownload();
-                                    IsError = true;
-                                }
-                            }
-                            stream.Close();
-                            stream.Dispose();
+                            OnFileNotFound();
+                            return;
                         }
-                        writer.Close();
-                        writer.Dispose();
+
+                        using (writer = new FileStream(this.SaveFilePath, FileMode.OpenOrCreate))
+                        {
+                            writer.Seek(downloadedSize, SeekOrigin.Begin);
+                            using (stream = response.GetResponseStream())
+                            {
+                                // Exits only when IsDownloading turns false, through StopDownload,
+                                // Complete or the end of the stream.
+                                while (IsDownloading)
+                                {
+                                    // Reads at most readBytes (102400 bytes) per pass.
+                                    byte[] bytes = new byte[this.readBytes];
+                                    int length = stream.Read(bytes, 0, bytes.Length);
+                                    if (length > 0)
+                                    {
+                                        writer.Write(bytes, 0, length);
+                                        // The setter updates DownloadedSizeStr and DownloadProgress on
+                                        // every chunk, from the callback thread.
+                                        DownloadedSize += length;
+                                    }
+                                    // Without a length from the server (-1), the end of the stream is
+                                    // the end of the file.
+                                    if (length == 0 && response.ContentLength < 0)
+                                    {
+                                        FileTotalSize = DownloadedSize;
+                                    }
+                                    // Complete sets IsDownloading false, which ends the loop after
+                                    // this pass.
+                                    if (DownloadedSize == FileTotalSize)
+                                    {
+                                        this.Complete();
+                                    }
+                                    // A stream that ends short of FileTotalSize was cut off.
+                                    else if (length == 0)
+                                    {
+                                        StopDownload();
+                                        IsError = true;
+                                    }
+                                }
+                                stream.Close();
+                                stream.Dispose();
+                            }
+                            writer.Close();
+                            writer.Dispose();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A refused request or a broken connection ends the download as an error.
+                        StopDownload();
+                        IsError = true;
+                        LogHelper.Error(this.GetType(), ex);
                     }
                 }, null);
 
