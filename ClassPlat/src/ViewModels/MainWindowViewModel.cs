@@ -1164,7 +1164,8 @@ namespace ClassPlat.ViewModels
                     if (result.Result != null)
                     {
                         ConfigBase.CurrentSemester = (SemesterModel)result.Result.Vaule;
-                        ucStudentInfoShow.ReLoadStudentInfo();
+                        // Creates the student panel when the first load found no semester.
+                        GetStudentInfo();
                     }
                 }));
                 return result.Result;
@@ -1209,7 +1210,7 @@ namespace ClassPlat.ViewModels
                     if (result.Result != null && !result.Result.IsSameWithCache)
                     {
                         ConfigBase.CurrentSemester = (SemesterModel)result.Result.Vaule;
-                        ucStudentInfoShow.ReLoadStudentInfo();
+                        GetStudentInfo();
                     }
                 }));
             });
