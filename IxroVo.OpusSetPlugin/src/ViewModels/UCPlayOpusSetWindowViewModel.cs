@@ -242,11 +242,16 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                 playOpusSetWindow.Dispatcher.BeginInvoke(
                     new Action(() =>
                     {
-                        // A null result means the service returned nothing. Then nothing is shown
-                        // and shadeBorder stays visible, because no line here hides it again.
+                        // A null result means the service returned nothing. Then the shade is
+                        // hidden and the load failure is shown.
                         if (task.Result != null)
                         {
                             ShowWorkbookInfo(task.Result);
+                        }
+                        else
+                        {
+                            shadeBorder.Visibility = Visibility.Hidden;
+                            IxroVoMessageBox.Show(Application.Current.Resources["LoadDataFail"].ToString());
                         }
                     }));
             });
@@ -301,6 +306,11 @@ namespace IxroVo.OpusSetPlugin.ViewModels
                         if (task.Result != null)
                         {
                             ShowStudentWorkbookInfo(task.Result);
+                        }
+                        else
+                        {
+                            shadeBorder.Visibility = Visibility.Hidden;
+                            IxroVoMessageBox.Show(Application.Current.Resources["LoadDataFail"].ToString());
                         }
                     }));
             });
