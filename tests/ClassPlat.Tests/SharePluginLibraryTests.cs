@@ -56,7 +56,7 @@ namespace ClassPlat.Tests
             return body.Substring(start, body.LastIndexOf("\r\n--") - start);
         }
 
-        private static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 200 && !condition(); i++)
             {
@@ -138,18 +138,26 @@ namespace ClassPlat.Tests
 
     public class FileDownloadTests
     {
+        // An HttpListener started on a free port of 127.0.0.1.
+        private static HttpListener Listen(out string address)
+        {
+            HttpListener listener = new HttpListener();
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            listener.Prefixes.Add(address);
+            listener.Start();
+            return listener;
+        }
+
         [Fact]
         public void StoppedDownload_SavesItsOffset_AndTheRecordResumesFromIt()
         {
             byte[] content = Enumerable.Range(0, 300000).Select(i => (byte)(i % 253)).ToArray();
             string range = null;
-            HttpListener listener = new HttpListener();
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
-            listener.Prefixes.Add(address);
-            listener.Start();
+            string address;
+            HttpListener listener = Listen(out address);
             listener.BeginGetContext(ar =>
             {
                 HttpListenerContext context = listener.EndGetContext(ar);
@@ -192,13 +200,8 @@ namespace ClassPlat.Tests
         public void Download_EndsWithTheStreamWhenNoLengthIsSent_AndAsAnErrorWhenTheServerRefuses()
         {
             byte[] content = Enumerable.Range(0, 150000).Select(i => (byte)(i % 249)).ToArray();
-            HttpListener listener = new HttpListener();
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
-            listener.Prefixes.Add(address);
-            listener.Start();
+            string address;
+            HttpListener listener = Listen(out address);
             new Thread(() =>
             {
                 HttpListenerContext context = listener.GetContext();
@@ -218,20 +221,12 @@ namespace ClassPlat.Tests
                 bool completed = false;
                 chunked.DownloadComplated += (sender, e) => completed = true;
                 chunked.StartDownloadTask();
-                for (int i = 0; i < 100 && !completed; i++)
-                {
-                    Thread.Sleep(50);
-                }
-                Assert.True(completed);
+                UploadTaskModelTests.WaitFor(() => completed);
                 Assert.Equal(content, File.ReadAllBytes(path));
 
                 FileDownload missing = new FileDownload { FileId = "f2", SaveFilePath = cache.Root + "gone.mp3", ServerFilePath = address + "gone.mp3" };
                 missing.StartDownloadTask();
-                for (int i = 0; i < 100 && !missing.IsError; i++)
-                {
-                    Thread.Sleep(50);
-                }
-                Assert.True(missing.IsError);
+                UploadTaskModelTests.WaitFor(() => missing.IsError);
                 Assert.False(missing.IsDownloading);
             }
             listener.Close();
