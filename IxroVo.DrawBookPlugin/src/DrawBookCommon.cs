@@ -36,7 +36,7 @@ namespace IxroVo.DrawBookPlugin
                 if (IOHelper.IsFileExist(drawBookSerPath))
                 {
                     //序列化文件存在的情况下，才打开预览画本窗口
-                    ReadDrawBookWindow bookWindow = new ReadDrawBookWindow(iModel.Id);
+                    ReadDrawBookWindow bookWindow = new ReadDrawBookWindow(iModel.DrawBookId);
                     bookWindow.Show();
                 }
                 else
@@ -68,15 +68,15 @@ namespace IxroVo.DrawBookPlugin
                                     if (SharePluginConfig.PhotoStore != null)
                                     {
                                         DrawBookPhotoStoreModel drawPhotoStoreModel = new DrawBookPhotoStoreModel();
-                                        drawPhotoStoreModel.DrawBookId = iModel.Id;
-                                        drawPhotoStoreModel.DrawBookName = iModel.Title;
+                                        drawPhotoStoreModel.DrawBookId = iModel.DrawBookId;
+                                        drawPhotoStoreModel.DrawBookName = iModel.DrawBookName;
                                         //存储画本记录
                                         SharePluginConfig.PhotoStore.AddDrawBookStoreRecord(drawPhotoStoreModel);
                                     }
                                     CacheHelper.DeleteExpireCaches(CacheItemType.Bitmap);
                                     CacheHelper.DeleteExpireCaches(CacheItemType.JsonObject);
                                 }
-                                ReadDrawBookWindow bookWindow = new ReadDrawBookWindow(iModel.Id);
+                                ReadDrawBookWindow bookWindow = new ReadDrawBookWindow(iModel.DrawBookId);
                                 bookWindow.Show();
                             }
                             else
